@@ -1,0 +1,26 @@
+namespace Core {
+    public enum GuildJoinType
+    {
+        Public = 1,
+
+        Private
+    }
+
+    public enum GuildRoleType
+    {
+        None = 0,
+        Master = 1,
+        SubMaster = 2,
+        Captain = 10,
+        Normal = 20
+    }
+
+    public enum GuildSkillType
+    {
+        None = 0,
+        CastleWall = 1,     // 성벽 useparam1(체력) 
+        GoldBox = 2,        // 금고 useparam1(횟수)
+        Catapult = 3,       // 투석기 useparam1(데미지)
+        Barricade = 4       // 방책 useparam1(시간초)
+    }
+}

@@ -1,0 +1,17 @@
+namespace Core
+{
+    public enum ItemLevelType
+    {
+        None = 0,
+        Level1,
+        Level2,
+        Level3,
+        Level4,
+        Level5,
+        Level6,
+        Level7,
+        Level8
+    }
+
+
+}// end of namespace Core

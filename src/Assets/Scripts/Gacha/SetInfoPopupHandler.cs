@@ -1,0 +1,6 @@
+using UnityEngine;
+using Core;
+
+public class SetInfoPopupHandler : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UseEnergyWidget : MonoBehaviour {
+
+    public UILabel labelAmt;
+}

@@ -1,0 +1,7 @@
+public static class UnlockHelper
+{
+	public static bool IsLocked(Core.UnlockType type)
+	{
+		return !Session.Instance.teamInfo.isUnlocked(type);
+	}	
+}

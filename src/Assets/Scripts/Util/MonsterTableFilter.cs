@@ -1,0 +1,13 @@
+using ClientCommon;
+using Core;
+
+//
+// monster list filter
+//
+public class MonsterTableFilter
+{
+	virtual public bool Check(MonsterInfo info)
+	{
+		return true;
+	}
+}

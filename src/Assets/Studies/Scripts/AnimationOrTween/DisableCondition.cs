@@ -1,0 +1,13 @@
+namespace AnimationOrTween
+{
+/// <summary>
+/// Animation event notification setup.
+/// </summary>
+
+public enum DisableCondition
+{
+	DisableAfterReverse = -1,
+	DoNotDisable = 0,
+	DisableAfterForward = 1,
+}
+}

@@ -1,0 +1,12 @@
+namespace AnimationOrTween
+{
+/// <summary>
+/// Animation event notification setup.
+/// </summary>
+
+public enum EnableCondition
+{
+	DoNothing = 0,
+	EnableThenPlay = 1,
+}
+}

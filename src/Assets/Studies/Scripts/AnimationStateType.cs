@@ -1,0 +1,14 @@
+public enum AnimationStateType
+{
+    Idle,
+    Attack,
+    Move,
+    Skill,
+    Die,
+    Win,
+    Cast,
+    Appear,
+    Taunt,
+    Fail,
+    Disappear
+}

@@ -1,0 +1,3 @@
+using Core;
+
+public delegate void AnnouncementWindowCallback();

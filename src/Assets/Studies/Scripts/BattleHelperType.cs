@@ -1,0 +1,6 @@
+public enum BattleHelperType
+{
+    Monster = 0,
+    Team,
+    Raid,
+}

@@ -1,0 +1,6 @@
+public enum ColosseumState
+{
+    Waiting = 1,
+    Open,
+    Reward,
+}

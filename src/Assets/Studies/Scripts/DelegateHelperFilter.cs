@@ -1,0 +1,1 @@
+public delegate bool DelegateHelperFilter(HelperInfo helperInfo);

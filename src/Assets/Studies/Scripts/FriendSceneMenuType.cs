@@ -1,0 +1,9 @@
+public enum FriendSceneMenuType
+{
+	FriendList = 0,
+	AddFriend,
+	InviteFriend,
+	Recommend,
+	Max,
+	None
+}

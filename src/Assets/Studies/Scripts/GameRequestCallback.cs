@@ -1,0 +1,1 @@
+public delegate bool GameRequestCallback(ResponseType reponseType, LitJson.JsonData data);

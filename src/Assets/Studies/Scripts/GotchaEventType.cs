@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum GotchaEventType
+{
+	NormalMonsterGotcha = 1,
+	SpecialMonsterGotcha = 2
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum NpcPortraitType
+{
+	Roan = 0,
+	Etc
+}

@@ -1,0 +1,6 @@
+public enum RaidState
+{
+	Waiting = 1,
+	Open,
+	Reward,
+}

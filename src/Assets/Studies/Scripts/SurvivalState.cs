@@ -1,0 +1,6 @@
+public enum SurvivalState
+{
+	Waiting = 1,
+	Open,
+	Reward,
+}

@@ -1,0 +1,11 @@
+public enum TacticsEditModeType
+{
+    Main = 0,
+    ColosseumAtk,
+    ColosseumDef,
+    ShiftMember,
+    Survival,
+	Raid,
+	Explorer,
+	Readonly,
+}

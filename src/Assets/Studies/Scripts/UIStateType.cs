@@ -1,0 +1,6 @@
+public enum UIStateType
+{
+    Enabled = -1,
+    Disabled = -2,
+    Custom = 0,
+}

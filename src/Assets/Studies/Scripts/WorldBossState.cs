@@ -1,0 +1,6 @@
+public enum WorldBossState
+{
+	Waiting = 1,
+	Emerging,
+	Reward,
+}

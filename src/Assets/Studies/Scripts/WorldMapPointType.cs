@@ -1,0 +1,6 @@
+public enum WorldMapPointType
+{
+    Adventure = 0,
+    SpecialDungeon,
+    Max
+}

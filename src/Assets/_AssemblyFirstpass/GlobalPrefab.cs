@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GlobalPrefab : ReusableResource
+{
+	public string PrefabName
+	{
+		get; set;
+	}
+}

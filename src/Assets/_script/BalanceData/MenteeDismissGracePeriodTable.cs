@@ -1,0 +1,12 @@
+namespace Core
+{
+    public class MenteeDismissGracePeriodInfo
+    {
+        public MenteeDismissGracePeriodInfo ()
+        {
+        }
+        
+        public int maxLevel;
+        public int gracePeriod;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MoveScene : MonoBehaviour
+{
+	public SceneType	sceneType	= SceneType.Unknown;
+
+	private void OnClick()
+	{
+		SceneLoader.Instance.Load( sceneType );
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+
+public class MultiAudioListener : MonoBehaviour
+{
+    public float Volume = 1f;
+
+
+    void OnEnable()
+    {
+
+        SplitscreenManager.listeners.Add(this);
+    }
+
+    void OnDestroy()
+    {
+        SplitscreenManager.listeners.Remove(this);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class OptionButton : MonoBehaviour {
+	void ShowOptionWindow()
+	{
+		OptionWindow.Show();
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RaidRewardInfoItem : MonoBehaviour {
+  public UILabel labelRange;
+  public UILabel labelReward;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MonsterCompareSceneParams : SceneParam
+{
+    public string monsterUid;
+}

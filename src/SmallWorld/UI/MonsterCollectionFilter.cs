@@ -1,0 +1,5 @@
+using UnityEngine;
+public abstract class MonsterCollectionFilterBase : MonoBehaviour {
+	public System.Action<int> onSelected;
+	public abstract void Apply();
+}

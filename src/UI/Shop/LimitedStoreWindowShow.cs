@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LimitedStoreWindowShow : MonoBehaviour
+{
+    void OnClick()
+    {
+        LimitedStoreWindow.Show(delegate() { });
+    }
+
+}

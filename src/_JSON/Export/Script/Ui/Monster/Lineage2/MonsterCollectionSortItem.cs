@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MonsterCollectionSortItem : MonsterCollectionFilterBase {
+    public MonsterSortWidget.SortType SortType;
+
+    public override void Apply() {
+        onSelected((int)SortType);
+    }
+}

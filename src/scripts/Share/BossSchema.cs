@@ -1,0 +1,26 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using JsonFx.Json;
+
+[System.Serializable]
+public class WorldBossStateInfo
+{
+	public int state;
+    public long lastStateUpdateTime;
+	
+    public string bossUid;
+    public int bossType;
+
+    public int score;
+    public int battleRemainCount;
+    public int battleLimitCount;
+}
+
+[System.Serializable]
+public class WorldBossRankInfo
+{
+    public int score;
+    public string teamName;
+    public int battleRemainCount;
+    [JsonIgnore]
+    public int rank;
+}

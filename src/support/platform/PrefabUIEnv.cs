@@ -1,0 +1,9 @@
+using UnityEngine;
+public class PrefabUIEnv : MonoBehaviour
+{
+	public GameObject prefabInstance;
+	
+	public void SetPrefab(GameObject obj){
+		prefabInstance = obj;
+	}
+}
