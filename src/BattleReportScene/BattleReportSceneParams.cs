@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
     
 public class BattleReportSceneParams : SceneParam
 {

@@ -7,7 +7,6 @@ using UnityEngine;
 using LitJson;
 
 using Core;
-using Fields;
 
 public class Session : MonoBehaviour
 {

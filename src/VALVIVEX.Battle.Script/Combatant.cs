@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 public class Combatant : MonoBehaviour
 {

@@ -4,10 +4,6 @@ using System;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Core;
-using Core.Battle;
-using Balance;
-using Gold;
-using FixedPoint;
 
 namespace Core
 {

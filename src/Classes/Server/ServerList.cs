@@ -8,7 +8,6 @@ using UnityEngine;
 using LitJson;
 
 using Core;
-using Fields;
 
 [Serializable]
 public class LoginServerInfo

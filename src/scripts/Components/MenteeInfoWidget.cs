@@ -2,11 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using LitJson;
-using Mail;
-using Lottery;
-using Ditto;
 using Core;
-using DittoSN;
 
 
 public class MenteeInfoWidget : PageControl

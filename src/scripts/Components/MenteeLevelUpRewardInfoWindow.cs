@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Ditto;
 using Core;
-using DittoSN;
 
 
 public class MenteeLevelUpRewardInfoWindow : MonoBehaviour

@@ -1,11 +1,7 @@
 using UnityEngine;
 using System;
 using LitJson;
-using Mail;
-using Lottery;
-using Ditto;
 using Core;
-using DittoSN;
 
 
 public class MentorInfoWidget : MonoBehaviour

@@ -1,10 +1,6 @@
 using UnityEngine;
 using LitJson;
-using Mail;
-using Lottery;
-using Ditto;
 using Core;
-using DittoSN;
 
 
 public class MentoringInfoWindow : MonoBehaviour

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 using Event = Core.Event;
 
 

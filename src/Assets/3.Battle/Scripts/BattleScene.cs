@@ -3,8 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Core;
-using Core.Sandbox;
-using Core.Util;
+using static Core.Sandbox;
 using LitJson;
 
 public class BattleScene : UnifiedSceneBase {

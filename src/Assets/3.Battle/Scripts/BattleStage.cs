@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Text;
 
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 public class BattleStage : MonoBehaviour {
 	private const string RootPath = "BackGround/BattleStage/";

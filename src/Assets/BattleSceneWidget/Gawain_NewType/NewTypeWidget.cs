@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 
 public class NewTypeWidget : MonoBehaviour

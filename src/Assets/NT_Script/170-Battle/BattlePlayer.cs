@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 using System.Linq;
 
 public class BattlePlayer : MonoBehaviour

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Core.Reward;
+using static Core.Reward;
 using LitJson;
 
 public class InfoBar : MonoBehaviour

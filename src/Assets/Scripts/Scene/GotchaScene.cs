@@ -1,4 +1,3 @@
-using AssetBundles;
 using LitJson;
 using UnityEngine;
 

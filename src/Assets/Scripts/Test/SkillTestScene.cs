@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using Core;
-using GameResource;
 using System.Linq;
 
 using System.Collections.Generic;

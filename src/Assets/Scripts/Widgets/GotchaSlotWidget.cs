@@ -1,8 +1,6 @@
-using AssetBundles;
 using LitJson;
 using System.Collections;
 using System.Collections.Generic;
-using TeamInfoExtension;
 using UnityEngine;
 
 public class GotchaSlotWidget : GotchaSlotWidgetBase

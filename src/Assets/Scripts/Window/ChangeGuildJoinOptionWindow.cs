@@ -1,4 +1,3 @@
-using AssetBundles;
 using Core;
 using LitJson;
 using System;

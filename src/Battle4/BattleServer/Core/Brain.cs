@@ -1,5 +1,4 @@
 using System;
-using Shared;
 
 namespace Core {
     public abstract class Brain {

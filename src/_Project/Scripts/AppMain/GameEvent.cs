@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Core;
-using Lang;
 
 [Serializable]
 public class GameEventInfo

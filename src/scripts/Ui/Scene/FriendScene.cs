@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Support;
 using Core;
 using LitJson;
 
@@ -8,8 +7,8 @@ public enum FriendSceneMenuType
 {
     FriendList = 0,
     AddFriend = 1,
-    Recommend = 2,
-    InviteFriend = 3,
+    InviteFriend = 2,
+    Recommend = 3,
 
     None = 9999
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Support;
 
 public class FriendSceneParam : SceneParam
 {

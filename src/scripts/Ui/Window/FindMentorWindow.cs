@@ -1,5 +1,4 @@
 using UnityEngine;
-using Support;
 using Core;
 using LitJson;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Support;
 
 public class IntroduceMsgWindow : MonoBehaviour
 {

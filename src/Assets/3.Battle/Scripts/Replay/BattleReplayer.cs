@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 public class BattleReplayer : MonoBehaviour {
     private static BattleReplayer _instance;

@@ -1,6 +1,6 @@
 using Core;
 using Core.BattleHistory;
-using Core.Sandbox;
+using static Core.Sandbox;
 using System.Collections.Generic;
 using UnityEngine;
 

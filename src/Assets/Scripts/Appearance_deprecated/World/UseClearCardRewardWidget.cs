@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Core;
-using Core.Reward;
+using static Core.Reward;
 using UnityEngine;
 
 public class UseClearCardRewardWidget : MonoBehaviour

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 public class NewTypeMonsterWidget : MonoBehaviour {
     public PortraitMasked Portrait;

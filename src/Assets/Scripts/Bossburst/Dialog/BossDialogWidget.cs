@@ -11,7 +11,22 @@ public enum DialogTagType
     EndUpgradeForBattle,
     Delay,
     Scale,
-    Talker
+    Talker,
+    TeamName,
+    Shake,
+    Costume,
+    Sfx,
+    ShowCamp,
+    ShowImage,
+    HideImage,
+    Normal,
+    Smile,
+    Angry,
+    Awkward,
+    Cry,
+    Serious,
+    Surprise,
+    Max
 }
 
 public enum DialogTalkerType

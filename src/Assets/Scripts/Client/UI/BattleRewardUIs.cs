@@ -1,6 +1,6 @@
 using Core;
-using Core.Sandbox;
-using Core.Reward;
+using static Core.Sandbox;
+using static Core.Reward;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;

@@ -1,5 +1,5 @@
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;

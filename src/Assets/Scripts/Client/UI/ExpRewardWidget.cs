@@ -1,5 +1,5 @@
 using UnityEngine;
-using Core.Sandbox;
+using static Core.Sandbox;
 using System.Collections.Generic;
 using System.Collections;
 

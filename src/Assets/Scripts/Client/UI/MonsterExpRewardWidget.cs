@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using Core;
-using Core.Reward;
-using Core.Resource;
+using static Core.Reward;
 using System.Linq;
 
 public class MonsterExpRewardWidget : MonoBehaviour

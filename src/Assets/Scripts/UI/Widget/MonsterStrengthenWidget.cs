@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Core;
-using Core.Reward;
+using static Core.Reward;
 using LitJson;
 
 public class MonsterStrengthenWidget : TrainingCenterMenuContextBase {

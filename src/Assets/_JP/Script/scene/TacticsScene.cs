@@ -1,7 +1,6 @@
 using UnityEngine;
 using Tactics= Core.MonsterTacticsInfo;
 using LitJson;
-using UnitySchema;
 using Core;
 
 

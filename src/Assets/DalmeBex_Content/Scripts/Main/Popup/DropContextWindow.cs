@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DAO;
 using Core;
 
 public class DropContextWindow : MonoBehaviour

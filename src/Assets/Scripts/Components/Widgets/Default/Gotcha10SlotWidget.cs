@@ -1,4 +1,3 @@
-using AssetBundles;
 using Core;
 /// <summary>
 /// 10회 뽑기
@@ -6,7 +5,6 @@ using Core;
 using LitJson;
 using System.Collections;
 using System.Collections.Generic;
-using TeamInfoExtension;
 using UnityEngine;
 
 public class Gotcha10SlotWidget : GotchaSlotWidgetBase

@@ -2,11 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Core;
-using Core.Combat;
-using Core.Missions;
-using Core.Reward;
+using static Core.Reward;
 using LitJson;
-using NetLib;
 using UnityEngine;
 
 public class CashStoreItemWidget : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mecanim;
 using Core;
 
 public class BattleEffectUtil 

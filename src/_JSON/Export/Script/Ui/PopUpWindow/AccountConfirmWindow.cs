@@ -1,7 +1,6 @@
 using Core;
 using UnityEngine;
 using LitJson;
-using GameA;
 
 
 public class AccountConfirmWindow : MonoBehaviour

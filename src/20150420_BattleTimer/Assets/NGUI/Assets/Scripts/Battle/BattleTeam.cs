@@ -1,5 +1,4 @@
-using Core.Coordinate;
-using Core.Sandbox;
+using static Core.Sandbox;
 using UnityEngine;
 using System.Collections.Generic;
 

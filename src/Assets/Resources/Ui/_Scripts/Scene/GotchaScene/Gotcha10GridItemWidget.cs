@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core;
-using Ditto;
 
 
 public class Gotcha10GridItemWidget : MonoBehaviour

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Core;
 using UnityEngine;
 using Vectrosity;
-using NetHelper;
 
 public class DailyRewardItemWidget : MonoBehaviour 
 {

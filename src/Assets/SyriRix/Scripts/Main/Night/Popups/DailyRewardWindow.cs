@@ -1,9 +1,6 @@
 using System;
-using GameStateMachine;
 using UnityEngine;
-using DAO;
 using Core;
-using NetHelper;
 using LitJson;
 
 public delegate void DailyRewardWindowCallback();

@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using NetHelper;
 using LitJson;
 using Core;
-using GameStateMachine;
 using System.Collections.Generic;
 
 public class DailyRouletteWindow : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 public class ColosseumRuleHelpWindow : MonoBehaviour {
     private static ColosseumRuleHelpWindow instance = null;

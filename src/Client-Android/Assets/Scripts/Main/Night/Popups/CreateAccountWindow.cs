@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using GameStateMachine;
 using UnityEngine;
 
 public delegate void CreateAccountWindowCallback(bool cancelled);

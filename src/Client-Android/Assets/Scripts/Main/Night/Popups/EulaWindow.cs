@@ -1,5 +1,4 @@
 using LitJson;
-using NetHelper;
 using UnityEngine;
 
 public delegate void EulaWindowCallback();

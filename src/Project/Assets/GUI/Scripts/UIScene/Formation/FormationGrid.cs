@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 using LitJson;
 using UnityEngine;
 

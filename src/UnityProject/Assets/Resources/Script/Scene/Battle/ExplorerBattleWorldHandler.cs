@@ -1,10 +1,10 @@
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Reward;
+using static Core.Reward;
 
 
 

@@ -2,7 +2,7 @@ using Core;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 
 

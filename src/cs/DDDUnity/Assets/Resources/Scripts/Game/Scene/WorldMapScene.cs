@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 
 using Core;
-using Gambler;
 
 public class WorldMapScene : UnifiedSceneBase {
     static WorldMapScene _instance;
