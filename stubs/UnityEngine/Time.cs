@@ -54,5 +54,7 @@ namespace UnityEngine
         // The level is loaded at the end of the current frame, as in Unity.
         public static void LoadLevel(string name) { EngineHost.pendingLevel = name; }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        // The host stops running frames once the game asks to quit.
+        public static void Quit() { EngineHost.QuitRequested = true; }
     }
 }
