@@ -102,7 +102,7 @@ public class RecommendListWidget : PageControl {
 	}
 
 	private void GetRecommendAchievements() {
-		AchievementStaticTable achTable = BalanceManager.getAchievementTable();
+		AchievementTable achTable = BalanceManager.getAchievementTable();
 		_achievements.Clear();
 
 		// 몬스터를 소환해준 관리자에게 보상

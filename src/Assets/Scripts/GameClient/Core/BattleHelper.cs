@@ -234,7 +234,7 @@ public static class BattleHelper {
 		
 		Reward.RewardInfo ret = Reward.createRewardInfo(randSeed, stageId, levelIdx, avgRank, teamInfo, scoreInfo, bonusInfo, reward, isSkipExpPotionItem);
 		if (dailyQuestUnlock) {
-			new AchievementUpdater_FinishBattle(Core.Quest.BattleType.Adventure, stageId).Update(teamInfo, ref ret);
+			new AchievementUpdater_FinishBattle(Core.BattleType.Adventure, stageId).Update(teamInfo, ref ret);
 		}
 		return ret;
 	}
@@ -247,11 +247,11 @@ public static class BattleHelper {
 		RewardPresetInfo reward = preset.reward;
 		
 		Reward.RewardInfo ret = Reward.createRewardInfo(randSeed, -1, -1, 0, teamInfo, null, null, reward, true);
-		new AchievementUpdater_FinishBattle(Core.Quest.BattleType.Explorer, presetId).Update(teamInfo, ref ret);
+		new AchievementUpdater_FinishBattle(Core.BattleType.Explorer, presetId).Update(teamInfo, ref ret);
 		return ret;
 	}
 	
-	public static Reward.RewardInfo getFinishBattleReward(Quest.BattleType battleType, int stageId, MonsterTeamInfo teamInfo) {
+	public static Reward.RewardInfo getFinishBattleReward(BattleType battleType, int stageId, MonsterTeamInfo teamInfo) {
 		return Reward.createFinishRewardInfo(battleType, stageId, teamInfo);
 	}
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Global = Server.Global;
+using Global = Core.Global;
 
 namespace Core
 {

@@ -198,7 +198,7 @@ public class ExplorerBattleWorldHandler : BattleWorldHandler
                         var clearedNodeId = (int)response["clearedNode"];
                         
                         Core.ExplorerModeMapNodeSchema clearedNode = explorerMode.getNode(clearedNodeId);
-                        clearedNode.state = (int)ExplorerModeMapNode.State.CLEARED;
+                        clearedNode.state = (int)Core.ExplorerModeMapNodeSchema.State.Cleared;
                     }
 
                    

@@ -1,0 +1,7 @@
+namespace Core
+{
+    public class BalanceDailyRoulette : BalanceData
+    {
+        public DailyRoulette dailyRoulette;
+    }
+}

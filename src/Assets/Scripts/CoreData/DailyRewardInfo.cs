@@ -1,0 +1,8 @@
+namespace Core
+{
+    public class DailyRewardInfo
+    {
+        public int day;
+        public DailyRewardPresetInfo reward;
+    }
+}
