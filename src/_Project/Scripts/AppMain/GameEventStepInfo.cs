@@ -14,7 +14,7 @@ public class GameEventStepInfo
 	public static GameEventStepInfo Create(LitJson.JsonData json)
 	{
 		GameEventStepInfo info = new GameEventStepInfo();
-		info.RequireEvent		= json.Contains("RequireEvent") ? (GameEventRequireEventType)Enum.Parse(typeof(GameEventRequireEventType), (string)json["RequireEvent"]) : GameEventRequireEventType.None;
+		info.RequireEvent		= json.Contains("RequireEvent") ? (GameEventRequireEventType)Enum.Parse(typeof(GameEventRequireEventType), (string)json["RequireEvent"], true) : GameEventRequireEventType.None;
 		info.RequireEventVar	= json.Contains("RequireEventVar") ? (string)json["RequireEventVar"] : string.Empty;
 		info.Delay				= json.Contains("Delay") ? (float)json["Delay"] : 0.0f;
 		info.Dialog				= json.Contains("Dialog") ? (string)json["Dialog"] : string.Empty;
