@@ -9,6 +9,7 @@ public class BattleCamera : MonoBehaviour {
 		Manual,
 		Free,
 		None,
+		Skill = Cinematic,	// 스킬 연출 중 (시네마틱)
 	}
 	
 	public delegate bool FilterType(Combatant val);

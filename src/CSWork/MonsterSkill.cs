@@ -72,7 +72,7 @@ namespace Core
         public SkillDamageOpInfo()
         {
             calcDamage = new ParamCalcInfo();
-            damageType = (int)MonsterAbilityType.DamType.AllPhysical;
+            damageType = (int)DamageType.Physical;
             applyCritical = false;
             damageAfterWeight = 100;
             damageInc = 0;
@@ -105,35 +105,35 @@ namespace Core
 				int dmgTypeForMagicAttr = info.getMagicAttrType();
 					if((dmgTypeForMagicAttr & (int)MonsterMagicAttributeType.Fire) != 0)
                     {
-						dmgType |= (int)MonsterAbilityType.DamType.Fire;
+						dmgType |= (int)DamageType.Fire;
 					}
 					else if((dmgTypeForMagicAttr & (int)MonsterMagicAttributeType.Water) != 0)
                     {
-						dmgType |= (int)MonsterAbilityType.DamType.Water;
+						dmgType |= (int)DamageType.Ice;
 					}
 					else if((dmgTypeForMagicAttr & (int)MonsterMagicAttributeType.Thunder) != 0)
                     {
-						dmgType |= (int)MonsterAbilityType.DamType.Thunder;
+						dmgType |= (int)DamageType.Lightning;
 					}
 					else if((dmgTypeForMagicAttr & (int)MonsterMagicAttributeType.Light) != 0)
                     {
-						dmgType |= (int)MonsterAbilityType.DamType.Light;
+						dmgType |= (int)DamageType.Holy;
 					}
 					else if((dmgTypeForMagicAttr & (int)MonsterMagicAttributeType.Dark) != 0)
                     {
-						dmgType |= (int)MonsterAbilityType.DamType.Dark;
+						dmgType |= (int)DamageType.Dark;
 					}
 					else if((dmgTypeForMagicAttr & (int)MonsterMagicAttributeType.Earth)!= 0)
 					{
-						dmgType |= (int)MonsterAbilityType.DamType.Earth;
+						dmgType |= (int)DamageType.Poison;
 					}
 				}
 			// 各属性ごとにダメージ量補正値を取得
-			if((dmgType & (int)MonsterAbilityType.DamType.AllPhysical) != 0)
+			if((dmgType & (int)DamageType.Physical) != 0)
             {
 				dmgRate += info.getAbility(MonsterAbilityType.AllPhysicalDamRate);
 			}
-			if((dmgType & (int)MonsterAbilityType.DamType.AllMagical) != 0)
+			if((dmgType & (int)DamageType.Magic) != 0)
             {
 				dmgRate += info.getAbility(MonsterAbilityType.AllMagicDamRate);
 			}
@@ -276,7 +276,7 @@ namespace Core
             amountType = 0;
             fixAmount = 0;
             keepTime = 0;
-            keepType = (int)MonsterAbilityType.KeepType.InBattle;
+            keepType = (int)MonsterSkillKeepType.OnTime;
             amountInc = 0;
             keepTimeInc = 0;
         }
@@ -330,7 +330,7 @@ namespace Core
             amountType = 0;
             fixAmount = 0;
             keepTime = 0;
-            keepType = (int)MonsterAbilityType.KeepType.InBattle;
+            keepType = (int)MonsterSkillKeepType.OnTime;
             amountInc = 0;
             keepTimeInc = 0;
         }
@@ -413,7 +413,7 @@ namespace Core
                 }
             }
             // HPの割り増し
-            if (this.amountType == (int)MonsterAbilityType.Picture.HPRate && targetMaxHp != 0)
+            if (this.amountType == (int)AmountType.PERCENT && targetMaxHp != 0)
             {
                 float rate = amount / 100.0f;
                 amount = (int)(targetMaxHp * rate);
@@ -421,7 +421,7 @@ namespace Core
             // ヒーリング
             amount += Global.MultRatio(amount, info.getAbility(MonsterAbilityType.HealAmtRate));
 
-            outAmountType = (int)MonsterAbilityType.Picture.HP;
+            outAmountType = (int)AmountType.POINT;
             outAmount = amount;
         }
     }

@@ -76,6 +76,13 @@ namespace Core
 
     public class WorldBossCommonInfo
     {
+        // 보상 순위 범위(rewardRankRange 등)의 y: x를 순위로 볼지 백분율로 볼지
+        public enum RewardRankType
+        {
+            Rank = 0,
+            Percentage = 1,
+        }
+
         public int waitingKeepTime;
         public int emergingKeepTime;
         public int completingKeepTime;

@@ -687,7 +687,7 @@ public class Combatant : MonoBehaviour
         teleportEffect.transform.position = new Vector3(cachedTransform.position.x, 0.0f, cachedTransform.position.z);
     }
 
-    public void push(Vector3 dest, float duration)
+    public void push(Vector3 dest, float duration = 0.5f)
     {
         StartCoroutine(processPush(dest, duration));
     }

@@ -3,6 +3,7 @@ using UnityEngine;
 public class TimeUtil 
 {
    const long BaseTick = 621355968000000000;
+   public const long kDayToMillisec = 24L * 60 * 60 * 1000;
    
    
    

@@ -25,6 +25,7 @@ public class TcpClient
 		Connected = 0x02,
 		Disconnecting = 0x03,
 		Authorized = 0x04,
+		Idle = Shutdown,
 	};
 
 

@@ -321,6 +321,9 @@ public class RecommenderDBSchema : System.ICloneable
 
 public class AchievementSchema : System.ICloneable
 {
+    // 達成して報酬待ち / 報酬受取済み
+    public const int RESULT_COMPLETE = AchievementResultType.WaitForComplete;
+    public const int RESULT_GOT_REWARD = AchievementResultType.Completed;
     public int achievementId;
     public int result;
 
@@ -524,6 +527,22 @@ public class MonsterTeamInfo : System.ICloneable
     /// 戦術情報リスト
     /// </summary>
     public List<TeamTacticsInfo> tacticsList;
+    /// <summary>
+    /// 戦術情報（tacticsUid 引き）
+    /// </summary>
+    [JsonFx.Json.JsonIgnore]
+    public Dictionary<int, TeamTacticsInfo> tacticsMap
+    {
+        get
+        {
+            var map = new Dictionary<int, TeamTacticsInfo>();
+            foreach (TeamTacticsInfo tactics in this.tacticsList)
+            {
+                map[tactics.tacticsUid] = tactics;
+            }
+            return map;
+        }
+    }
     /// <summary>
     /// コンテンツ開放情報
     /// </summary>

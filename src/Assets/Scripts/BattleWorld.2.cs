@@ -318,7 +318,7 @@ public class BattleWorld : MonoBehaviour
 			combatant.combatantHp.Cur = snap.hp;
 			combatant.combatantHp.Appear = snap.hp;
 			if (snap.hp <= 0) {
-				combatant.StartCoroutine(combatant.dead(null));
+				combatant.StartCoroutine(combatant.dead(null, true));
 			}
 			
 			if (snap.launchSkill != null) {
@@ -620,7 +620,7 @@ public class BattleWorld : MonoBehaviour
 		return true;
 	}
 
-	public void AddTeam(int teamFlag, MonsterTeamInfo teamScheme, bool isHelper)
+	public void AddTeam(int teamFlag, MonsterTeamInfo teamScheme, bool isHelper = false)
 	{
 		TeamProxy teamProxy = proxy.addTeam(teamFlag, Serialize.serializeToJson(teamScheme));
 		if (teamProxy == null) {

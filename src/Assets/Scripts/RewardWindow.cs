@@ -83,7 +83,7 @@ public class RewardWindow : MonoBehaviour
 
     }
 
-    public static void Show_Gold(int amt, RewardWindowCloseCallback callback)
+    public static void Show_Gold(int amt, RewardWindowCloseCallback callback = null)
     {
         RewardWindow rw = Create(callback);
         rw.goldReward.Set(amt);
@@ -91,7 +91,7 @@ public class RewardWindow : MonoBehaviour
         UISoundPack.Instance.PlaySound(UISoundType.CommonGold, false, 0, UISoundPack.Instance.GetLength(UISoundType.Reward) * 0.5f);
     }
 
-    public static void Show_Crystal(int amt, RewardWindowCloseCallback callback)
+    public static void Show_Crystal(int amt, RewardWindowCloseCallback callback = null)
     {
         RewardWindow rw = Create(callback);
         rw.crystalReward.Set(amt);
@@ -106,7 +106,7 @@ public class RewardWindow : MonoBehaviour
         rw.energyReward.gameObject.SetActive(true);
     }
 
-    public static void Show_EnergyToMail(RewardWindowCloseCallback callback)
+    public static void Show_EnergyToMail(RewardWindowCloseCallback callback = null)
     {
         RewardWindow rw = Create(callback);
         rw.energyRewardToMail.SetActive(true);
@@ -147,7 +147,7 @@ public class RewardWindow : MonoBehaviour
         rw.honorPointReward.gameObject.SetActive(true);
     }
 
-    public static void Show_HonorPointToMail(RewardWindowCloseCallback callback)
+    public static void Show_HonorPointToMail(RewardWindowCloseCallback callback = null)
     {
         RewardWindow rw = Create(callback);
         rw.honorPointRewardToMail.SetActive(true);
@@ -188,7 +188,7 @@ public class RewardWindow : MonoBehaviour
         rw.guildCoinReward.gameObject.SetActive(true);
     }
 
-    public static void Show_ItemToMail(int itemType, RewardWindowCloseCallback callback)
+    public static void Show_ItemToMail(int itemType = -1, RewardWindowCloseCallback callback = null)
     {
         RewardWindow rw = Create(callback);
         if (Core.ItemTypeUtil.isTreasure(itemType))
@@ -203,7 +203,7 @@ public class RewardWindow : MonoBehaviour
          
     }
 
-    public static void Show_MonsterToMail(int grade, RewardWindowCloseCallback callback)
+    public static void Show_MonsterToMail(int grade, RewardWindowCloseCallback callback = null)
     {
         RewardWindow rw = Create(callback);
         if (grade <= 1)

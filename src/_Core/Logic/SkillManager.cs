@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Frame;
+using static Core.Frame;
 using System;
 
 namespace Core

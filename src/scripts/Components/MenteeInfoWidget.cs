@@ -22,9 +22,9 @@ public class MenteeInfoWidget : PageControl
 			menteeNames.Add(menteeInfo.name);
 
 		GameClient.Instance.FindFriendsInfo(menteeNames,
-			delegate(GameClient.ResponseType responseType, JsonData response)
+			delegate(ResponseType responseType, JsonData response)
 			{
-				if (responseType == GameClient.ResponseType.OK)
+				if (responseType == ResponseType.OK)
 				{
 					_menteeInfoList = Serialize.deserializeListFromJson<FriendSchema>(response);
 					LabelMenteeNum.text = string.Format("{0}/{1}", _menteeInfoList.Count, BalanceManager.getTeamParameter().mentorSystemInfo.maxMenteeNum);

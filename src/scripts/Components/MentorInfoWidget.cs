@@ -27,16 +27,16 @@ public class MentorInfoWidget : MonoBehaviour
 		{
 			SetState(StateType.Exist);
 			GameClient.Instance.FindFriendInfo(Session.Instance.teamInfo.mentor,
-				delegate(GameClient.ResponseType responseType, JsonData response)
+				delegate(ResponseType responseType, JsonData response)
 				{
-					if (responseType == GameClient.ResponseType.OK)
+					if (responseType == ResponseType.OK)
 					{
 						FriendSchema mentorInfo = Serialize.deserializeFromJson<FriendSchema>(response["friendInfo"]);
 						Mentor.Set(mentorInfo);
 					}
 					else
 					{
-						Mentor.Set(null);
+						Mentor.Set((FriendSchema)null);
 					}
 					return true;
 				}

@@ -38,9 +38,9 @@ public class MentorSystemWidget : MonoBehaviour
 		if (syncServer)
 		{
 			GameClient.Instance.GetMentorSystemInfo(
-				delegate(GameClient.ResponseType responseType, JsonData response)
+				delegate(ResponseType responseType, JsonData response)
 				{
-					if (responseType == GameClient.ResponseType.OK)
+					if (responseType == ResponseType.OK)
 					{
 						Session.Instance.teamInfo.mentor = response.OptString("mentor", string.Empty);
 						Session.Instance.teamInfo.supervisor = response.OptString("supervisor", string.Empty);
@@ -118,9 +118,9 @@ public class MentorSystemWidget : MonoBehaviour
 					if (result == MessageWindowResultType.OK)
 					{
 						GameClient.Instance.DismissMentee(_selectedItem.TeamName,
-							delegate(GameClient.ResponseType responseType, JsonData response)
+							delegate(ResponseType responseType, JsonData response)
 							{
-								if (responseType == GameClient.ResponseType.OK)
+								if (responseType == ResponseType.OK)
 								{
 									Session.Instance.teamInfo.removeMentee(_selectedItem.TeamName);
 									Invalidate(false);
@@ -213,9 +213,9 @@ public class MentorSystemWidget : MonoBehaviour
 		// Cancel checked state.
 		CheckBoxTacticsOpenLevel.isChecked = Session.Instance.teamInfo.tacticsOpenLevel == 1 ? true : false;
 
-		GameClient.GameRequestCallback callback = delegate(GameClient.ResponseType responseType, JsonData response)
+		GameRequestCallback callback = delegate(ResponseType responseType, JsonData response)
 		{
-			if (responseType == GameClient.ResponseType.OK)
+			if (responseType == ResponseType.OK)
 			{
 				Session.Instance.teamInfo.tacticsOpenLevel = level;
 				Invalidate(false);

@@ -62,9 +62,9 @@ public class MentoringInfoWindow : MonoBehaviour
 				}
 
 				GameClient.Instance.SetIntroduceMsg(msg,
-					delegate(GameClient.ResponseType responseType, JsonData response)
+					delegate(ResponseType responseType, JsonData response)
 					{
-						if (responseType == GameClient.ResponseType.OK)
+						if (responseType == ResponseType.OK)
 						{
 							NoticeWindow.Show(Localizer.LT("code.mentoringinfowindow.cs.5"), NoticeWindow.NoticeType.Error);
 							Session.Instance.teamInfo.introduceMsg = msg;
@@ -86,9 +86,9 @@ public class MentoringInfoWindow : MonoBehaviour
 	{
 		bool accept = CheckBoxAcceptMentee.isChecked;
 		CheckBoxAcceptMentee.isChecked = Session.Instance.teamInfo.acceptMentee;
-		GameClient.GameRequestCallback callback = delegate(GameClient.ResponseType responseType, JsonData response)
+		GameRequestCallback callback = delegate(ResponseType responseType, JsonData response)
 		{
-			if (responseType == GameClient.ResponseType.OK)
+			if (responseType == ResponseType.OK)
 			{
 				NoticeWindow.Show(Localizer.LT("code.mentoringinfowindow.cs.7"), NoticeWindow.NoticeType.Error);
 				Session.Instance.teamInfo.acceptMentee = accept;
@@ -125,9 +125,9 @@ public class MentoringInfoWindow : MonoBehaviour
 	{
 		bool value = CheckBoxRegisterRecommendMentorList.isChecked;
 		CheckBoxRegisterRecommendMentorList.isChecked = Session.Instance.teamInfo.registerRecommendMentorList;
-		GameClient.GameRequestCallback callback = delegate(GameClient.ResponseType responseType, JsonData response)
+		GameRequestCallback callback = delegate(ResponseType responseType, JsonData response)
 		{
-			if(responseType == GameClient.ResponseType.OK)
+			if(responseType == ResponseType.OK)
 			{
 				NoticeWindow.Show(Localizer.LT("code.mentoringinfowindow.cs.9"), NoticeWindow.NoticeType.Error);
 				Session.Instance.teamInfo.registerRecommendMentorList = value;

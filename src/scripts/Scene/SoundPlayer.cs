@@ -162,7 +162,7 @@ public class SoundPlayer : MonoBehaviour
 		return _bgMusicPlayer;
 	}
 
-	public void PlayMusic(string path, bool loop, float delay)
+	public void PlayMusic(string path, bool loop = true, float delay = 0f)
 	{
 		AudioClip musicClip = Resources.Load(path) as AudioClip;
 		if (musicClip == null)
@@ -174,7 +174,7 @@ public class SoundPlayer : MonoBehaviour
 		PlayMusic(musicClip, loop, delay);
 	}
 
-	public void PlayMusic(AudioClip clip, bool loop, float delay)
+	public void PlayMusic(AudioClip clip, bool loop = true, float delay = 0f)
 	{
 		if (_muteMusic) return;
 
@@ -219,7 +219,7 @@ public class SoundPlayer : MonoBehaviour
 		}
 	}
 
-	public SfxHandle PlaySfx(string path, bool checkPlayCount, int count)
+	public SfxHandle PlaySfx(string path, bool checkPlayCount = false, int count = 1)
 	{
 		AudioClip sfxClip = Resources.Load(path) as AudioClip;
 		if (sfxClip == null)
@@ -249,7 +249,7 @@ public class SoundPlayer : MonoBehaviour
 		return PlaySfx(pathList[index], false, 1);
 	}
 
-	public SfxHandle PlaySfx(AudioClip clip, bool checkPlayCount, int count, float delay = 0f)
+	public SfxHandle PlaySfx(AudioClip clip, bool checkPlayCount, int count = 1, float delay = 0f)
 	{
 		if (checkPlayCount && _sfxPlayCount.ContainsKey(clip.name))
 		{

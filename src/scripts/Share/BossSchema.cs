@@ -4,6 +4,14 @@ using JsonFx.Json;
 [System.Serializable]
 public class WorldBossStateInfo
 {
+	// state 값
+	public enum BossState
+	{
+		WAITING = 1,
+		ACTIVE = 2,
+		COMPLETED = 3,
+	}
+
 	public int state;
     public long lastStateUpdateTime;
 	

@@ -165,6 +165,17 @@ public class ServiceEventScheduleSchema
     private ObscuredLong _endDate;
 
     public ServiceEventDataSchema data;
+
+    public static class Data
+    {
+        // data.gotchaEventType 값
+        public static class GachaEventType
+        {
+            public const int NormalItem = 0;
+            public const int RareItem = 1;
+        }
+    }
+
     public int eventType
     {
         get { return _eventType; }

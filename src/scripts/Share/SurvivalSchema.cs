@@ -15,6 +15,14 @@ public class SurvivalRankInfo
 [System.Serializable]
 public class SurvivalStateInfo
 {
+    // state 값
+    public static class State
+    {
+        public const int Close = 1;
+        public const int Open = 2;
+        public const int Finished = 3;
+    }
+
     public string survivalUid;
 
     public int magicAttrType;

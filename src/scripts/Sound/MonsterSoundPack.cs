@@ -117,7 +117,7 @@ public class MonsterSoundPack : MonoBehaviour
 	/// <returns><c>true</c>, if victory sound was played, <c>false</c> otherwise.</returns>
 	/// <param name="animator">Animator.</param>
 	/// <param name="count">Count.</param>
-	public bool PlayVictorySound(Animator animator, int count)
+	public bool PlayVictorySound(Animator animator, int count = 1)
 	{
 		MonsterRoleType roleType = GetAnimationType(animator);
 		SoundGroup	group = Get((int)roleType);

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Sandbox;
+using static Core.Sandbox;
 
 namespace Core
 {

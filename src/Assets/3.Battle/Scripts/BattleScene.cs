@@ -173,6 +173,11 @@ public class BattleScene : UnifiedSceneBase {
 		}
 	}
 
+	// 플레이어 팀은 항상 0 번 팀 (도우미도 이 팀에 붙는다)
+	public int PlayerTeamIndex {
+		get { return 0; }
+	}
+
 	public float timeScale {
 		get {
 			if (_timeScaleOverrides.Count > 0)

@@ -31,6 +31,10 @@ namespace Core
             Attribute,
             Conditions
         }
+        public const int ReqType_WildMob = (int)ReqType.MobType;
+        public const int ReqType_Race = (int)ReqType.GroupType;
+        public const int ReqType_MagicAttr = (int)ReqType.Attribute;
+        public const int ReqType_Condition = (int)ReqType.Conditions;
 
         private bool canApplyMonster(MonsterInfo monsterInfo)
         {

@@ -28,7 +28,7 @@ public class ServiceEventDescTool
         }
     }
 
-    public static string BuildStageBonusText(ServiceEventScheduleSchema eventInfo, string sep)
+    public static string BuildStageBonusText(ServiceEventScheduleSchema eventInfo, string sep = ", ")
     {
         string desc = string.Empty;
 

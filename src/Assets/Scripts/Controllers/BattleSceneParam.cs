@@ -154,7 +154,7 @@ public abstract class BattleSceneParam : SceneParam
 		public int	accumTick	= -1;
 		public int	replayId	= -1;
 
-		public ReplayData(int replayId, int accumTick)
+		public ReplayData(int replayId, int accumTick = -1)
 		{
 			this.replayId	= replayId;
 			this.accumTick	= accumTick;

@@ -61,7 +61,7 @@ public class WorldBossRewardInfoWindow : MonoBehaviour
 
                 foreach (ItemRewardInfo itemInfo in rewardPresetInfo.items)
                 {
-                    sb.AppendFormat("{0}\n", ItemDescTool.BuildName(itemInfo.itemType, 1, display_count: true));
+                    sb.AppendFormat("{0}\n", ItemDescTool.BuildName(itemInfo.itemType, 1, true));
                 }
 
                 sb.Append("\n");

@@ -435,6 +435,47 @@ public partial class AchievementListWidget : PageControl
         });
     }
 
+    // 보상을 세션에 반영하고, 늘어난 만큼을 보상창으로 차례로 보여준 뒤 callback
+    static IEnumerator DoCompleteAchievementRewardSequence(int achievementId, bool showReward, LitJson.JsonData response, DoCompleteAchievementCallbackDelegate callback)
+    {
+        var team = Session.Instance.teamInfo;
+        RewardWindow.RewardsInfo rewards = new RewardWindow.RewardsInfo();
+        rewards.gold = -team.gold;
+        rewards.crystal = -team.crystal;
+        rewards.honorPoint = -team.honorPoint;
+        rewards.energy = -team.curEnergy;
+        Session.Instance.ApplyGiftRewardFromJson(response);
+        rewards.gold += team.gold;
+        rewards.crystal += team.crystal;
+        rewards.honorPoint += team.honorPoint;
+        rewards.energy += team.curEnergy;
+
+        if (response.Contains("addedItem"))
+        {
+            ItemSchema item = Serialize.deserializeFromJson<ItemSchema>(response["addedItem"].ToJson(false, true));
+            rewards.items = Session.Instance.applyItemRewards(new List<ItemSchema>() { item });
+        }
+        if (response.Contains("addedMonster"))
+        {
+            MonsterInfo monster = Serialize.deserializeFromJson<MonsterInfo>(response["addedMonster"].ToJson(false, true));
+            monster.isNew = true;
+            team.addMonster(monster, true);
+            team.refreshMonster(monster._id);
+            rewards.monsters = new List<MonsterInfo>() { monster };
+        }
+        InfoBar.Refresh();
+
+        if (showReward)
+        {
+            IEnumerator show = RewardWindow.StartShowReward(rewards);
+            while (show.MoveNext())
+                yield return show.Current;
+        }
+
+        if (callback != null)
+            callback();
+    }
+
     void HandleDailyQuest(GameObject obj)
     {
         AchievementWidget widget = obj.GetComponent<AchievementWidget>();

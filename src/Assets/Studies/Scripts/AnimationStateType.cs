@@ -10,5 +10,8 @@ public enum AnimationStateType
     Appear,
     Taunt,
     Fail,
-    Disappear
+    Disappear,
+
+    Physical = Attack,
+    Magical = Skill
 }

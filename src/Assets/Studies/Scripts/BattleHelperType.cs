@@ -3,4 +3,5 @@ public enum BattleHelperType
     Monster = 0,
     Team,
     Raid,
+    Stage = Monster,
 }

@@ -3,5 +3,7 @@ using UnityEngine;
 public enum NpcPortraitType
 {
 	Roan = 0,
-	Etc
+	Etc,
+
+	CaptainRoan = Roan
 }

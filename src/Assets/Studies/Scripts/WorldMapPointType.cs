@@ -2,5 +2,7 @@ public enum WorldMapPointType
 {
     Adventure = 0,
     SpecialDungeon,
-    Max
+    Max,
+
+    Episode = Adventure
 }

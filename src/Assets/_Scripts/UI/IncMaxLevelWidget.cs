@@ -85,7 +85,7 @@ public class IncMaxLevelWidget : MonoBehaviour
             callback();
     }
 
-    public void ShowIncLevel(MonsterInfo monsterInfo, int incAmount, int curBattlePower, int incBattlePower, int incPower, int incMaxhp, int incDefense, int incIntelligence, int incAgility, int incPerception, Callback callback)
+    public void ShowIncLevel(MonsterInfo monsterInfo, int incAmount, int curBattlePower, int incBattlePower, int incPower, int incMaxhp, int incDefense, int incIntelligence, int incAgility, int incPerception, Callback callback = null)
     {
         Init();
         Array.ForEach(_tweeners, (tween) =>

@@ -200,7 +200,7 @@ public class ItemWidget : MonoBehaviour
         }
     }
 
-    public void PlayFlashEffect(float delay)
+    public void PlayFlashEffect(float delay = 0f)
     {
         StartCoroutine(PlayFlashEffect_Internal(delay));
     }
@@ -215,7 +215,7 @@ public class ItemWidget : MonoBehaviour
             flashTween.Reset();
     }
 
-    public void PlayLevelUpEffect(int degreeDelta, int gradeDelta, float delay)
+    public void PlayLevelUpEffect(int degreeDelta, int gradeDelta, float delay = 0f)
     {
         if (lvUpEffect == null)
             return;

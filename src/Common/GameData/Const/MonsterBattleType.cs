@@ -16,5 +16,9 @@ namespace Core
 
         MaxCount,
         None = -1,
+
+        Tanker_Melee = Tanker_Physical, /** 탱커_근거리 (=물리)*/
+        Normal = Dealer_Physical_Melee, /** 보통 (정보가 없을 때)*/
+        Max = MaxCount,
     }
 }

@@ -1,7 +1,7 @@
 using System;
 
 
-[AttributeUsage(AttributeTargets.Property, Inherited = false, AllowMultiple = true)]
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = false, AllowMultiple = true)]
 public class ObjectIDAttribute : Attribute
 {
 	public ObjectIDAttribute() {}

@@ -408,6 +408,7 @@ public class MonsterReshapeInfo
 // 몬스터의 종류에 따라 특정 버프를 설정하는 조건문.
 public class MonsterSetBuffCondition
 {
+    public const int RoleType_All = 9999;
     public int raceType; // A와 B 인종이 섞일 때는 RaceType.none.
     public int roleType; // 딜러, 탱커 등에 따라 버프를 설정하는 값. AnyRole 이면 모든 몬스터에 적용가능. 
     

@@ -15,6 +15,7 @@ public class RaidBattleSceneParam : BattleSceneParam
     public Core.RaidInfo            RaidInfo        { get { return Core.BalanceManager.getStageTable().findRaid(StartInfo.raidType); } }
     public override int 		    decEnergyAmount { get { return RaidInfo == null ? 0 : RaidInfo.decEnergyAmount; } }
     public override BattleStageType stageType   { get {  return BattleStageType.Cave; } }
+    public override int     continueReqCrystal  { get { return 0; } }
     public override bool    isContinuable       { get { return false; } }
     public override bool    canUseFastMode      { get { return true; } }
     public override bool    hasFastPlay         { get { return true; } set {} }

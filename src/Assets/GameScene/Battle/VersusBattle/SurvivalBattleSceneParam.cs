@@ -27,6 +27,7 @@ public class SurvivalBattleSceneParam : BattleSceneParam
     public override int 		decEnergyAmount { get { return 0; } }
     public override bool hasFastPlay	{ get { return true; } set {} }
     public override bool isBossStage	{ get { return false; } }
+    public override int continueReqCrystal	{ get { return 0; } }
     public override bool isContinuable	{ get { return false; } }
     public override SceneType	nextScene	{ get { return SceneType.Survival; } }
     public override BattleStageType stageType	{ get {  return BattleStageType.Survival; } }

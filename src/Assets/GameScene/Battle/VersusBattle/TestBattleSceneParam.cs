@@ -17,6 +17,7 @@ public class TestBattleSceneParam : BattleSceneParam {
     public override Core.CoopModeType coopMode		{ get{ return Core.CoopModeType.Single; } }
     public override BattleStageType stageType   { get {  return BattleStageType.Colosseum; } }
     public override int 		decEnergyAmount { get { return 1; } }
+    public override int     continueReqCrystal  { get { return 0; } }
     public override bool    isContinuable       { get { return false; } }
     public override bool    canUseFastMode      { get { return true; } }
     public override bool    hasFastPlay         { get { return true; } set {} }

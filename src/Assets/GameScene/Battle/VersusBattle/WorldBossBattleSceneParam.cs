@@ -12,6 +12,7 @@ public class WorldBossBattleSceneParam : BattleSceneParam
     public override CoopModeType	coopMode		{ get{ return CoopModeType.Single; } }
     public override int 		decEnergyAmount { get { var worldBoss = BalanceManager.getStageTable().findWorldBoss(WorldBossType); return worldBoss == null ? 0 : worldBoss.decEnergyAmount; } }
     public override BattleStageType stageType   { get {  return BattleStageType.WorldBoss; } }
+    public override int     continueReqCrystal  { get { return 0; } }
     public override bool    isContinuable       { get { return false; } }
     public override bool    canUseFastMode      { get { return false; } }
     public override bool    hasFastPlay         { get { return false; } set {} }

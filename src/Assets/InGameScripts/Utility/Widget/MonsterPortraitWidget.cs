@@ -19,7 +19,7 @@ public class MonsterPortraitWidget : MonoBehaviour {
             LeaderMark.SetActive( val );
         }
     }
-    public void Set ( int raceType, int roleType )
+    public void Set ( int raceType, int roleType = -1 )
     {
         this.raceType = raceType;
         this.roleType = roleType;

@@ -109,7 +109,7 @@ public class BossDialogWidget : MonoBehaviour
         }
     }
 
-    public void Begin(string dialog, DialogEndCallbackType callback)
+    public void Begin(string dialog, DialogEndCallbackType callback = null)
     {
         this._textLabelScale = Mathf.Abs(this.LabelTalkText.cachedTransform.localScale.x);
         this._currentTextLabelScale = this._textLabelScale;

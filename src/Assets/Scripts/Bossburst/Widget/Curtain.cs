@@ -19,7 +19,7 @@ public class Curtain : MonoBehaviour
         return curtain;
     }
 
-    public void CloseAndOpen(OpenCurtainCallback callback, float closeDelay)
+    public void CloseAndOpen(OpenCurtainCallback callback, float closeDelay = 0f)
     {
         this.gameObject.SetActive(true);
         this.StartCoroutine(this.CloseAndOpen_(callback, closeDelay));

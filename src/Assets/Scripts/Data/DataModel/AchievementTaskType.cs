@@ -70,5 +70,8 @@ namespace Core {
         RecommenderGotLevel = 600,   // 추천 보상으로 추가 레벨
         RecommenderGotVip = 601,     // 추천 보상으로 추가 브이아이피
 
+        CompleteDailyQuest = CompleteDailyQuestAll,
+        UpgradeMaxLevel = MonsterMaxLevel,
+
     }
 }

@@ -15,7 +15,9 @@ namespace Core {
         UseClearCard,       // 소탕
         Explorer,       // 활동하기
 
-        None
+        None,
+
+        Pve = Adventure
     }
 
 

@@ -28,6 +28,11 @@ namespace Core
         public const int PhysicalMelee = Hand | Blade | Blunt | Spear;
         public const int PhysicalRange = Bow | Gun;
         public const int All = -1;
+
+        public const int Normal = None;     // 특별한 속성 없음
+        public const int Phy = Physical;
+        public const int Dot = 4096;        // 지속 피해 (중독 등)
+        public const int Pure = 8192;       // 방어를 무시하는 피해
     }
 
 

@@ -3,7 +3,10 @@ namespace Core {
     {
         Public = 1,
 
-        Private
+        Private,
+
+        Free = Public,      // 조건(레벨)만 맞으면 가입
+        Auto = Private      // 가입 신청 불가
     }
 
     public enum GuildRoleType

@@ -9,7 +9,10 @@ namespace Core
         G4,
         G5,
         G6,
-        G7
+        G7,
+
+        Recycle = G1,       // 가장 낮은 등급
+        UncommonS = G2
     }
 
 

@@ -14,6 +14,9 @@ namespace Core {
          RuneC, //= 10,
          ExpPotion, // = 11,
          MaxCount, //= 12,
+
+         Consumable = Material, // 소비 재료
+         Pet = ExpPotion, // 경험치를 주는 아이템
          
     }
 }

@@ -757,7 +757,7 @@ public class GameClient : MonoBehaviour
         
         if (monsterRaceInfo.isOffering)
         {
-            NoticeWindow.Show(Core.Localizer.LT("code.gameclient.cs.2"), NoticeWindow.NoticeType.Error);
+            NoticeWindow.Show(Localizer.LT("code.gameclient.cs.2"), NoticeWindow.NoticeType.Error);
             return;
         }
         
@@ -2978,7 +2978,7 @@ public class GameClient : MonoBehaviour
     
     protected bool HandleSpecifiedError_InvalidVersion(string localizedMsg, string hint)
     {
-        string updateMsg = Core.Localizer.LT("code.gameclient_errorhandler.cs.1");
+        string updateMsg = Localizer.LT("code.gameclient_errorhandler.cs.1");
         
         MessageWindow.Show(updateMsg, delegate(MessageWindowResultType result)
         {
@@ -2992,7 +2992,7 @@ public class GameClient : MonoBehaviour
             }
             else
             {
-                NoticeWindow.Show(Core.Localizer.LT("code.gameclient_errorhandler.cs.2"), new NoticeWindowCloseCallback(AppHelper.Quit), NoticeWindow.NoticeType.Error);
+                NoticeWindow.Show(Localizer.LT("code.gameclient_errorhandler.cs.2"), new NoticeWindowCloseCallback(AppHelper.Quit), NoticeWindow.NoticeType.Error);
             }
         });
         
@@ -3061,7 +3061,7 @@ public class GameClient : MonoBehaviour
     
     protected bool HandleSpecifiedError_InventoryIsFull(string localizedMsg, string hint)
     {
-        NoticeWindow.Show(Core.Localizer.LT("code.gameclient_errorhandler.cs.3"), NoticeWindow.NoticeType.Error);
+        NoticeWindow.Show(Localizer.LT("code.gameclient_errorhandler.cs.3"), NoticeWindow.NoticeType.Error);
         return true;
     }
     
@@ -3133,16 +3133,16 @@ public class GameClient : MonoBehaviour
         
         StringBuilder sb = new StringBuilder();
         
-        sb.AppendLine(Core.Localizer.LT("code.gameclient_errorhandler.cs.4"));
+        sb.AppendLine(Localizer.LT("code.gameclient_errorhandler.cs.4"));
         sb.AppendLine();
-        sb.AppendLine(Core.Localizer.LT("code.gameclient_errorhandler.cs.5"));
-        sb.AppendFormat(Core.Localizer.LT("code.gameclient_errorhandler.cs.6"), untilDate.ToString("yyyy/MM/dd HH:mm"));
+        sb.AppendLine(Localizer.LT("code.gameclient_errorhandler.cs.5"));
+        sb.AppendFormat(Localizer.LT("code.gameclient_errorhandler.cs.6"), untilDate.ToString("yyyy/MM/dd HH:mm"));
         sb.AppendLine();
         sb.AppendLine();
-        sb.AppendLine(Core.Localizer.LT("code.gameclient_errorhandler.cs.7"));
+        sb.AppendLine(Localizer.LT("code.gameclient_errorhandler.cs.7"));
         sb.AppendLine(reason);
         sb.AppendLine();
-        sb.AppendLine(Core.Localizer.LT("code.gameclient_errorhandler.cs.8"));
+        sb.AppendLine(Localizer.LT("code.gameclient_errorhandler.cs.8"));
         
         return sb.ToString();
     }

@@ -545,7 +545,7 @@ namespace Core
 			return mInfo;
 		}
 
-		public void applyAndCalcAll( MonsterInfoApplyAndCalcType calcType )
+		public void applyAndCalcAll( MonsterInfoApplyAndCalcType calcType = MonsterInfoApplyAndCalcType.All )
 		{
 			switch( calcType ) {
 				case MonsterInfoApplyAndCalcType.All:

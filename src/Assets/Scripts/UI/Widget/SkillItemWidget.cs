@@ -75,7 +75,7 @@ public class SkillItemWidget : MonoBehaviour
 		LockMark.SetActive(isLocked);
 	}
 
-	public void PlayFlashEffect(float delay)
+	public void PlayFlashEffect(float delay = 0f)
 	{
 		StartCoroutine( PlayFlashEffect_Internal( delay ));
 	}
@@ -88,7 +88,7 @@ public class SkillItemWidget : MonoBehaviour
 		FlashTween.Reset();
 	}
 
-	public void PlayLevelUpEffect(int delta, float delay)
+	public void PlayLevelUpEffect(int delta, float delay = 0f)
 	{
 		if (lvUpEffect == null) {
 			return;

@@ -565,7 +565,7 @@ public class BattleSoundTable : MonoBehaviour
 		return SoundPlayer.Instance.PlaySfx(clip, source) != null;
 	}
 	
-	public bool PlayAppearVoice(int raceType, AudioSource source, float delay)
+	public bool PlayAppearVoice(int raceType, AudioSource source, float delay = 0.0f)
 	{
 		VoicePack pack = GetVoicePack(raceType);
 		if (pack == null)

@@ -186,7 +186,19 @@ public class BattleResource : MonoBehaviour
         PullCastingEffect,
         PushEffect,
 
-        Max
+        Max,
+
+        // 플레이어 팀(0) / 몬스터 팀 쪽 이름
+        PlayerAppearEffect = PlayerSpawnEffect,
+        MonsterAppearEffect = SpawnEffect,
+        PlayerMark = BlueTeamMark,
+        MonsterMark = RedTeamMark,
+        PlayerTombstone = BlueTeamTombStone,
+        MonsterTombstone = RedTeamTombStone,
+        MonsterCollapseReward = NormalMonsterBarrel,
+        MonsterCollapseReward2 = RareMonsterBarrel,
+        ItemCollapseReward = NormalItemBox,
+        ItemCollapseReward2 = RareItemBox,
     }
 
     public static string[] Path = new string[(int)KeyType.Max];

@@ -391,7 +391,7 @@ public class MonsterTable : MonoBehaviour
         _gridContent.Reposition();
     }
 
-    public void Sort(string propertyName)
+    public void Sort(string propertyName = "grade")
     {
         SortByOrder(propertyName, 0);
     }

@@ -40,6 +40,13 @@ namespace Core
         [Serializable]
         public class TeamProxy
         {
+            // teamFlag の値
+            public static class Flags
+            {
+                public const int Player = (int)TeamFlag.blue;
+                public const int Enemy = (int)TeamFlag.red;
+            }
+
             private MonsterTeam _team;
 
             public TeamProxy(MonsterTeam team)
@@ -610,7 +617,7 @@ namespace Core
             var ret = gen.generateMonster(raceType, -1, roleType, -1, -1);
             return ret;
         }
-        public static MonsterInfo generatorMonsterEx(int seed, int raceType,int level,int strengthenLevel,int newGrade)
+        public static MonsterInfo generatorMonsterEx(int seed, int raceType,int level,int strengthenLevel = 0,int newGrade = -1)
         {
             var gen = new MonsterGenerator(seed);
             var ret = gen.generateMonster(raceType, newGrade, -1, level, strengthenLevel);

@@ -84,6 +84,14 @@ namespace Core {
 
         public const int AllAttr                                  = -1;
 
+        // サバイバルの波の属性（L1: 有利のみ, L2: 無効）
+        public const int Normal                                   = None;
+        public const int FireL1                                   = Fire_Strong;
+        public const int WaterL1                                  = Ice_Strong;
+        public const int LightL2                                  = HolyImmuneAttr;
+        public const int Fire                                     = FireAttr;
+        public const int Water                                    = IceAttr;
+
         //有利属性を一つだけ取り出す（優先順 火→氷→雷→毒→光→闇）
         public static int GetStrongType(int attrType) {
             if (attrType == MagicAttrType.AllAttr) return MagicAttrType.AllAttr;
@@ -144,6 +152,21 @@ namespace Core {
         public const int Gun                    = 1 << 29;
 
         public const int Magic                  = 1 << 30;
+
+        public const int BuffDebuff             = Buff | Debuff;
+        public const int WakeUp                 = 1 << 20;  //!< 特殊行動中に使う目覚めスキル
+        public const int AttackPassive          = 1 << 21;  //!< 冒険者も使えるスキル
+        public const int ForcingTarget          = 1 << 22;  //!< 使い終わるとバフ・デバフ更新
+        public const int PriorityMan            = 1 << 23;  //!< 対象を人数順で探す
+        public const int LongDist               = 1 << 31;  //!< 射程補正（長）
+        //! 空きビットがないため、このゲームのスキルには付かないマーク
+        public const int MiddleDist             = 0;
+        public const int FrontBigBox            = 0;
+        public const int FrontSmallBox          = 0;
+        public const int LimitSmallTarget       = 0;
+        public const int LimitMiddleTarget      = 0;
+        public const int LimitLargeTarget       = 0;
+        public const int LimitSupporter         = 0;
 
 
         public static bool isDefaultPhysicalAtkSkillMarkType(int mark) {
@@ -494,6 +517,14 @@ public static class Global
     }
     
     #region Flag管理.
+    /// <summary>
+    /// 全ビットが立った値（全属性など）.
+    /// </summary>
+    public static T AllBit<T>()
+    {
+        return (T)System.Convert.ChangeType(-1, typeof(T));
+    }
+
     /// <summary>
     /// flagが立っているかどうかを調べる.
     /// </summary>

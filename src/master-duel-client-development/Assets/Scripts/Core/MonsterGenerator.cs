@@ -182,7 +182,7 @@ public class MonsterGenerator
     }
 
     // モンスターを生成
-    public MonsterInfo generateMonster(int raceType, int grade, int roleType, int level = -1, int strengthenLevel = -1)
+    public MonsterInfo generateMonster(int raceType, int grade, int roleType = -1, int level = -1, int strengthenLevel = -1)
     {
         MonsterRaceInfo raceInfo = BalanceManager.getMonsterParameter().findRaceInfo(raceType);
         if (raceInfo == null) {

@@ -159,7 +159,7 @@ public class TeamGenerator
     }
     
     // 自動生成チーム
-    public MonsterTeamInfo generateAITeam(string teamName, MonsterTeamInfo srcTeam, int adjustment)
+    public MonsterTeamInfo generateAITeam(string teamName, MonsterTeamInfo srcTeam, int adjustment = 0)
     {
         MonsterGenerator generator = new MonsterGenerator(_random.Next());
 

@@ -27,5 +27,7 @@ namespace Core
         SuperHigh,
 
         MaxCount,
+
+        LinkSkill,      //연계 스킬 (능력치가 아니라 표시하지 않음).
     }
 }

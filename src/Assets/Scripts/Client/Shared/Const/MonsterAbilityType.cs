@@ -6,6 +6,7 @@ namespace Core
     public enum MonsterAbilityType
     {
         None = -1,
+        Invalid = None,
 
         //기본 베이스 능력치.
         BaseAbilityStart = 0,

@@ -32,6 +32,26 @@ namespace Core
 
         MaxCount        = 23,
 
+        //다른 이름 (같은 역할)
+        Tank            = Defender,
+        Shielder        = ShieldMan,
+        Magician        = Wizard,
+        Pastor          = Healer,
+
+        //이 게임의 몬스터에는 없는 역할 (예전 역할표)
+        Knight          = 100,
+        Melee           = 101,
+        Buffer          = 102,
+        Debuffer        = 103,
+        Special         = 104,
+        Leader          = 105,
+        Invader         = 106,
+        Smasher         = 107,
+        Crusher         = 108,
+        Hitter          = 109,
+        Striker         = 110,
+        Mystic          = 111,
+
         GroupBegin      = 1000,
         BladeAtkGroup   = 1000,                 //블레이드 공격 그룹
         BluntAtkGroup   = 1001,                 //블런트 공격 그룹

@@ -16,6 +16,9 @@ namespace Core
         OnDamaged                   = 21,   //데미지를 받았을 때, 맞았을 때만 발동(타게팅 대상x).
         OnBattleStarted             = 22,   //전투가 시작되었을 때 1회만 발동.
         OnEvade                     = 23,   //회피했을 때.
-        ReactionTrigger_End         = 23
+        ReactionTrigger_End         = 23,
+
+        OnWorldObjSkillAttacked     = ReactionTrigger_Start,    //리액션 트리거 범위의 처음.
+        OnHeal                      = ReactionTrigger_End,      //리액션 트리거 범위의 끝.
     }
 }

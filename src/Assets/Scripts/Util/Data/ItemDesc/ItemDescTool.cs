@@ -28,7 +28,7 @@ public static class ItemDescTool
         }
     }
 
-    public static string BuildName(int itemType, int itemLevel, bool hasColor = true)
+    public static string BuildName(int itemType, int itemLevel = 1, bool hasColor = true)
     {
         if (ItemTypeUtil.isGroup(itemType))
         {

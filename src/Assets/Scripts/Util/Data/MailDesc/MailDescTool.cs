@@ -5,6 +5,15 @@ using System;
 
     public static class MailDescTool
     {
+        // 본문을 보여 주는 메일 종류 (INFO 외에는 이 게임의 MailType 에 없음)
+        public enum TYPE
+        {
+            INFO = MailType.Normal,
+            TUTORIAL = 100,
+            BLACKLIST = 101,
+            WARRESULT = 102,
+        }
+
         static Dictionary<string, int> achievementMailItemNums = null;
         static Dictionary<string, int> achievementMailGold = null;
 
@@ -54,7 +63,7 @@ using System;
             {
                 // 제목의 '$' 문자로 특정 제목을 구분한다.
                 string senderName = mail.sender;
-                if (Core.FriendSchema.dummyName == senderName)
+                if (FriendSchema.dummyName == senderName)
                     senderName = FriendSchema.dummyVisualName;
 
                 switch (mail.title)

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Core;
+using LitJson;
 
 public class MonsterCombineMaterialListWidget : PageControl
 {

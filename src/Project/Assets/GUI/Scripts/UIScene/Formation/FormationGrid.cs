@@ -7,6 +7,18 @@ using UnityEngine;
 
 public class FormationGrid : MonoBehaviour
 {
+	public const int COLOSSEUM_ATK_TACTICS_UID = TeamTacticsInfo.ColosseumAtkUid;
+	public const int COLOSSEUM_DEF_TACTICS_UID = TeamTacticsInfo.ColosseumDefUid;
+	public const int SURVIVAL_TACTICS_UID = TeamTacticsInfo.SurvivalUid;
+	public const int RAID_TACTICS_UID = TeamTacticsInfo.RaidUid;
+
+	// TeamShown の値
+	public static class ShownTeam
+	{
+		public const int Player = 0;
+		public const int Enemy = 1;
+	}
+
 	public MemberListWidget MemberList;
 	public CombatantListWidget CombatantList;
 	public GameObject[] Boards = new GameObject[2];

@@ -72,7 +72,7 @@ public class SurvivalBattleWorldHandler : BattleWorldHandler
     {        
         SurvivalBattleSceneParam param = SceneParam.Instance<SurvivalBattleSceneParam>();
 
-        if (param == false)
+        if (param == null)
             yield break;
 
         Core.SurvivalBattleReport report = param.worldProxy.getSurvivalBattleReport();
@@ -119,7 +119,7 @@ public class SurvivalBattleWorldHandler : BattleWorldHandler
     {
         SurvivalBattleSceneParam param = SceneParam.Find<SurvivalBattleSceneParam>();
 
-        if (param == false)
+        if (param == null)
             yield break;
         
         BattleScene.Instance.param.skipGuideEnemy = false;

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
+using Core;
 
 public class CampManager : MonoBehaviour 
 {

@@ -17,6 +17,7 @@ public class CampSpawnMarker : MonoBehaviour
 		None,
 		GuildMaster,
 		SpawnWildMob,
+		Free = None,	// 아무나 설 수 있는 자리
 	}
 
 	public MarkerType Type;

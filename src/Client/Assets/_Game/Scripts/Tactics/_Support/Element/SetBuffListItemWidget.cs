@@ -25,7 +25,7 @@ public class SetBuffListItemWidget : MonoBehaviour
 		LabelName.text = SetBuffDescTool.BuildName(setBuff);
 		LabelDesc.text = SetBuffDescTool.BuildDesc(setBuff, false);
 		
-		MonsterGenerator mg = new MonsterGenerator((uint)0);
+		MonsterGenerator mg = new MonsterGenerator(0);
 		
 		icons.ForEach(p => p.gameObject.SetActive(false));
 		
