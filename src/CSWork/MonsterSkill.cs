@@ -190,7 +190,7 @@ namespace Core
 
         public SkillCurseOpInfo()
         {
-            abnormalStateType = (int)MonsterAbilityType.MonsterState.None;
+            abnormalStateType = (int)EAbnormalState.None;
             fixSuccessChance = 0;
             keepTime = 0;
             successChanceInc = 0;
@@ -233,7 +233,7 @@ namespace Core
 
         public SkillBlessOpInfo()
         {
-            abnormalStateType = (int)MonsterAbilityType.MonsterState.None;
+            abnormalStateType = (int)EAbnormalState.None;
             fixSuccessChance = 0;
             successChanceInc = 0;
         }

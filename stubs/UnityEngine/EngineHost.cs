@@ -23,6 +23,8 @@ namespace UnityEngine
         public static string TemporaryCachePath = Path.Combine(Path.GetTempPath(), "unity-cache");
         // Builds the scene of this name (called by Application.LoadLevel after the old scene is gone).
         public static Action<string> LoadLevel;
+        // Set by Application.Quit: the host stops running frames.
+        public static bool QuitRequested;
 
         static string FindSourceRoot()
         {

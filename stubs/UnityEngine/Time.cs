@@ -54,5 +54,6 @@ namespace UnityEngine
         // The level is loaded at the end of the current frame, as in Unity.
         public static void LoadLevel(string name) { EngineHost.pendingLevel = name; }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        public static void Quit() { EngineHost.QuitRequested = true; }
     }
 }

@@ -43,6 +43,13 @@ public class AvatarSchema
 		get { return _grade; }
 		set { _grade = value; }
 	}
+
+    // 유닛 프리셋(OGPresetDB)을 찾는 키: 아바타 몬스터의 종족
+    [JsonIgnore]
+    public int unitId
+    {
+        get { return _raceType; }
+    }
 }
 
 [System.Serializable]

@@ -3,6 +3,7 @@ namespace Core
     // 저주로 거는 상태이상. 몬스터 상태 비트와 같다. (Combatant.addState 의 상태값)
     public enum EAbnormalState
     {
+        None        = 0,        // 없음
         Blind       = 1,        // 암흑
         Stun        = 2,        // 기절
         Fear        = 4,        // 공포

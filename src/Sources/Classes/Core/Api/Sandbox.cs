@@ -43,8 +43,8 @@ namespace Core
             // teamFlag の値
             public static class Flags
             {
-                public const int Player = (int)TeamFlag.blue;
-                public const int Enemy = (int)TeamFlag.red;
+                public const int Player = (int)TeamFlag.red;
+                public const int Enemy = (int)TeamFlag.blue;
             }
 
             private MonsterTeam _team;
@@ -209,7 +209,7 @@ namespace Core
             }
             public bool isInNewType()
             {
-                return _monster.checkState((int)Monster.StateType.newType);
+                return _monster.checkState((int)BM_MonsterStateType.NewType);
             }
 
             internal int getNewTypeSkillLevel()

@@ -154,12 +154,12 @@ namespace Core {
         public const int Magic                  = 1 << 30;
 
         public const int BuffDebuff             = Buff | Debuff;
-        public const int WakeUp                 = 1 << 20;  //!< 特殊行動中に使う目覚めスキル
-        public const int AttackPassive          = 1 << 21;  //!< 冒険者も使えるスキル
-        public const int ForcingTarget          = 1 << 22;  //!< 使い終わるとバフ・デバフ更新
-        public const int PriorityMan            = 1 << 23;  //!< 対象を人数順で探す
-        public const int LongDist               = 1 << 31;  //!< 射程補正（長）
-        //! 空きビットがないため、このゲームのスキルには付かないマーク
+        public const int WakeUp                 = 1 << 21;  //!< 特殊行動中に使う目覚めスキル
+        public const int AttackPassive          = 1 << 22;  //!< 冒険者も使えるスキル
+        public const int ForcingTarget          = 1 << 23;  //!< 使い終わるとバフ・デバフ更新
+        public const int PriorityMan            = 1 << 31;  //!< 対象を人数順で探す
+        //! 空きビットがないため（1 << 20 は Const.eSkillMarkType）、このゲームのスキルには付かないマーク
+        public const int LongDist               = 0;
         public const int MiddleDist             = 0;
         public const int FrontBigBox            = 0;
         public const int FrontSmallBox          = 0;
