@@ -321,6 +321,9 @@ public class RecommenderDBSchema : System.ICloneable
 
 public class AchievementSchema : System.ICloneable
 {
+    public const int RESULT_COMPLETE = AchievementResultType.WaitForComplete;
+    public const int RESULT_GOT_REWARD = AchievementResultType.Completed;
+
     public int achievementId;
     public int result;
 

@@ -45,7 +45,7 @@ public class ColorPack
 
     public static string ColorToHex(Color32 color)
     {
-        return UIUtil.ColorToHex(color);
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
 
     public static Color HexToColor(string hex)
