@@ -69,6 +69,9 @@ namespace UnityEngine
                     {
                         Type ft = f.FieldType;
                         bool isGo = ft == typeof(GameObject);
+                        // A serialized array or list of scene or prefab content is empty, never null.
+                        if (Serialized(f) && !f.IsInitOnly && f.GetValue(this) == null && (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))))
+                            f.SetValue(this, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                         if (!Serialized(f) || f.IsInitOnly || !(isGo || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Component)))) continue;
                         if ((Object)f.GetValue(this) != null) continue;
                         GameObject child = new GameObject(f.Name, true);

@@ -1,0 +1,393 @@
+// The Player: plays the role of the Unity player for the game's scripts. It starts the game server stand-in,
+// builds each Unity scene as its scene file would, runs the frames on the simulated clock and takes commands
+// (wait, until, call, set, dump, quit) between frames. Tests drive it in-process.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using BrivoRix.Unity3d;
+using UnityEngine;
+
+namespace Player
+{
+    public class Player
+    {
+        const float FrameTime = 1f / 30f;
+        static readonly Assembly[] Assemblies = { typeof(CompanyScene).Assembly, typeof(GameObject).Assembly };
+
+        GameServer.Server server;
+        GameServer.ChatServer chat;
+        string screen = "";
+
+        // Where the Player's own lines go (scene changes); Debug.Log goes to standard output.
+        public TextWriter Out = Console.Out;
+        public string DataPath { get; private set; }
+        public bool Quit { get { return EngineHost.QuitRequested; } }
+
+        // Starts the servers and loads the launch scene; dataDir keeps persistentDataPath from an earlier run.
+        public void Start(string dataDir)
+        {
+            HttpWatch.Install();
+            EngineHost.Reset();
+            DataPath = dataDir ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataPath);
+            EngineHost.PersistentDataPath = DataPath;
+            EngineHost.TemporaryCachePath = Path.Combine(DataPath, "Cache");
+            screen = "";
+
+            string configFile = Directory.GetFiles(Path.Combine(EngineHost.ResourcesRoot, "Resources", "Text"), "ServerConfig_Live*")[0];
+            JsonElement entry = JsonDocument.Parse(File.ReadAllText(configFile)).RootElement.GetProperty("gameServerList")[0];
+            server = new GameServer.Server(entry.GetProperty("serverInfo")[0].GetProperty("serverPort").GetInt32());
+            server.Start();
+            chat = new GameServer.ChatServer(entry.GetProperty("chatServerInfo")[0].GetProperty("serverPort").GetInt32());
+            chat.Start();
+
+            PreparePrefabs();
+            EngineHost.LoadLevel = BuildScene;
+            Application.LoadLevel("Company");
+            Frame();
+        }
+
+        public void Stop()
+        {
+            EngineHost.Reset();
+            EngineHost.LoadLevel = null;
+            if (chat != null) chat.Stop();
+            if (server != null) server.Stop();
+            chat = null;
+            server = null;
+        }
+
+        // Runs one command; answers its result (null for a blank line or a comment).
+        public string Run(string command)
+        {
+            string[] words = command.Trim().Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) return null;
+            try
+            {
+                switch (words[0])
+                {
+                    case "wait":
+                        float seconds = Number(words[1]);
+                        RunUntil(() => false, seconds);
+                        return "waited " + seconds + " s";
+                    case "until":
+                        Type type = FindType(words[1]);
+                        float limit = words.Length > 2 ? Number(words[2]) : 60f;
+                        float spent = RunUntil(() => Active(type) != null, limit);
+                        return Active(type) != null ? words[1] + " after " + spent.ToString("0.0", CultureInfo.InvariantCulture) + " s"
+                            : "timeout: no " + words[1] + " after " + limit + " s";
+                    case "call":
+                        return Call(words[1], words.Length > 2 ? words[2] : null);
+                    case "set":
+                        return Set(words[1], words.Length > 2 ? words[2] : "");
+                    case "dump":
+                        return Dump();
+                    case "quit":
+                        EngineHost.QuitRequested = true;
+                        return "quit";
+                }
+                return "unknown command: " + words[0];
+            }
+            catch (Exception e)
+            {
+                return "failed: " + (e is TargetInvocationException ? e.InnerException : e).Message;
+            }
+        }
+
+        static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+        // Runs frames until done() or the limit (simulated seconds) or the game quits; answers the time spent.
+        float RunUntil(Func<bool> done, float limit)
+        {
+            float spent = 0f;
+            while (!done() && spent < limit && !Quit)
+            {
+                Frame();
+                spent += FrameTime;
+            }
+            return spent;
+        }
+
+        // One frame; while an HTTP request is out the clock waits for it, since the server answers in real time.
+        void Frame()
+        {
+            HttpWatch.WaitIdle();
+            EngineHost.RunFrame();
+            string now = Application.loadedLevelName + ": " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<UnifiedSceneBase>()
+                .Select(s => s.GetType().Name).Distinct().OrderBy(n => n));
+            if (now != screen) Out.WriteLine("== scene " + now);
+            screen = now;
+        }
+
+        void BuildScene(string name)
+        {
+            GameObject main = new GameObject("Main Camera");
+            main.tag = "MainCamera";
+            main.AddComponent<Camera>();
+            GameObject uiCamera = new GameObject("Camera");
+            uiCamera.transform.parent = new GameObject("UI Root").transform;
+            uiCamera.AddComponent<Camera>();
+            uiCamera.AddComponent<UICamera>();
+            if (name == "Company")
+            {
+                FillAssets(EngineHost.CreateBlank("CompanyScene", typeof(CompanyScene)));
+                new GameObject("SdkU3dCallback").AddComponent<SdkU3dCallbackMessage>();
+            }
+            else if (name == "Login")
+                BuildLogin();
+            else
+                Out.WriteLine("no scene file " + name);
+        }
+
+        // The Login scene: a UnifiedSceneManager whose Scenes hold one prefab per UnifiedSceneBase subclass.
+        void BuildLogin()
+        {
+            GameObject prefabs = new GameObject("Scene prefabs");
+            prefabs.SetActive(false);
+            List<UnifiedSceneManager.Scene> scenes = new List<UnifiedSceneManager.Scene>();
+            foreach (Type t in typeof(UnifiedSceneBase).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(UnifiedSceneBase)) && !t.IsAbstract).OrderBy(t => t.Name))
+            {
+                GameObject prefab = EngineHost.CreateBlank(t.Name);
+                prefab.transform.parent = prefabs.transform;
+                UnifiedSceneBase scene = (UnifiedSceneBase)prefab.AddComponent(t);
+                FillAssets(prefab);
+                scenes.Add(new UnifiedSceneManager.Scene { Type = scene.SceneType, Prefab = scene });
+            }
+            // What the scene file holds beyond blank content: the starter sets to choose from, the Camp's team panel.
+            SelectStartMemberWidget select = prefabs.GetComponentsInChildren<IntroScene>(true)[0].SelectStartMemberWidget;
+            Fill(select, "MemberWidget", 1);
+            foreach (StartMemberWidget member in select.MemberWidget) Fill(member, "MemberInfos", 3);
+            GameObject teamPanel = EngineHost.CreateBlank("TeamInfo");
+            teamPanel.transform.parent = prefabs.GetComponentsInChildren<MainScene>(true)[0].transform;
+            teamPanel.AddComponent<TeamInfoWidget>().showPlayerTeamInfo = true;
+            UnifiedSceneManager manager = new GameObject("UnifiedSceneManager").AddComponent<UnifiedSceneManager>();
+            manager.BaseScene = SceneType.Login;
+            manager.Scenes = scenes.ToArray();
+        }
+
+        // What prefab files under Resources hold beyond blank content: the pool of shared windows and widgets.
+        static void PreparePrefabs()
+        {
+            GameObject pool = (GameObject)Resources.Load("GlobalPrefabPool");
+            pool.GetComponent<GlobalPrefabPool>().items = PooledPrefabs.Select(n => new GlobalPrefabPoolItem
+                { prefab = (GameObject)Resources.Load("GlobalPrefabPool/" + n), size = 1, parent = pool.transform }).ToArray();
+            foreach (KeyValuePair<string, string[]> p in PrefabChildren)
+            {
+                GameObject prefab = (GameObject)Resources.Load(p.Key);
+                foreach (string child in p.Value)
+                {
+                    string[] parts = child.Split(':');
+                    GameObject go = new GameObject(parts[0]);
+                    go.transform.parent = prefab.transform;
+                    go.AddComponent(FindType(parts[1]));
+                }
+            }
+        }
+
+        // The named children that code looks up in a prefab (by name, or all of a type).
+        static readonly Dictionary<string, string[]> PrefabChildren = new Dictionary<string, string[]>
+        {
+            { "GlobalPrefabPool/Notice_SimpleNotice_Prefab", new[] { "Notice_Type:UILabel", "Notice_Label:UILabel", "Button_OK:UIButtonScale" } },
+            { "GlobalPrefabPool/Notice_SimpleNoticeLarge_Prefab", new[] { "Notice_Type:UILabel", "Notice_Label:UILabel", "Button_OK:UIButtonScale" } },
+            { "GlobalPrefabPool/MessageWindow_Prefab", new[] { "Label_Title:UILabel", "Label_Content:UILabel",
+                "MessageWindow_Button_Yes:BoxCollider", "MessageWindow_Button_No:BoxCollider" } },
+        };
+
+        static readonly string[] PooledPrefabs = { "CraftItemResultWindow", "FormationEnemyIcon_Prefab", "FormationIcon_Prefab", "LevelWidget",
+            "LineWidget", "MessageWindowEx_Prefab", "MessageWindow_Prefab", "Notice_SimpleNoticeLarge_Prefab", "Notice_SimpleNotice_Prefab",
+            "Notice_StarReward_Prefab", "RaidRewardWindow", "RewardWindow", "SkillItemWidget", "SkillLearnResultWindow", "SuccessWindow_Prefab",
+            "WaitingConnection_Prefab" };
+
+        // Fills the array field with n elements: components on blank children, or serializable records whose
+        // component and GameObject fields are blank children.
+        static void Fill(Component owner, string field, int n)
+        {
+            FieldInfo f = owner.GetType().GetField(field);
+            Type type = f.FieldType.GetElementType();
+            Array a = Array.CreateInstance(type, n);
+            for (int i = 0; i < n; i++)
+            {
+                GameObject child = EngineHost.CreateBlank(field + i);
+                child.transform.parent = owner.transform;
+                if (typeof(Component).IsAssignableFrom(type))
+                {
+                    a.SetValue(child.GetComponent(type), i);
+                    continue;
+                }
+                object record = Activator.CreateInstance(type);
+                foreach (FieldInfo g in type.GetFields())
+                {
+                    if (g.FieldType == typeof(GameObject)) g.SetValue(record, EngineHost.CreateBlank(g.Name));
+                    else if (typeof(Component).IsAssignableFrom(g.FieldType)) g.SetValue(record, EngineHost.CreateBlank(g.Name).GetComponent(g.FieldType));
+                    else continue;
+                    ((GameObject)(g.GetValue(record) is Component ? ((Component)g.GetValue(record)).gameObject : g.GetValue(record))).transform.parent = child.transform;
+                }
+                a.SetValue(record, i);
+            }
+            f.SetValue(owner, a);
+        }
+
+        // The assets a scene file refers to (sounds, textures, materials ...): a blank asset for each empty field.
+        static void FillAssets(GameObject root)
+        {
+            foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                for (Type t = mb.GetType(); t.Assembly == Assemblies[0]; t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        Type ft = f.FieldType;
+                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && typeof(UnityEngine.Object).IsAssignableFrom(ft) && !ft.IsAbstract
+                            && !typeof(Component).IsAssignableFrom(ft) && ft != typeof(GameObject) && (UnityEngine.Object)f.GetValue(mb) == null)
+                            f.SetValue(mb, Resources.Load("Scene assets/" + f.Name, ft));
+                    }
+                }
+            }
+        }
+
+        static Type FindType(string name)
+        {
+            foreach (Assembly a in Assemblies)
+            {
+                Type t = a.GetType(name) ?? a.GetTypes().FirstOrDefault(x => x.Name == name);
+                if (t != null) return t;
+            }
+            throw new ArgumentException("no type " + name);
+        }
+
+        static Component Active(Type type) { return UnityEngine.Object.FindObjectOfType(type) as Component; }
+
+        static Component Target(string typeName, out string member)
+        {
+            int dot = typeName.LastIndexOf('.');
+            member = typeName.Substring(dot + 1);
+            Type type = FindType(typeName.Substring(0, dot));
+            Component c = Active(type);
+            if (c == null) throw new InvalidOperationException("no active " + type.Name);
+            return c;
+        }
+
+        // What a tap on the button wired to Type.Method does: the method runs on the active component.
+        string Call(string target, string args)
+        {
+            string name;
+            Component c = Target(target, out name);
+            string[] values = args == null ? new string[0] : args.Split(' ');
+            MethodInfo m = null;
+            for (Type t = c.GetType(); m == null && t != null; t = t.BaseType)
+                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == name && (x.GetParameters().Length == values.Length
+                        || (values.Length == 0 && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(GameObject))));
+            if (m == null) throw new MissingMethodException(c.GetType().Name + "." + name);
+            ParameterInfo[] ps = m.GetParameters();
+            object[] a = new object[ps.Length];
+            for (int i = 0; i < ps.Length; i++) a[i] = values.Length == 0 ? c.gameObject : Convert(values[i], ps[i].ParameterType);
+            try
+            {
+                object result = m.Invoke(c, a);
+                if (result is System.Collections.IEnumerator) ((MonoBehaviour)c).StartCoroutine((System.Collections.IEnumerator)result);
+            }
+            catch (TargetInvocationException e)
+            {
+                UnityEngine.Debug.LogException(e.InnerException);
+                return "called " + target + ": " + e.InnerException.GetType().Name;
+            }
+            return "called " + target;
+        }
+
+        // Types into a UIInput, ticks a UICheckbox, sets a slider, or sets a plain field of the active component.
+        string Set(string target, string value)
+        {
+            string name;
+            Component c = Target(target, out name);
+            const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            FieldInfo f = null;
+            for (Type t = c.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(name, Any | BindingFlags.DeclaredOnly);
+            PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
+            if (f == null && p == null) throw new MissingMemberException(c.GetType().Name, name);
+            Type type = f != null ? f.FieldType : p.PropertyType;
+            object held = f != null ? f.GetValue(c) : p.GetValue(c);
+            if (held is UIInput) ((UIInput)held).text = value;
+            else if (held is UILabel) ((UILabel)held).text = value;
+            else if (held is UICheckbox) ((UICheckbox)held).isChecked = bool.Parse(value);
+            else if (held is UISlider) ((UISlider)held).sliderValue = Number(value);
+            else if (f != null) f.SetValue(c, Convert(value, type));
+            else p.SetValue(c, Convert(value, type));
+            return "set " + target + " = " + value;
+        }
+
+        static object Convert(string value, Type type)
+        {
+            if (type == typeof(string)) return value;
+            if (type.IsEnum) return Enum.Parse(type, value);
+            return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        // The screen: every active object holding a game component or a label with text, with the label texts.
+        public string Dump()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null))
+                Dump(go, 0, sb);
+            return sb.ToString().TrimEnd();
+        }
+
+        static void Dump(GameObject go, int depth, StringBuilder sb)
+        {
+            if (!go.activeInHierarchy) return;
+            List<string> types = go.GetComponents<MonoBehaviour>().Where(c => c.GetType().Assembly == Assemblies[0]).Select(c => c.GetType().Name).ToList();
+            UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
+            bool shown = types.Count > 0 || (label != null && label.text.Length > 0);
+            if (shown)
+            {
+                sb.Append(' ', depth * 2).Append(go.name);
+                if (types.Count > 0) sb.Append(" [").Append(string.Join(", ", types)).Append(']');
+                if (label != null && label.text.Length > 0) sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+                sb.Append('\n');
+            }
+            foreach (Transform child in go.transform) Dump(child.gameObject, shown ? depth + 1 : depth, sb);
+        }
+    }
+
+    // Counts the HTTP requests under way (HttpClient's diagnostic events), so frames wait for the server's answer.
+    sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        static int pending;
+        static bool installed;
+
+        public static void Install()
+        {
+            if (installed) return;
+            installed = true;
+            DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
+        }
+
+        public static void WaitIdle()
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (Volatile.Read(ref pending) > 0 && sw.ElapsedMilliseconds < 30000) Thread.Sleep(1);
+            if (sw.ElapsedMilliseconds > 0) Thread.Sleep(2);
+        }
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener") listener.Subscribe(this);
+        }
+
+        public void OnNext(KeyValuePair<string, object> e)
+        {
+            if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref pending);
+            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref pending);
+        }
+
+        public void OnCompleted() { }
+        public void OnError(Exception error) { }
+    }
+}
