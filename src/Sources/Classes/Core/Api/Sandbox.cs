@@ -40,7 +40,7 @@ namespace Core
         [Serializable]
         public class TeamProxy
         {
-            // teamFlag の値
+            // values of teamFlag (the player is team 0)
             public static class Flags
             {
                 public const int Player = (int)TeamFlag.red;
