@@ -9,6 +9,7 @@ namespace GameServer
     class State
     {
         public int lastAccountNo;
+        public int lastMonsterUid;
         public List<Account> accounts = new List<Account>();
         public List<MonsterTeamScheme> teams = new List<MonsterTeamScheme>();
         public List<ServiceEventScheduleSchema> notices = new List<ServiceEventScheduleSchema>();

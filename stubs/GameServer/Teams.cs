@@ -36,6 +36,10 @@ namespace GameServer
             if (initialTeam == null)
                 throw new ServerError("InvalidTeamType", call.Get("teamType"));
 
+            // Monster uids are the server's, unique over all its teams.
+            foreach (MonsterTacticsInfo personal in initialTeam.tactics.personal)
+                initialTeam.findMonster(personal.monsterUid)._id = personal.monsterUid = (++state.lastMonsterUid).ToString();
+
             MonsterTeamScheme team = new MonsterTeamScheme();
             team._id = teamName;
             foreach (MonsterInfo monster in initialTeam.monsters)
