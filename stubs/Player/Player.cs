@@ -24,6 +24,7 @@ namespace Player
         GameServer.Server server;
         GameServer.ChatServer chat;
         string screen = "";
+        readonly Stopwatch clock = Stopwatch.StartNew();
 
         // Where the Player's own lines go (scene changes); Debug.Log goes to standard output.
         public TextWriter Out = Console.Out;
@@ -56,12 +57,12 @@ namespace Player
 
         public void Stop()
         {
-            EngineHost.Reset();
-            EngineHost.LoadLevel = null;
             if (chat != null) chat.Stop();
             if (server != null) server.Stop();
             chat = null;
             server = null;
+            EngineHost.Reset();
+            EngineHost.LoadLevel = null;
         }
 
         // Runs one command; answers its result (null for a blank line or a comment).
@@ -78,10 +79,9 @@ namespace Player
                         RunUntil(() => false, seconds);
                         return "waited " + seconds + " s";
                     case "until":
-                        Type type = FindType(words[1]);
-                        float limit = words.Length > 2 ? Number(words[2]) : 60f;
-                        float spent = RunUntil(() => Active(type) != null, limit);
-                        return Active(type) != null ? words[1] + " after " + spent.ToString("0.0", CultureInfo.InvariantCulture) + " s"
+                        float limit = words.Length > 2 ? Number(words[2]) : 120f;
+                        float spent = RunUntil(() => Shown(words[1]), limit);
+                        return Shown(words[1]) ? words[1] + " after " + spent.ToString("0.0", CultureInfo.InvariantCulture) + " s"
                             : "timeout: no " + words[1] + " after " + limit + " s";
                     case "call":
                         return Call(words[1], words.Length > 2 ? words[2] : null);
@@ -115,10 +115,13 @@ namespace Player
             return spent;
         }
 
-        // One frame; while an HTTP request is out the clock waits for it, since the server answers in real time.
+        // One frame. The server and the game's own threads (balance data) work in real time: while an HTTP request
+        // is out the clock waits for it, and a frame never takes less than a millisecond (at most 33 times real time).
         void Frame()
         {
             HttpWatch.WaitIdle();
+            if (clock.ElapsedTicks < Stopwatch.Frequency / 1000) Thread.Sleep(1);
+            clock.Restart();
             EngineHost.RunFrame();
             string now = Application.loadedLevelName + ": " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<UnifiedSceneBase>()
                 .Select(s => s.GetType().Name).Distinct().OrderBy(n => n));
@@ -128,16 +131,11 @@ namespace Player
 
         void BuildScene(string name)
         {
-            GameObject main = new GameObject("Main Camera");
-            main.tag = "MainCamera";
-            main.AddComponent<Camera>();
-            GameObject uiCamera = new GameObject("Camera");
-            uiCamera.transform.parent = new GameObject("UI Root").transform;
-            uiCamera.AddComponent<Camera>();
-            uiCamera.AddComponent<UICamera>();
+            EngineHost.CreateBlank("Main Camera", typeof(Camera)).tag = "MainCamera";
+            EngineHost.CreateBlank("Camera", typeof(Camera), typeof(UICamera)).transform.parent = EngineHost.CreateBlank("UI Root").transform;
             if (name == "Company")
             {
-                FillAssets(EngineHost.CreateBlank("CompanyScene", typeof(CompanyScene)));
+                EngineHost.CreateBlank("CompanyScene", typeof(CompanyScene));
                 new GameObject("SdkU3dCallback").AddComponent<SdkU3dCallbackMessage>();
             }
             else if (name == "Login")
@@ -157,27 +155,38 @@ namespace Player
                 GameObject prefab = EngineHost.CreateBlank(t.Name);
                 prefab.transform.parent = prefabs.transform;
                 UnifiedSceneBase scene = (UnifiedSceneBase)prefab.AddComponent(t);
-                FillAssets(prefab);
                 scenes.Add(new UnifiedSceneManager.Scene { Type = scene.SceneType, Prefab = scene });
             }
-            // What the scene file holds beyond blank content: the starter sets to choose from, the Camp's team panel.
-            SelectStartMemberWidget select = prefabs.GetComponentsInChildren<IntroScene>(true)[0].SelectStartMemberWidget;
+            // What the scene file holds beyond blank content: the starter sets to choose from, the Camp's team panel,
+            // the battle's interface, and the root of the floating texts.
+            IntroScene intro = prefabs.GetComponentsInChildren<IntroScene>(true)[0];
+            SelectStartMemberWidget select = intro.SelectStartMemberWidget;
+            select.gameObject.SetActive(false);
+            intro.CreateTeamWidget.gameObject.SetActive(false);
             Fill(select, "MemberWidget", 1);
             foreach (StartMemberWidget member in select.MemberWidget) Fill(member, "MemberInfos", 3);
-            GameObject teamPanel = EngineHost.CreateBlank("TeamInfo");
-            teamPanel.transform.parent = prefabs.GetComponentsInChildren<MainScene>(true)[0].transform;
-            teamPanel.AddComponent<TeamInfoWidget>().showPlayerTeamInfo = true;
+            AddChild(prefabs.GetComponentsInChildren<MainScene>(true)[0], "TeamInfo", typeof(TeamInfoWidget)).GetComponent<TeamInfoWidget>().showPlayerTeamInfo = true;
+            BattlePlayer battleUI = AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleUI", typeof(BattlePlayer)).GetComponent<BattlePlayer>();
+            Fill(battleUI, "LabelBattlePower", 2);
+            battleUI.NewTypeController.gameObject.SetActive(false);
+            AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleInfoRenderer", typeof(BattleInfoRenderer));
+            AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleEffectConfig", typeof(BattleEffectConfig));
+            AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleCamera", typeof(BattleCamera));
+            AddChild(UICamera.mainCamera, "HUD", typeof(HUDRoot));
             UnifiedSceneManager manager = new GameObject("UnifiedSceneManager").AddComponent<UnifiedSceneManager>();
             manager.BaseScene = SceneType.Login;
             manager.Scenes = scenes.ToArray();
         }
 
-        // What prefab files under Resources hold beyond blank content: the pool of shared windows and widgets.
+        // What prefab files under Resources hold beyond blank content: the pool of shared windows and widgets, the
+        // dialog's font, and the named children that code looks up.
         static void PreparePrefabs()
         {
             GameObject pool = (GameObject)Resources.Load("GlobalPrefabPool");
             pool.GetComponent<GlobalPrefabPool>().items = PooledPrefabs.Select(n => new GlobalPrefabPoolItem
                 { prefab = (GameObject)Resources.Load("GlobalPrefabPool/" + n), size = 1, parent = pool.transform }).ToArray();
+            DialogWidget dialog = ((GameObject)Resources.Load("Ui/_Prefab/Conversation/Dialog_Prefab")).GetComponent<DialogWidget>();
+            dialog.LabelTalkText.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
             foreach (KeyValuePair<string, string[]> p in PrefabChildren)
             {
                 GameObject prefab = (GameObject)Resources.Load(p.Key);
@@ -198,12 +207,22 @@ namespace Player
             { "GlobalPrefabPool/Notice_SimpleNoticeLarge_Prefab", new[] { "Notice_Type:UILabel", "Notice_Label:UILabel", "Button_OK:UIButtonScale" } },
             { "GlobalPrefabPool/MessageWindow_Prefab", new[] { "Label_Title:UILabel", "Label_Content:UILabel",
                 "MessageWindow_Button_Yes:BoxCollider", "MessageWindow_Button_No:BoxCollider" } },
+            { "Camp/Camp_001", new[] { "1:CampSpawnMarker", "2:CampSpawnMarker", "3:CampSpawnMarker", "4:CampSpawnMarker",
+                "5:CampSpawnMarker", "6:CampSpawnMarker", "7:CampSpawnMarker", "8:CampSpawnMarker" } },
         };
 
         static readonly string[] PooledPrefabs = { "CraftItemResultWindow", "FormationEnemyIcon_Prefab", "FormationIcon_Prefab", "LevelWidget",
             "LineWidget", "MessageWindowEx_Prefab", "MessageWindow_Prefab", "Notice_SimpleNoticeLarge_Prefab", "Notice_SimpleNotice_Prefab",
             "Notice_StarReward_Prefab", "RaidRewardWindow", "RewardWindow", "SkillItemWidget", "SkillLearnResultWindow", "SuccessWindow_Prefab",
             "WaitingConnection_Prefab" };
+
+        static GameObject AddChild(Component parent, string name, Type type)
+        {
+            GameObject child = EngineHost.CreateBlank(name);
+            child.transform.parent = parent.transform;
+            child.AddComponent(type);
+            return child;
+        }
 
         // Fills the array field with n elements: components on blank children, or serializable records whose
         // component and GameObject fields are blank children.
@@ -234,24 +253,6 @@ namespace Player
             f.SetValue(owner, a);
         }
 
-        // The assets a scene file refers to (sounds, textures, materials ...): a blank asset for each empty field.
-        static void FillAssets(GameObject root)
-        {
-            foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
-            {
-                for (Type t = mb.GetType(); t.Assembly == Assemblies[0]; t = t.BaseType)
-                {
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        Type ft = f.FieldType;
-                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && typeof(UnityEngine.Object).IsAssignableFrom(ft) && !ft.IsAbstract
-                            && !typeof(Component).IsAssignableFrom(ft) && ft != typeof(GameObject) && (UnityEngine.Object)f.GetValue(mb) == null)
-                            f.SetValue(mb, Resources.Load("Scene assets/" + f.Name, ft));
-                    }
-                }
-            }
-        }
-
         static Type FindType(string name)
         {
             foreach (Assembly a in Assemblies)
@@ -263,6 +264,19 @@ namespace Player
         }
 
         static Component Active(Type type) { return UnityEngine.Object.FindObjectOfType(type) as Component; }
+
+        // An active component of the type, or (Type.field) the object that field of the active component holds is active.
+        static bool Shown(string what)
+        {
+            if (what.IndexOf('.') < 0) return Active(FindType(what)) != null;
+            string name;
+            Component c;
+            try { c = Target(what, out name); }
+            catch (InvalidOperationException) { return false; }
+            object held = Member(c, name, null);
+            GameObject go = held is Component ? ((Component)held).gameObject : held as GameObject;
+            return go != null && go.activeInHierarchy;
+        }
 
         static Component Target(string typeName, out string member)
         {
@@ -307,20 +321,27 @@ namespace Player
         {
             string name;
             Component c = Target(target, out name);
+            object held = Member(c, name, null);
+            if (held is UIInput) ((UIInput)held).text = value;
+            else if (held is UILabel) ((UILabel)held).text = value;
+            else if (held is UICheckbox) ((UICheckbox)held).isChecked = bool.Parse(value);
+            else if (held is UISlider) ((UISlider)held).sliderValue = Number(value);
+            else Member(c, name, value);
+            return "set " + target + " = " + value;
+        }
+
+        // Reads a field or property of the component (any visibility), or sets it when value is given.
+        static object Member(Component c, string name, string value)
+        {
             const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             FieldInfo f = null;
             for (Type t = c.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(name, Any | BindingFlags.DeclaredOnly);
             PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
             if (f == null && p == null) throw new MissingMemberException(c.GetType().Name, name);
-            Type type = f != null ? f.FieldType : p.PropertyType;
-            object held = f != null ? f.GetValue(c) : p.GetValue(c);
-            if (held is UIInput) ((UIInput)held).text = value;
-            else if (held is UILabel) ((UILabel)held).text = value;
-            else if (held is UICheckbox) ((UICheckbox)held).isChecked = bool.Parse(value);
-            else if (held is UISlider) ((UISlider)held).sliderValue = Number(value);
-            else if (f != null) f.SetValue(c, Convert(value, type));
-            else p.SetValue(c, Convert(value, type));
-            return "set " + target + " = " + value;
+            if (value == null) return f != null ? f.GetValue(c) : p.GetValue(c);
+            if (f != null) f.SetValue(c, Convert(value, f.FieldType));
+            else p.SetValue(c, Convert(value, p.PropertyType));
+            return null;
         }
 
         static object Convert(string value, Type type)

@@ -56,7 +56,9 @@ namespace UnityEngine
         }
 
         // Gives each empty public or [SerializeField] GameObject/Component field of the game's own code
-        // a blank prefab child holding that type, as the prefab or scene would have (bounded depth).
+        // a blank prefab child holding that type, and each empty asset field a blank asset, as the prefab or scene
+        // would have (bounded depth); as Unity's serialization does, an empty array or list field becomes empty and
+        // a serializable record field a record.
         internal void FillBlankFields()
         {
             if (EngineHost.fillDepth >= 3) return;
@@ -64,24 +66,61 @@ namespace UnityEngine
             try
             {
                 for (Type t = GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
-                {
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        Type ft = f.FieldType;
-                        bool isGo = ft == typeof(GameObject);
-                        // A serialized array or list of scene or prefab content is empty, never null.
-                        if (Serialized(f) && !f.IsInitOnly && f.GetValue(this) == null && (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))))
-                            f.SetValue(this, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
-                        if (!Serialized(f) || f.IsInitOnly || !(isGo || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Component)))) continue;
-                        if ((Object)f.GetValue(this) != null) continue;
-                        GameObject child = new GameObject(f.Name, true);
-                        child.asset = gameObject.asset;
-                        child.transform.Attach(transform);
-                        f.SetValue(this, isGo ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft));
-                    }
-                }
+                    FillFields(this, t, 0);
             }
             finally { EngineHost.fillDepth--; }
+        }
+
+        // Sounds, textures, materials ... that prefab content refers to: a blank asset (a list of them holds one).
+        static bool IsAsset(Type t)
+        {
+            return typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject);
+        }
+
+        static Object BlankAsset(Type t, string name)
+        {
+            Object asset = (Object)Object.New(t);
+            asset.name = name;
+            return asset;
+        }
+
+        void FillFields(object owner, Type t, int depth)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                Type ft = f.FieldType;
+                if (!Serialized(f) || f.IsInitOnly) continue;
+                object v = f.GetValue(owner);
+                if (ft.IsArray && IsAsset(ft.GetElementType()))
+                {
+                    if (v != null && ((Array)v).Length > 0) continue;
+                    Array one = Array.CreateInstance(ft.GetElementType(), 1);
+                    one.SetValue(BlankAsset(ft.GetElementType(), f.Name), 0);
+                    f.SetValue(owner, one);
+                }
+                else if (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
+                {
+                    if (v == null) f.SetValue(owner, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                }
+                else if (IsAsset(ft))
+                {
+                    if ((Object)v == null) f.SetValue(owner, BlankAsset(ft, f.Name));
+                }
+                else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Component)))
+                {
+                    if ((Object)v != null) continue;
+                    GameObject child = new GameObject(f.Name, true);
+                    child.asset = gameObject.asset;
+                    child.transform.Attach(transform);
+                    f.SetValue(owner, ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft));
+                }
+                else if (depth < 2 && ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && ft.Assembly != typeof(object).Assembly
+                    && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft))
+                {
+                    if (v == null) f.SetValue(owner, v = Object.New(ft));
+                    for (Type rt = ft; rt != null && rt != typeof(object); rt = rt.BaseType) FillFields(v, rt, depth + 1);
+                }
+            }
         }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Start(routine, null); }

@@ -98,7 +98,10 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
             yield return new WaitForSeconds(2.0f);
 
             BattleScene.Instance.DestroySceneWhenClosed = true;
-            SceneLoader.Instance.Load(SceneType.Intro);
+            SceneLoader.Instance.Load(SceneType.Intro, () => {
+                BattleScene.Instance.world.Destroy();
+                CombatantHudPool.Destroy();
+            });
             yield break;
         }
 
