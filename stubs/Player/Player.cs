@@ -166,6 +166,7 @@ namespace Player
             Fill(select, "MemberWidget", 1);
             foreach (StartMemberWidget member in select.MemberWidget) Fill(member, "MemberInfos", 3);
             AddChild(prefabs.GetComponentsInChildren<MainScene>(true)[0], "TeamInfo", typeof(TeamInfoWidget)).GetComponent<TeamInfoWidget>().showPlayerTeamInfo = true;
+            AddChild(prefabs.GetComponentsInChildren<MainScene>(true)[0], "OptionButton", typeof(OptionButton));
             BattlePlayer battleUI = AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleUI", typeof(BattlePlayer)).GetComponent<BattlePlayer>();
             Fill(battleUI, "LabelBattlePower", 2);
             battleUI.NewTypeController.gameObject.SetActive(false);
@@ -296,7 +297,7 @@ namespace Player
             string[] values = args == null ? new string[0] : args.Split(' ');
             MethodInfo m = null;
             for (Type t = c.GetType(); m == null && t != null; t = t.BaseType)
-                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(x => x.Name == name && (x.GetParameters().Length == values.Length
                         || (values.Length == 0 && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(GameObject))));
             if (m == null) throw new MissingMethodException(c.GetType().Name + "." + name);
@@ -351,29 +352,39 @@ namespace Player
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
-        // The screen: every active object holding a game component or a label with text, with the label texts.
+        // The screen: the active scene and every active object that shows a label, with the label texts.
         public string Dump()
         {
             StringBuilder sb = new StringBuilder();
             foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null))
                 Dump(go, 0, sb);
-            return sb.ToString().TrimEnd();
+            // Alike lines in a row once, with their count.
+            List<string> lines = new List<string>();
+            int same = 1;
+            foreach (string line in sb.ToString().TrimEnd().Split('\n'))
+            {
+                if (lines.Count > 0 && lines[lines.Count - 1] == line) { same++; continue; }
+                if (same > 1) lines[lines.Count - 1] += " (x" + same + ")";
+                same = 1;
+                lines.Add(line);
+            }
+            if (same > 1) lines[lines.Count - 1] += " (x" + same + ")";
+            return string.Join("\n", lines);
         }
 
         static void Dump(GameObject go, int depth, StringBuilder sb)
         {
             if (!go.activeInHierarchy) return;
+            StringBuilder children = new StringBuilder();
+            foreach (Transform child in go.transform) Dump(child.gameObject, depth + 1, children);
             List<string> types = go.GetComponents<MonoBehaviour>().Where(c => c.GetType().Assembly == Assemblies[0]).Select(c => c.GetType().Name).ToList();
             UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
-            bool shown = types.Count > 0 || (label != null && label.text.Length > 0);
-            if (shown)
-            {
-                sb.Append(' ', depth * 2).Append(go.name);
-                if (types.Count > 0) sb.Append(" [").Append(string.Join(", ", types)).Append(']');
-                if (label != null && label.text.Length > 0) sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
-                sb.Append('\n');
-            }
-            foreach (Transform child in go.transform) Dump(child.gameObject, shown ? depth + 1 : depth, sb);
+            bool text = label != null && label.text.Length > 0;
+            if (!text && children.Length == 0 && go.GetComponent<UnifiedSceneBase>() == null) return;
+            sb.Append(' ', depth * 2).Append(go.name);
+            if (types.Count > 0) sb.Append(" [").Append(string.Join(", ", types)).Append(']');
+            if (text) sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+            sb.Append('\n').Append(children);
         }
     }
 
