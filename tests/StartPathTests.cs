@@ -8,8 +8,9 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class StartPathTests
+public class StartPathTests : IDisposable
 {
+    readonly List<string> folders = new List<string>();
     static readonly string Scripts = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs", "Player", "scripts");
 
     // The first start's script up to the team name widget.
@@ -41,7 +42,13 @@ public class StartPathTests
         finally { player.Stop(); }
     }
 
-    static string NewFolder() { return Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N")); }
+    string NewFolder()
+    {
+        folders.Add(Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N")));
+        return folders[folders.Count - 1];
+    }
+
+    public void Dispose() { foreach (string folder in folders) Directory.Delete(folder, true); }
 
     [Fact]
     public void FirstStartCreatesTheAccountAndTeamAndEntersTheCamp()
