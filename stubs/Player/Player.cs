@@ -157,8 +157,10 @@ namespace Player
                 UnifiedSceneBase scene = (UnifiedSceneBase)prefab.AddComponent(t);
                 scenes.Add(new UnifiedSceneManager.Scene { Type = scene.SceneType, Prefab = scene });
             }
-            // What the scene file holds beyond blank content: the starter sets to choose from, the Camp's team panel,
-            // the battle's interface, and the root of the floating texts.
+            // What the scene file holds beyond blank content: the team name on the entry screen, the starter sets to
+            // choose from, the Camp's team panel and option button, the battle's interface, the floating texts' root.
+            LoginScene login = prefabs.GetComponentsInChildren<LoginScene>(true)[0];
+            login.labelTeamName.transform.parent = login.loginSuccessUI.transform;
             IntroScene intro = prefabs.GetComponentsInChildren<IntroScene>(true)[0];
             SelectStartMemberWidget select = intro.SelectStartMemberWidget;
             select.gameObject.SetActive(false);
