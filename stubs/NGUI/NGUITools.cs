@@ -110,12 +110,12 @@ public class UICamera : MonoBehaviour
 	public static int dragCount;
 	public bool allowMultiTouch = true;
 
-	// The camera of the first active UICamera. A scene always has one; when no scene file made it, one is made here.
+	// The camera of the first UICamera on an active object. A scene always has one; when no scene file made it, one is made here.
 	public static Camera mainCamera
 	{
 		get
 		{
-			foreach (UICamera c in list) if (c != null && c.enabled && c.gameObject.activeInHierarchy) return c.GetComponent<Camera>();
+			foreach (UICamera c in list) if (c != null && c.gameObject.activeInHierarchy) return c.GetComponent<Camera>();
 			GameObject go = new GameObject("UI Camera");
 			go.AddComponent<Camera>();
 			return go.AddComponent<UICamera>().GetComponent<Camera>();
