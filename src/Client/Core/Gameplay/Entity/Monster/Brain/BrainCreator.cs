@@ -36,6 +36,8 @@ namespace Core
                 case MonsterRoleType.WhipMan:
                 case MonsterRoleType.Summoner:
                     return new Brain_Wizard();
+                case MonsterRoleType.Thief:
+                    return new Brain_Thief();
                 default:
                     return new Brain_Melee();
             }
