@@ -11,7 +11,7 @@ using Xunit;
 public class StartPathTests : IDisposable
 {
     readonly List<string> folders = new List<string>();
-    static readonly string Scripts = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs", "Player", "scripts");
+    internal static readonly string Scripts = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs", "Player", "scripts");
 
     // The first start's script up to the team name widget.
     static IEnumerable<string> ToTeamName()
@@ -21,7 +21,7 @@ public class StartPathTests : IDisposable
     }
 
     // Runs the commands; every one must succeed. Answers the last result.
-    static string Run(Player.Player player, IEnumerable<string> commands)
+    internal static string Run(Player.Player player, IEnumerable<string> commands)
     {
         string result = null;
         foreach (string command in commands)

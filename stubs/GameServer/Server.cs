@@ -28,6 +28,7 @@ namespace GameServer
             new Accounts(this);
             new Teams(this);
             new Mail(this);
+            new Events(this);
         }
 
         // A handler answers JSON (a JsonData) or raw bytes (the balance data ZIP).
@@ -83,6 +84,7 @@ namespace GameServer
             Func<Call, object> handler;
             if (context.Request.HttpMethod != "POST" || !handlers.TryGetValue(path[0], out handler))
             {
+                Console.Error.WriteLine("GameServer: no answer for " + path[0]);
                 response.StatusCode = 404;
                 response.Close();
                 return;

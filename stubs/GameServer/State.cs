@@ -1,4 +1,4 @@
-// Stand-in for the game server's storage: accounts, teams (as the client's MonsterTeamScheme) and notices,
+// Stand-in for the game server's storage: accounts, teams (as the client's MonsterTeamScheme), notices and events,
 // kept in memory and written to one JSON file when the server stops.
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +13,8 @@ namespace GameServer
         public List<Account> accounts = new List<Account>();
         public List<MonsterTeamScheme> teams = new List<MonsterTeamScheme>();
         public List<ServiceEventScheduleSchema> notices = new List<ServiceEventScheduleSchema>();
+        public List<ServiceEventScheduleSchema> stageEvents = new List<ServiceEventScheduleSchema>();
+        public List<DungeonScheduleSchema> dungeonSchedules = new List<DungeonScheduleSchema>();
 
         public static State Load(string file)
         {

@@ -87,6 +87,8 @@ namespace Player
                         return Call(words[1], words.Length > 2 ? words[2] : null);
                     case "set":
                         return Set(words[1], words.Length > 2 ? words[2] : "");
+                    case "key":
+                        return Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                     case "dump":
                         return Dump();
                     case "quit":
@@ -129,24 +131,40 @@ namespace Player
             screen = now;
         }
 
+        // A key pressed in one frame and released in the next (the device's back key is Escape).
+        string Key(KeyCode key)
+        {
+            EngineHost.SetKey(key, true);
+            Frame();
+            EngineHost.SetKey(key, false);
+            Frame();
+            return "pressed " + key;
+        }
+
         void BuildScene(string name)
         {
             EngineHost.CreateBlank("Main Camera", typeof(Camera)).tag = "MainCamera";
             EngineHost.CreateBlank("Camera", typeof(Camera), typeof(UICamera)).transform.parent = EngineHost.CreateBlank("UI Root").transform;
+            SceneType unified;
             if (name == "Company")
             {
                 EngineHost.CreateBlank("CompanyScene", typeof(CompanyScene));
                 new GameObject("SdkU3dCallback").AddComponent<SdkU3dCallbackMessage>();
             }
-            else if (name == "Login")
-                BuildLogin();
+            else if (name == "WorldBoss")
+                EngineHost.CreateBlank("WorldBossScene", typeof(WorldBossScene));
+            else if (Enum.TryParse(name, out unified))
+                BuildUnified(unified);
             else
                 Out.WriteLine("no scene file " + name);
         }
 
-        // The Login scene: a UnifiedSceneManager whose Scenes hold one prefab per UnifiedSceneBase subclass.
-        void BuildLogin()
+        // The Login scene (and a scene of the unified scenes that SceneLoader loads as a Unity scene, the Camp on the way
+        // back from the world boss): a UnifiedSceneManager whose Scenes hold one prefab per UnifiedSceneBase subclass,
+        // and the back key's handler.
+        void BuildUnified(SceneType baseScene)
         {
+            new GameObject("BackButtonHandler").AddComponent<BackButtonHandler>();
             GameObject prefabs = new GameObject("Scene prefabs");
             prefabs.SetActive(false);
             List<UnifiedSceneManager.Scene> scenes = new List<UnifiedSceneManager.Scene>();
@@ -169,6 +187,17 @@ namespace Player
             foreach (StartMemberWidget member in select.MemberWidget) Fill(member, "MemberInfos", 3);
             AddChild(prefabs.GetComponentsInChildren<MainScene>(true)[0], "TeamInfo", typeof(TeamInfoWidget)).GetComponent<TeamInfoWidget>().showPlayerTeamInfo = true;
             AddChild(prefabs.GetComponentsInChildren<MainScene>(true)[0], "OptionButton", typeof(OptionButton));
+            // The Camp's menus, one MoveScene button a scene, named after it: the battle modes in the battle-mode window,
+            // the team's preparation in the combat-select menu (closed until opened), the rest on the Camp itself.
+            MainScene camp = prefabs.GetComponentsInChildren<MainScene>(true)[0];
+            AddMoveScenes(camp.battleModeSelectWindow, SceneType.WorldMap, SceneType.Explorer, SceneType.Colosseum, SceneType.Survival,
+                SceneType.Raid, SceneType.WorldBoss);
+            AddMoveScenes(camp.combatSelectMenu, SceneType.Tactics, SceneType.TeamInfo, SceneType.TrainingCenter, SceneType.SkillLearn,
+                SceneType.BlackSmith, SceneType.MonsterCombination);
+            camp.combatSelectMenu.gameObject.SetActive(false);
+            camp.combatSelectMenu.closeButton.SetActive(false);
+            AddMoveScenes(camp, SceneType.MonsterList, SceneType.MonsterCollection, SceneType.Pub, SceneType.TreasureBox, SceneType.Bag,
+                SceneType.Friend, SceneType.Mail, SceneType.Achievement, SceneType.DailyQuest, SceneType.Guild);
             BattlePlayer battleUI = AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleUI", typeof(BattlePlayer)).GetComponent<BattlePlayer>();
             Fill(battleUI, "LabelBattlePower", 2);
             battleUI.NewTypeController.gameObject.SetActive(false);
@@ -176,8 +205,22 @@ namespace Player
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleEffectConfig", typeof(BattleEffectConfig));
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleCamera", typeof(BattleCamera));
             AddChild(UICamera.mainCamera, "HUD", typeof(HUDRoot));
+            foreach (KeyValuePair<string, int> a in SceneArrays)
+            {
+                string[] parts = a.Key.Split('.');
+                foreach (Component c in prefabs.GetComponentsInChildren(FindType(parts[0]), true)) Fill(c, parts[1], a.Value);
+            }
+            foreach (string closed in SceneClosed)
+            {
+                string[] parts = closed.Split('.');
+                foreach (Component c in prefabs.GetComponentsInChildren(FindType(parts[0]), true))
+                {
+                    object held = c.GetType().GetField(parts[1]).GetValue(c);
+                    (held is Component ? ((Component)held).gameObject : (GameObject)held).SetActive(false);
+                }
+            }
             UnifiedSceneManager manager = new GameObject("UnifiedSceneManager").AddComponent<UnifiedSceneManager>();
-            manager.BaseScene = SceneType.Login;
+            manager.BaseScene = baseScene;
             manager.Scenes = scenes.ToArray();
         }
 
@@ -214,10 +257,24 @@ namespace Player
                 "5:CampSpawnMarker", "6:CampSpawnMarker", "7:CampSpawnMarker", "8:CampSpawnMarker" } },
         };
 
+        // The arrays that the scenes' files fill (Type.field: elements), as many as the code indexes.
+        static readonly Dictionary<string, int> SceneArrays = new Dictionary<string, int>
+        {
+            { "MailScene.menus", 3 }, { "MailScene.badges", 3 }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
+        };
+
+        // The windows of a scene that its file holds closed until the player opens them.
+        static readonly string[] SceneClosed = { "TacticsScene.changeInfoWindow", "TacticsScene.personalTacticsLeft", "TacticsScene.personalTacticsRight" };
+
         static readonly string[] PooledPrefabs = { "CraftItemResultWindow", "FormationEnemyIcon_Prefab", "FormationIcon_Prefab", "LevelWidget",
             "LineWidget", "MessageWindowEx_Prefab", "MessageWindow_Prefab", "Notice_SimpleNoticeLarge_Prefab", "Notice_SimpleNotice_Prefab",
             "Notice_StarReward_Prefab", "RaidRewardWindow", "RewardWindow", "SkillItemWidget", "SkillLearnResultWindow", "SuccessWindow_Prefab",
             "WaitingConnection_Prefab" };
+
+        static void AddMoveScenes(Component parent, params SceneType[] types)
+        {
+            foreach (SceneType type in types) AddChild(parent, type.ToString(), typeof(MoveScene)).GetComponent<MoveScene>().sceneType = type;
+        }
 
         static GameObject AddChild(Component parent, string name, Type type)
         {
@@ -266,12 +323,19 @@ namespace Player
             throw new ArgumentException("no type " + name);
         }
 
-        static Component Active(Type type) { return UnityEngine.Object.FindObjectOfType(type) as Component; }
+        // An active component of the type; "Type@name": the one on the object of that name.
+        static Component Active(string what)
+        {
+            string[] parts = what.Split('@');
+            Type type = FindType(parts[0]);
+            if (parts.Length == 1) return UnityEngine.Object.FindObjectOfType(type) as Component;
+            return UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().FirstOrDefault(c => c.gameObject.name == parts[1]);
+        }
 
         // An active component of the type, or (Type.field) the object that field of the active component holds is active.
         static bool Shown(string what)
         {
-            if (what.IndexOf('.') < 0) return Active(FindType(what)) != null;
+            if (what.IndexOf('.') < 0) return Active(what) != null;
             string name;
             Component c;
             try { c = Target(what, out name); }
@@ -285,9 +349,8 @@ namespace Player
         {
             int dot = typeName.LastIndexOf('.');
             member = typeName.Substring(dot + 1);
-            Type type = FindType(typeName.Substring(0, dot));
-            Component c = Active(type);
-            if (c == null) throw new InvalidOperationException("no active " + type.Name);
+            Component c = Active(typeName.Substring(0, dot));
+            if (c == null) throw new InvalidOperationException("no active " + typeName.Substring(0, dot));
             return c;
         }
 

@@ -47,6 +47,13 @@ namespace UnityEngine
             return go;
         }
 
+        // Presses or releases a key: Input.GetKeyDown or GetKeyUp answers true during the next frame.
+        public static void SetKey(KeyCode key, bool pressed)
+        {
+            if (pressed && Input.held.Add(key)) Input.down.Add(key);
+            else if (!pressed && Input.held.Remove(key)) Input.up.Add(key);
+        }
+
         internal static void Register(Object o)
         {
             if (o is GameObject) objects.Add((GameObject)o);
@@ -112,6 +119,8 @@ namespace UnityEngine
             objects.RemoveAll(o => o.destroyed);
             behaviours.RemoveAll(o => o.destroyed);
             coroutines.RemoveAll(c => c.done);
+            Input.down.Clear();
+            Input.up.Clear();
         }
 
         // Destroys every object and clears the engine's state (between tests).
@@ -125,6 +134,9 @@ namespace UnityEngine
             destroyQueue.Clear();
             pendingLevel = null;
             QuitRequested = false;
+            Input.held.Clear();
+            Input.down.Clear();
+            Input.up.Clear();
             Application.loadedLevelName = "";
             Time.Reset();
             Random.seed = 0;

@@ -1,6 +1,7 @@
-// Stand-in for Unity's engine (UnityEngine): Input (no touches, keys or buttons), Screen, and the other
-// device and settings classes, holding their values.
+// Stand-in for Unity's engine (UnityEngine): Input (no touches or buttons; keys that the host presses), Screen, and
+// the other device and settings classes, holding their values.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -18,6 +19,9 @@ namespace UnityEngine
 
     public static class Input
     {
+        // The keys held, and those pressed or released in this frame (EngineHost.SetKey).
+        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
@@ -27,9 +31,9 @@ namespace UnityEngine
         public static bool GetButton(string buttonName) { return false; }
         public static bool GetButtonDown(string buttonName) { return false; }
         public static bool GetButtonUp(string buttonName) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }

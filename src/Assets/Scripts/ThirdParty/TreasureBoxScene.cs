@@ -18,7 +18,7 @@ public class TreasureBoxScene : UnifiedSceneBase
             return _instance;
         }
     }
-    public override SceneType SceneType { get { return SceneType.Gotcha; } }
+    public override SceneType SceneType { get { return SceneType.TreasureBox; } }
 
     public UILabel labelFreeGotchaCount;
     public UILabel labelRechargeTime;
