@@ -205,20 +205,24 @@ namespace Player
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleEffectConfig", typeof(BattleEffectConfig));
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleCamera", typeof(BattleCamera));
             AddChild(UICamera.mainCamera, "HUD", typeof(HUDRoot));
+            // The formation grid's cells: an anchor a position, named "{x,y}" (7 by 7).
+            foreach (CombatantListWidget grid in prefabs.GetComponentsInChildren<CombatantListWidget>(true))
+                for (int x = 0; x < 7; x++)
+                    for (int y = 0; y < 7; y++) new GameObject("{" + x + "," + y + "}").transform.parent = grid.Anchors;
             foreach (KeyValuePair<string, int> a in SceneArrays)
             {
                 string[] parts = a.Key.Split('.');
                 foreach (Component c in prefabs.GetComponentsInChildren(FindType(parts[0]), true)) Fill(c, parts[1], a.Value);
             }
             foreach (string closed in SceneClosed)
-            {
-                string[] parts = closed.Split('.');
-                foreach (Component c in prefabs.GetComponentsInChildren(FindType(parts[0]), true))
+                foreach (GameObject held in Held(prefabs, closed)) held.SetActive(false);
+            foreach (string label in ScenePanels)
+                foreach (GameObject held in Held(prefabs, label))
                 {
-                    object held = c.GetType().GetField(parts[1]).GetValue(c);
-                    (held is Component ? ((Component)held).gameObject : (GameObject)held).SetActive(false);
+                    GameObject panel = new GameObject(held.name + "Panel");
+                    panel.transform.parent = held.transform.parent;
+                    held.transform.parent = panel.transform;
                 }
-            }
             UnifiedSceneManager manager = new GameObject("UnifiedSceneManager").AddComponent<UnifiedSceneManager>();
             manager.BaseScene = baseScene;
             manager.Scenes = scenes.ToArray();
@@ -261,10 +265,26 @@ namespace Player
         static readonly Dictionary<string, int> SceneArrays = new Dictionary<string, int>
         {
             { "MailScene.menus", 3 }, { "MailScene.badges", 3 }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
+            { "FormationGrid.Boards", 2 },
         };
 
         // The windows of a scene that its file holds closed until the player opens them.
-        static readonly string[] SceneClosed = { "TacticsScene.changeInfoWindow", "TacticsScene.personalTacticsLeft", "TacticsScene.personalTacticsRight" };
+        static readonly string[] SceneClosed = { "TacticsScene.changeInfoWindow", "TacticsScene.personalTacticsLeft", "TacticsScene.personalTacticsRight",
+            "ManualWidget.Image" };
+
+        // The labels that sit in a panel of their own, which the code shows and hides through the label's parent.
+        static readonly string[] ScenePanels = { "TacticsScene.LabelEditMode" };
+
+        // The objects that a field (Type.field) of the components of that type below root holds.
+        static IEnumerable<GameObject> Held(GameObject root, string field)
+        {
+            string[] parts = field.Split('.');
+            foreach (Component c in root.GetComponentsInChildren(FindType(parts[0]), true))
+            {
+                object held = c.GetType().GetField(parts[1]).GetValue(c);
+                yield return held is Component ? ((Component)held).gameObject : (GameObject)held;
+            }
+        }
 
         static readonly string[] PooledPrefabs = { "CraftItemResultWindow", "FormationEnemyIcon_Prefab", "FormationIcon_Prefab", "LevelWidget",
             "LineWidget", "MessageWindowEx_Prefab", "MessageWindow_Prefab", "Notice_SimpleNoticeLarge_Prefab", "Notice_SimpleNotice_Prefab",
@@ -295,9 +315,9 @@ namespace Player
             {
                 GameObject child = EngineHost.CreateBlank(field + i);
                 child.transform.parent = owner.transform;
-                if (typeof(Component).IsAssignableFrom(type))
+                if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
                 {
-                    a.SetValue(child.GetComponent(type), i);
+                    a.SetValue(type == typeof(GameObject) ? (object)child : child.GetComponent(type), i);
                     continue;
                 }
                 object record = Activator.CreateInstance(type);
