@@ -61,7 +61,7 @@ namespace UnityEngine
         // a serializable record field a record.
         internal void FillBlankFields()
         {
-            if (EngineHost.fillDepth >= 3) return;
+            if (EngineHost.fillDepth >= 4) return;
             EngineHost.fillDepth++;
             try
             {
