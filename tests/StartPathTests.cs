@@ -77,6 +77,21 @@ public class StartPathTests : IDisposable
     }
 
     [Fact]
+    public void TheBackKeyOnTheLoginScreenAsksAndQuits()
+    {
+        Player.Player player = new Player.Player();
+        player.Start(NewFolder());
+        try
+        {
+            Run(player, new[] { "until LoginScene 10", "wait 1", "key Escape", "until MessageWindow 5" });
+            Assert.Contains("Label_Content \"Do you want to quit the game?\"", player.Run("dump"));
+            Run(player, new[] { "call MessageWindow.Yes", "wait 1" });
+            Assert.True(player.Quit);
+        }
+        finally { player.Stop(); }
+    }
+
+    [Fact]
     public void TeamNamesOnTheWordListAreRefusedBeforeAnyRequest()
     {
         Player.Player player = new Player.Player();
