@@ -185,11 +185,11 @@ namespace Player
             intro.CreateTeamWidget.gameObject.SetActive(false);
             Fill(select, "MemberWidget", 1);
             foreach (StartMemberWidget member in select.MemberWidget) Fill(member, "MemberInfos", 3);
-            AddChild(prefabs.GetComponentsInChildren<MainScene>(true)[0], "TeamInfo", typeof(TeamInfoWidget)).GetComponent<TeamInfoWidget>().showPlayerTeamInfo = true;
-            AddChild(prefabs.GetComponentsInChildren<MainScene>(true)[0], "OptionButton", typeof(OptionButton));
+            MainScene camp = prefabs.GetComponentsInChildren<MainScene>(true)[0];
+            AddChild(camp, "TeamInfo", typeof(TeamInfoWidget)).GetComponent<TeamInfoWidget>().showPlayerTeamInfo = true;
+            AddChild(camp, "OptionButton", typeof(OptionButton));
             // The Camp's menus, one MoveScene button a scene, named after it: the battle modes in the battle-mode window,
             // the team's preparation in the combat-select menu (closed until opened), the rest on the Camp itself.
-            MainScene camp = prefabs.GetComponentsInChildren<MainScene>(true)[0];
             AddMoveScenes(camp.battleModeSelectWindow, SceneType.WorldMap, SceneType.Explorer, SceneType.Colosseum, SceneType.Survival,
                 SceneType.Raid, SceneType.WorldBoss);
             AddMoveScenes(camp.combatSelectMenu, SceneType.Tactics, SceneType.TeamInfo, SceneType.TrainingCenter, SceneType.SkillLearn,
