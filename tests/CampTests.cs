@@ -21,14 +21,18 @@ public class CampFixture : IDisposable
     public void Dispose() { Directory.Delete(Data, true); }
 }
 
-public class CampTests : IClassFixture<CampFixture>, IDisposable
-{
-    readonly string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
-    readonly StringWriter output = new StringWriter();
-    readonly Player.Player player = new Player.Player();
+// The test classes that share one first start.
+[CollectionDefinition("Camp")]
+public class CampCollection : ICollectionFixture<CampFixture> { }
 
-    // Starts the game on a copy of the fixture's data and enters the Camp.
-    public CampTests(CampFixture fixture)
+// A test that starts the game on a copy of the fixture's data and enters the Camp.
+public abstract class CampSession : IDisposable
+{
+    protected readonly string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+    protected readonly StringWriter output = new StringWriter();
+    protected readonly Player.Player player = new Player.Player();
+
+    protected CampSession(CampFixture fixture)
     {
         Directory.CreateDirectory(data);
         foreach (string file in Directory.GetFiles(fixture.Data, "*", SearchOption.AllDirectories))
@@ -39,9 +43,14 @@ public class CampTests : IClassFixture<CampFixture>, IDisposable
         }
         player.Out = output;
         player.Start(data);
-        StartPathTests.Run(player, new[] { "until ServerListWidget 10", "call ServerListWidget.Login", "until LoginScene.loginSuccessUI",
-            "call LoginScene.GuiEnterTeam", "until MainScene 10", "wait 2" });
+        Run(LogIn);
     }
+
+    // From the login screen (the SDK signed in) to the Camp.
+    protected static readonly string[] LogIn = { "until ServerListWidget 10", "call ServerListWidget.Login", "until LoginScene.loginSuccessUI",
+        "call LoginScene.GuiEnterTeam", "until MainScene 10", "wait 2" };
+
+    protected string Run(params string[] commands) { return StartPathTests.Run(player, commands); }
 
     public void Dispose()
     {
@@ -50,18 +59,24 @@ public class CampTests : IClassFixture<CampFixture>, IDisposable
     }
 
     // The account as the server kept it (written when the server stops).
-    string ServerAccount()
+    protected string ServerAccount()
     {
         player.Stop();
         return File.ReadAllText(Path.Combine(data, "GameServer.json"));
     }
+}
+
+[Collection("Camp")]
+public class CampTests : CampSession
+{
+    public CampTests(CampFixture fixture) : base(fixture) { }
 
     [Fact]
     public void AMoveSceneButtonLoadsItsSceneAndTheBackKeyReturnsToTheCamp()
     {
-        StartPathTests.Run(player, new[] { "call MainScene.ShowBattleMode", "call MoveScene@Explorer.OnClick", "until ExplorerScene 10", "wait 2" });
+        Run("call MainScene.ShowBattleMode", "call MoveScene@Explorer.OnClick", "until ExplorerScene 10", "wait 2");
         Assert.Contains("== scene Login: ExplorerScene", output.ToString());
-        StartPathTests.Run(player, new[] { "key Escape", "until MainScene 10", "wait 2" });
+        Run("key Escape", "until MainScene 10", "wait 2");
         Assert.Contains("labelTeamName \"Iron Wolves\"", player.Run("dump"));
         Assert.Contains("\"scene\":\"Camp\"", ServerAccount());
     }
@@ -69,12 +84,12 @@ public class CampTests : IClassFixture<CampFixture>, IDisposable
     [Fact]
     public void TheBackKeysQuitDialogStaysOnNoAndLeavesTheTeamAndQuitsOnYes()
     {
-        StartPathTests.Run(player, new[] { "key Escape", "until MessageWindow 5" });
+        Run("key Escape", "until MessageWindow 5");
         Assert.Contains("Label_Content \"Do you want to quit the game?\"", player.Run("dump"));
-        StartPathTests.Run(player, new[] { "call MessageWindow.No", "wait 1" });
+        Run("call MessageWindow.No", "wait 1");
         Assert.False(player.Quit);
         Assert.DoesNotContain("MessageWindow", player.Run("dump"));
-        StartPathTests.Run(player, new[] { "key Escape", "until MessageWindow 5", "call MessageWindow.Yes", "wait 5" });
+        Run("key Escape", "until MessageWindow 5", "call MessageWindow.Yes", "wait 5");
         Assert.True(player.Quit);
         Assert.Contains("\"enteredTeam\":null", ServerAccount());
     }

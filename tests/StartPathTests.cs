@@ -124,4 +124,23 @@ public class StartPathTests : IDisposable
         }
         finally { player.Stop(); }
     }
+
+    [Fact]
+    public void TheFirstCampAsksForAPhoneNumberAndTheServerKeepsIt()
+    {
+        string data = NewFolder();
+        Player.Player player = new Player.Player();
+        player.Start(data);
+        try
+        {
+            Run(player, File.ReadAllLines(Path.Combine(Scripts, "first-start.txt")).Where(l => l != "quit"));
+            Run(player, new[] { "until PhoneNumberWindow 5", "call PhoneNumberWindow.OnOK", "wait 1" });
+            Assert.Contains("Notice_Label \"전화번호를 입력해주십시오.\"", player.Run("dump"));
+            Run(player, new[] { "call NoticeWindow.Close", "set PhoneNumberWindow.inputNumber 01012345678", "call PhoneNumberWindow.OnOK",
+                "until MessageWindow", "call MessageWindow.Yes", "until DialogWidget", "wait 5" });
+            Assert.Contains("LabelTalkText \"Thank you! The coupon will be sent to your phone.\"", player.Run("dump"));
+        }
+        finally { player.Stop(); }
+        Assert.Contains("\"phoneNumber\":\"01012345678\"", File.ReadAllText(Path.Combine(data, "GameServer.json")));
+    }
 }

@@ -70,7 +70,7 @@ namespace BrivoRix.Unity3d
         public static void ntUpLoadUserInfo() { }
         public static void ntSetFloatBtnVisible(bool visible) { }
         public static void ntOpenExitView() { }
-        public static void ntOpenManager() { }
+        public static void ntOpenManager() { Debug.Log("SDK: account manager opened"); }
 
         // Signs in this device's local account (made on the first sign-in) with a new session.
         public static void ntLogin()

@@ -24,6 +24,10 @@ namespace GameServer
             server.Handle(RequestType.LoginAccount, LoginAccount);
             server.Handle(RequestType.BindUniAccount, BindUniAccount);
             server.Handle(RequestType.GetNoticeMessageList, GetNoticeMessageList);
+            server.Handle(RequestType.CheckCreateAccountLimitInGame, CheckCreateAccountLimit);
+            server.Handle(RequestType.ChangeAccountPassword, ChangeAccountPassword);
+            server.Handle(RequestType.DeleteAccount, DeleteAccount);
+            server.Handle(RequestType.SetPushActive, SetPushActive);
         }
 
         State state { get { return server.State; } }
@@ -64,7 +68,8 @@ namespace GameServer
             return new JsonData();
         }
 
-        // A new account; without an id and password the server makes them (idPrefix + number, random password).
+        // A new account; without an id and password the server makes them (idPrefix + number, a random password of 32
+        // characters, which the client asks the player to replace: SetupAccountWindow.ShouldSetupAccount).
         JsonData CreateAccount(Call call)
         {
             CheckCreateAccountLimit(call);
@@ -74,7 +79,7 @@ namespace GameServer
             Account account = new Account
             {
                 userId = id ?? call.Get("idPrefix") + (++state.lastAccountNo),
-                password = call.Get("password") ?? Convert.ToHexString(RandomNumberGenerator.GetBytes(8)).ToLowerInvariant(),
+                password = call.Get("password") ?? Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant(),
                 deviceId = call.Get("deviceId"),
             };
             state.accounts.Add(account);
@@ -101,6 +106,36 @@ namespace GameServer
             res["teamNames"] = teamNames;
             res["externalId"] = account.uniUserId ?? string.Empty;
             return res;
+        }
+
+        // A wrong old password is answered with the bare code, as the window tells it apart.
+        JsonData ChangeAccountPassword(Call call)
+        {
+            Account account = state.Account(call);
+            if (account.password != call.Get("oldPassword"))
+                throw new ServerError("WrongPw", null);
+            account.password = call.Get("newPassword");
+            return new JsonData();
+        }
+
+        // The account and its teams are gone.
+        JsonData DeleteAccount(Call call)
+        {
+            Account account = state.Account(call);
+            if (account.password != call.Get("password"))
+                throw new ServerError("WrongPw", account.userId);
+            state.teams.RemoveAll(t => account.teamNames.Contains(t._id));
+            state.accounts.Remove(account);
+            return new JsonData();
+        }
+
+        // The push notices' switch and the device's registration id.
+        JsonData SetPushActive(Call call)
+        {
+            Account account = state.Account(call);
+            account.pushActive = call.Body.OptBool("isActive");
+            account.pushRegId = call.Get("regId");
+            return new JsonData();
         }
 
         // Binds the signed-in platform account to this game account (and to no other).

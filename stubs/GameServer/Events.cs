@@ -1,5 +1,6 @@
 // Stand-in for the game server's event requests: the stage events (bonus stages, event areas) and the dungeon
-// schedules that the server keeps in its state (none is a valid answer).
+// schedules that the server keeps in its state (none is a valid answer), and the game events (GameEventInfo) a team
+// has finished.
 using Core;
 using LitJson;
 
@@ -13,6 +14,7 @@ namespace GameServer
         {
             this.server = server;
             server.Handle(RequestType.GetStageEventList, GetStageEventList);
+            server.Handle(RequestType.CompleteGameEvent, CompleteGameEvent);
         }
 
         // curTick: the server's time (ms); events: the stage events not yet over (the client picks those running);
@@ -21,18 +23,22 @@ namespace GameServer
         {
             State state = server.State;
             state.Account(call);
-            long now = TimeUtil.GetCurrentTick();
             JsonData res = new JsonData();
-            res["curTick"] = now;
-            res["events"] = new JsonData(JsonType.Array);
-            foreach (ServiceEventScheduleSchema schedule in state.stageEvents)
-            {
-                if (schedule.endDate > now)
-                    res["events"].Add(JsonMapper.ToObject(Serialize.serializeToJson(schedule)));
-            }
+            res["curTick"] = TimeUtil.GetCurrentTick();
+            res["events"] = state.RunningEvents();
             res["dungeonSchedules"] = new JsonData(JsonType.Array);
             foreach (DungeonScheduleSchema schedule in state.dungeonSchedules)
                 res["dungeonSchedules"].Add(JsonMapper.ToObject(Serialize.serializeToJson(schedule)));
+            return res;
+        }
+
+        // The event is finished for the team (its data gives no reward): newCrystal is the team's crystal.
+        JsonData CompleteGameEvent(Call call)
+        {
+            MonsterTeamScheme team = server.State.Team(call);
+            team.findGameEvent(call.Body.OptInt("gameEventId")).completed = true;
+            JsonData res = new JsonData();
+            res["newCrystal"] = team.crystal;
             return res;
         }
     }

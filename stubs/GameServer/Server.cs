@@ -29,6 +29,13 @@ namespace GameServer
             new Teams(this);
             new Mail(this);
             new Events(this);
+            new Shop(this);
+        }
+
+        // A file of the server's own data, beside the server (coupons, the cash store's products).
+        internal static string DataFile(string name)
+        {
+            return Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), name);
         }
 
         // A handler answers JSON (a JsonData) or raw bytes (the balance data ZIP).
@@ -138,9 +145,10 @@ namespace GameServer
         }
     }
 
-    // Answered as {"errMsg":"Code:hint"}: the client takes a ResponseType named in it, else shows "Error_" + Code.
+    // Answered as {"errMsg":"Code:hint"} ("Code" without a hint): the client takes a ResponseType named in it, else
+    // shows "Error_" + Code.
     class ServerError : Exception
     {
-        public ServerError(string code, string hint) : base(code + ":" + hint) { }
+        public ServerError(string code, string hint) : base(hint == null ? code : code + ":" + hint) { }
     }
 }

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.IO;
 using JsonFx.Json;
+using LitJson;
 
 namespace GameServer
 {
@@ -10,11 +11,13 @@ namespace GameServer
     {
         public int lastAccountNo;
         public int lastMonsterUid;
+        public int lastMailNo;
         public List<Account> accounts = new List<Account>();
         public List<MonsterTeamScheme> teams = new List<MonsterTeamScheme>();
         public List<ServiceEventScheduleSchema> notices = new List<ServiceEventScheduleSchema>();
-        public List<ServiceEventScheduleSchema> stageEvents = new List<ServiceEventScheduleSchema>();
+        public List<ServiceEventScheduleSchema> serviceEvents = new List<ServiceEventScheduleSchema>();
         public List<DungeonScheduleSchema> dungeonSchedules = new List<DungeonScheduleSchema>();
+        public Dictionary<string, List<string>> usedCoupons = new Dictionary<string, List<string>>();   // by team
 
         public static State Load(string file)
         {
@@ -44,6 +47,25 @@ namespace GameServer
                 throw new ServerError("NoSuchTeam", teamName);
             return teams.Find(t => t._id == teamName);
         }
+
+        // The service events (stage events, banners, purchase bonuses) not yet over, as JSON.
+        public JsonData RunningEvents()
+        {
+            long now = TimeUtil.GetCurrentTick();
+            JsonData events = new JsonData(JsonType.Array);
+            foreach (ServiceEventScheduleSchema schedule in serviceEvents)
+            {
+                if (schedule.endDate > now)
+                    events.Add(JsonMapper.ToObject(Serialize.serializeToJson(schedule)));
+            }
+            return events;
+        }
+
+        // A mail's uid: its time (seconds, 8 hex digits, as the client reads it) and a number, so that uids sort by time.
+        public string NewMailUid()
+        {
+            return (TimeUtil.GetCurrentTick() / 1000).ToString("x8") + (++lastMailNo).ToString("x8");
+        }
     }
 
     class Account
@@ -55,5 +77,7 @@ namespace GameServer
         public List<string> teamNames = new List<string>();
         public string enteredTeam;
         public string scene;
+        public bool pushActive;
+        public string pushRegId;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the game server's team requests: a new team with its starter monsters (made by the game's own
-// TeamGenerator, as the client's intro shows them), entering and leaving a team, and the scene the player is in.
+// TeamGenerator, as the client's intro shows them), entering and leaving a team, the scene the player is in, and
+// the phone number a team registers.
 using Core;
 using LitJson;
 
@@ -16,6 +17,7 @@ namespace GameServer
             server.Handle(RequestType.EnterTeam, EnterTeam);
             server.Handle(RequestType.LeaveTeam, LeaveTeam);
             server.Handle(RequestType.ChangeScene, ChangeScene);
+            server.Handle(RequestType.SetPhoneNumber, SetPhoneNumber);
         }
 
         State state { get { return server.State; } }
@@ -94,6 +96,12 @@ namespace GameServer
         {
             state.Team(call);
             state.Account(call).scene = call.Get("scene");
+            return new JsonData();
+        }
+
+        JsonData SetPhoneNumber(Call call)
+        {
+            state.Team(call).phoneNumber = call.Get("phoneNumber");
             return new JsonData();
         }
     }

@@ -176,7 +176,8 @@ namespace Player
                 scenes.Add(new UnifiedSceneManager.Scene { Type = scene.SceneType, Prefab = scene });
             }
             // What the scene file holds beyond blank content: the team name on the entry screen, the starter sets to
-            // choose from, the Camp's team panel and option button, the battle's interface, the floating texts' root.
+            // choose from, the Camp's team panel, option button and info bar (with the cash store's button), the
+            // battle's interface, the floating texts' root.
             LoginScene login = prefabs.GetComponentsInChildren<LoginScene>(true)[0];
             login.labelTeamName.transform.parent = login.loginSuccessUI.transform;
             IntroScene intro = prefabs.GetComponentsInChildren<IntroScene>(true)[0];
@@ -188,6 +189,7 @@ namespace Player
             MainScene camp = prefabs.GetComponentsInChildren<MainScene>(true)[0];
             AddChild(camp, "TeamInfo", typeof(TeamInfoWidget)).GetComponent<TeamInfoWidget>().showPlayerTeamInfo = true;
             AddChild(camp, "OptionButton", typeof(OptionButton));
+            AddChild(AddChild(camp, "InfoBar", typeof(InfoBar)).GetComponent<InfoBar>(), "CashStoreWindowShow", typeof(CashStoreWindowShow));
             // The Camp's menus, one MoveScene button a scene, named after it: the battle modes in the battle-mode window,
             // the team's preparation in the combat-select menu (closed until opened), the rest on the Camp itself.
             AddMoveScenes(camp.battleModeSelectWindow, SceneType.WorldMap, SceneType.Explorer, SceneType.Colosseum, SceneType.Survival,
@@ -256,6 +258,8 @@ namespace Player
             { "GlobalPrefabPool/Notice_SimpleNotice_Prefab", new[] { "Notice_Type:UILabel", "Notice_Label:UILabel", "Button_OK:UIButtonScale" } },
             { "GlobalPrefabPool/Notice_SimpleNoticeLarge_Prefab", new[] { "Notice_Type:UILabel", "Notice_Label:UILabel", "Button_OK:UIButtonScale" } },
             { "GlobalPrefabPool/MessageWindow_Prefab", new[] { "Label_Title:UILabel", "Label_Content:UILabel",
+                "MessageWindow_Button_Yes:BoxCollider", "MessageWindow_Button_No:BoxCollider" } },
+            { "GlobalPrefabPool/SuccessWindow_Prefab", new[] { "Label_Title:UILabel", "Label_Content:UILabel", "Label_Success:UILabel",
                 "MessageWindow_Button_Yes:BoxCollider", "MessageWindow_Button_No:BoxCollider" } },
             { "Camp/Camp_001", new[] { "1:CampSpawnMarker", "2:CampSpawnMarker", "3:CampSpawnMarker", "4:CampSpawnMarker",
                 "5:CampSpawnMarker", "6:CampSpawnMarker", "7:CampSpawnMarker", "8:CampSpawnMarker" } },

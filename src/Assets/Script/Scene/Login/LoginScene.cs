@@ -557,6 +557,8 @@ public class LoginScene : UnifiedSceneBase {
                     string externalId = data.OptString("externalId", string.Empty);
                     API.Instance.setServerPublicKey(serverPublicKey);
                     Session.Instance.UserId = id;
+                    LocalSaveData.UserID = id;
+                    LocalSaveData.UserPassword = password;
                     Session.Instance.OfflineMode = false;
                     if(teamNames.Count > 0) {
                         _teamName = teamNames[0].ToString();

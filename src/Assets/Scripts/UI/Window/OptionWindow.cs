@@ -277,6 +277,11 @@ public class OptionWindow : MonoBehaviour {
     }
 
     void ChangePassword() {
+        if(SetupAccountWindow.ShouldSetupAccount()) {
+            SetupAccountWindow.Show(delegate() { });
+        } else {
+            ChangePasswordWindow.Show();
+        }
     }
 
     public void Close() {
