@@ -240,7 +240,7 @@ public class BattleReportScene : UnifiedSceneBase
 			nextParameter.LevelIdx = parameter.LevelIdx + 1;
 			nextParameter.StageEventId = parameter.StageEventId;
 
-			GameClient.Instance.GetBattleRandSeedAndGoToBattleScene(parameter);
+			GameClient.Instance.GetBattleRandSeedAndGoToBattleScene(nextParameter);
 			DestroySceneWhenClosed = true;
 
 			WorldMapCursor cursor = LocalSaveData.WorldMapCursor;

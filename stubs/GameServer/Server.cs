@@ -30,9 +30,10 @@ namespace GameServer
             new Mail(this);
             new Events(this);
             new Shop(this);
+            new Adventure(this);
         }
 
-        // A file of the server's own data, beside the server (coupons, the cash store's products).
+        // A file of the server's own data, beside the server (coupons, the cash store's products, events, area rewards).
         internal static string DataFile(string name)
         {
             return Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), name);

@@ -28,7 +28,7 @@ namespace GameServer
         JsonData GetEventImageUrlList(Call call)
         {
             server.State.Account(call);
-            return server.State.RunningEvents();
+            return Events.Running().toJson();
         }
 
         // curTick: the server's time (ms); events: the events not yet over (the client picks the purchase events).
@@ -37,7 +37,7 @@ namespace GameServer
             server.State.Team(call);
             JsonData res = new JsonData();
             res["curTick"] = TimeUtil.GetCurrentTick();
-            res["events"] = server.State.RunningEvents();
+            res["events"] = Events.Running().toJson();
             return res;
         }
     }

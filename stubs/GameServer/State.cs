@@ -1,9 +1,9 @@
-// Stand-in for the game server's storage: accounts, teams (as the client's MonsterTeamScheme), notices and events,
-// kept in memory and written to one JSON file when the server stops.
+// Stand-in for the game server's storage: accounts, teams (as the client's MonsterTeamScheme), notices, dungeon
+// schedules and what teams have taken (coupons, login gifts), kept in memory and written to one JSON file when the
+// server stops.
 using System.Collections.Generic;
 using System.IO;
 using JsonFx.Json;
-using LitJson;
 
 namespace GameServer
 {
@@ -12,12 +12,13 @@ namespace GameServer
         public int lastAccountNo;
         public int lastMonsterUid;
         public int lastMailNo;
+        public int lastItemUid;
         public List<Account> accounts = new List<Account>();
         public List<MonsterTeamScheme> teams = new List<MonsterTeamScheme>();
         public List<ServiceEventScheduleSchema> notices = new List<ServiceEventScheduleSchema>();
-        public List<ServiceEventScheduleSchema> serviceEvents = new List<ServiceEventScheduleSchema>();
         public List<DungeonScheduleSchema> dungeonSchedules = new List<DungeonScheduleSchema>();
         public Dictionary<string, List<string>> usedCoupons = new Dictionary<string, List<string>>();   // by team
+        public Dictionary<string, string> loginGiftDays = new Dictionary<string, string>();   // by team/event: the last day sent
 
         public static State Load(string file)
         {
@@ -48,19 +49,6 @@ namespace GameServer
             return teams.Find(t => t._id == teamName);
         }
 
-        // The service events (stage events, banners, purchase bonuses) not yet over, as JSON.
-        public JsonData RunningEvents()
-        {
-            long now = TimeUtil.GetCurrentTick();
-            JsonData events = new JsonData(JsonType.Array);
-            foreach (ServiceEventScheduleSchema schedule in serviceEvents)
-            {
-                if (schedule.endDate > now)
-                    events.Add(JsonMapper.ToObject(Serialize.serializeToJson(schedule)));
-            }
-            return events;
-        }
-
         // A mail's uid: its time (seconds, 8 hex digits, as the client reads it) and a number, so that uids sort by time.
         public string NewMailUid()
         {
@@ -79,5 +67,6 @@ namespace GameServer
         public string scene;
         public bool pushActive;
         public string pushRegId;
+        public int battleSeed;          // the seed of the team's next battle
     }
 }

@@ -67,6 +67,8 @@ namespace GameServer
             team.lastUseRemodelPointTime = now;
             team.matShopSlotNum = parameter.matShopInitSlotNum;
             BalanceManager.getUnlockTable().FindUnlockByTeamLevel(team.level, team.unlock);
+            foreach (AreaReward reward in AreaReward.All())
+                team.stageRewardInfo.Add(reward.ToSchema());
 
             state.teams.Add(team);
             account.teamNames.Add(teamName);
@@ -103,6 +105,18 @@ namespace GameServer
         {
             state.Team(call).phoneNumber = call.Get("phoneNumber");
             return new JsonData();
+        }
+
+        // The energy that came back since it was last used (TeamParameter.rechargeEnergyTime a point), up to the most.
+        public static void UpdateEnergy(MonsterTeamScheme team, long now)
+        {
+            long interval = BalanceManager.getTeamParameter().rechargeEnergyTime;
+            int max = team.getMaxEnergy();
+            if (team.curEnergy >= max)
+                return;
+            long gains = (now - team.lastUseEnergyTime) / interval;
+            team.curEnergy = (int)System.Math.Min(max, team.curEnergy + gains);
+            team.lastUseEnergyTime += gains * interval;
         }
     }
 }

@@ -35,6 +35,7 @@ namespace Player
         public void Start(string dataDir)
         {
             HttpWatch.Install();
+            EngineHost.NeverOnBlanks.Add(typeof(GlobalPrefab));     // the pool adds it to its own objects
             EngineHost.Reset();
             DataPath = dataDir ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
@@ -200,6 +201,15 @@ namespace Player
             camp.combatSelectMenu.closeButton.SetActive(false);
             AddMoveScenes(camp, SceneType.MonsterList, SceneType.MonsterCollection, SceneType.Pub, SceneType.TreasureBox, SceneType.Bag,
                 SceneType.Friend, SceneType.Mail, SceneType.Achievement, SceneType.DailyQuest, SceneType.Guild);
+            // The world map's areas (AreaId, type), whose prefabs Scene/_Areas/Area_{id} hold the points of their stages.
+            WorldMapScene map = prefabs.GetComponentsInChildren<WorldMapScene>(true)[0];
+            map.areas = new[] { WorldMapWidget.AreaType.Normal, WorldMapWidget.AreaType.Elite, WorldMapWidget.AreaType.Dungeon }.Select((type, i) =>
+            {
+                WorldMapWidget area = AddChild(map, "Area_" + (i + 1), typeof(WorldMapWidget)).GetComponent<WorldMapWidget>();
+                area.AreaId = i + 1;
+                area.Type = type;
+                return area;
+            }).ToArray();
             BattlePlayer battleUI = AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleUI", typeof(BattlePlayer)).GetComponent<BattlePlayer>();
             Fill(battleUI, "LabelBattlePower", 2);
             battleUI.NewTypeController.gameObject.SetActive(false);
@@ -216,6 +226,13 @@ namespace Player
                 string[] parts = a.Key.Split('.');
                 foreach (Component c in prefabs.GetComponentsInChildren(FindType(parts[0]), true)) Fill(c, parts[1], a.Value);
             }
+            foreach (KeyValuePair<string, string> v in SceneValues)
+            {
+                string[] parts = v.Key.Split('.');
+                foreach (Component c in prefabs.GetComponentsInChildren(FindType(parts[0]), true)) Member(c, parts[1], v.Value);
+            }
+            foreach (KeyValuePair<string, string[]> named in SceneChildren)
+                foreach (Component c in prefabs.GetComponentsInChildren(FindType(named.Key), true)) AddNamedChildren(c.gameObject, named.Value);
             foreach (string closed in SceneClosed)
                 foreach (GameObject held in Held(prefabs, closed)) held.SetActive(false);
             foreach (string label in ScenePanels)
@@ -231,7 +248,7 @@ namespace Player
         }
 
         // What prefab files under Resources hold beyond blank content: the pool of shared windows and widgets, the
-        // dialog's font, and the named children that code looks up.
+        // dialog's font, the named children that code looks up, a level's three stars, and the battle's projectiles.
         static void PreparePrefabs()
         {
             GameObject pool = (GameObject)Resources.Load("GlobalPrefabPool");
@@ -239,16 +256,36 @@ namespace Player
                 { prefab = (GameObject)Resources.Load("GlobalPrefabPool/" + n), size = 1, parent = pool.transform }).ToArray();
             DialogWidget dialog = ((GameObject)Resources.Load("Ui/_Prefab/Conversation/Dialog_Prefab")).GetComponent<DialogWidget>();
             dialog.LabelTalkText.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
-            foreach (KeyValuePair<string, string[]> p in PrefabChildren)
+            foreach (KeyValuePair<string, string[]> p in PrefabChildren) AddNamedChildren((GameObject)Resources.Load(p.Key), p.Value);
+            Fill(((GameObject)Resources.Load("GlobalPrefabPool/LevelWidget")).GetComponent<LevelWidget>(), "stars", 3);
+            // The battle's projectiles (arrows, bullets, bolts): a ProjectileEffect and nothing more, which returns itself
+            // to the pool when it lands.
+            foreach (BattleResource.KeyType key in Enum.GetValues(typeof(BattleResource.KeyType)).Cast<BattleResource.KeyType>().Where(k =>
+                (k >= BattleResource.KeyType.CategoryBoltEffectBegin && k < BattleResource.KeyType.CategoryBoltEffectEnd)
+                || (k >= BattleResource.KeyType.CategoryProjectileBegin && k < BattleResource.KeyType.CategoryProjectileEnd)
+                || k == BattleResource.KeyType.NewType_AimedShot_Physical_Range || k == BattleResource.KeyType.NewType_DoubleShot_Physical_Range))
+                EngineHost.Prefab(BattleResource.Path[(int)key], typeof(ProjectileEffect));
+        }
+
+        // Children "path/name:Type" (the path's objects made as needed) under root.
+        static void AddNamedChildren(GameObject root, string[] children)
+        {
+            foreach (string child in children)
             {
-                GameObject prefab = (GameObject)Resources.Load(p.Key);
-                foreach (string child in p.Value)
+                string[] parts = child.Split(':');
+                Transform parent = root.transform;
+                string[] path = parts[0].Split('/');
+                for (int i = 0; i < path.Length - 1; i++)
                 {
-                    string[] parts = child.Split(':');
-                    GameObject go = new GameObject(parts[0]);
-                    go.transform.parent = prefab.transform;
-                    go.AddComponent(FindType(parts[1]));
+                    Transform next = parent.Find(path[i]);
+                    if (next == null)
+                    {
+                        next = EngineHost.CreateBlank(path[i]).transform;
+                        next.parent = parent;
+                    }
+                    parent = next;
                 }
+                EngineHost.CreateBlank(path[path.Length - 1], FindType(parts[1])).transform.parent = parent;
             }
         }
 
@@ -261,6 +298,9 @@ namespace Player
                 "MessageWindow_Button_Yes:BoxCollider", "MessageWindow_Button_No:BoxCollider" } },
             { "GlobalPrefabPool/SuccessWindow_Prefab", new[] { "Label_Title:UILabel", "Label_Content:UILabel", "Label_Success:UILabel",
                 "MessageWindow_Button_Yes:BoxCollider", "MessageWindow_Button_No:BoxCollider" } },
+            { "Scene/_Areas/Area_1", new[] { "10:WorldMapPointWidget", "20:WorldMapPointWidget" } },
+            { "Scene/_Areas/Area_2", new[] { "10010:WorldMapPointWidget" } },
+            { "Scene/_Areas/Area_3", new[] { "100010:WorldMapPointWidget" } },
             { "Camp/Camp_001", new[] { "1:CampSpawnMarker", "2:CampSpawnMarker", "3:CampSpawnMarker", "4:CampSpawnMarker",
                 "5:CampSpawnMarker", "6:CampSpawnMarker", "7:CampSpawnMarker", "8:CampSpawnMarker" } },
         };
@@ -269,7 +309,20 @@ namespace Player
         static readonly Dictionary<string, int> SceneArrays = new Dictionary<string, int>
         {
             { "MailScene.menus", 3 }, { "MailScene.badges", 3 }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
-            { "FormationGrid.Boards", 2 },
+            { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
+            { "BattleInfoRenderer.targetingLineConfig", 1 },
+        };
+
+        // The values that the scenes' files set (Type.field: value).
+        static readonly Dictionary<string, string> SceneValues = new Dictionary<string, string>
+        {
+            { "MonsterExpRewardWidget.monsterPerPage", "4" },
+        };
+
+        // The named children that code looks up in a scene's objects (Type: "path/name:Type").
+        static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]>
+        {
+            { "MonsterTable", new[] { "Data_Key/Grid:UIGrid", "Data_Content/Grid:UIGrid", "Header_Key:MonsterTableSorter" } },
         };
 
         // The windows of a scene that its file holds closed until the player opens them.

@@ -39,11 +39,24 @@ namespace UnityEngine
             return Directory.GetCurrentDirectory();
         }
 
+        // The components that the game itself adds at run time and that prefab content never holds: a blank does not
+        // make one up when asked for it.
+        public static readonly HashSet<Type> NeverOnBlanks = new HashSet<Type>();
+
         // Makes a blank prefab: a GameObject standing for scene or prefab content (see GameObject.GetComponent).
         public static GameObject CreateBlank(string name, params Type[] components)
         {
             GameObject go = new GameObject(name, true);
             foreach (Type t in components) go.AddComponent(t);
+            return go;
+        }
+
+        // Makes the prefab that Resources.Load(path) gives a plain one holding just these components (no blank content).
+        public static GameObject Prefab(string path, params Type[] components)
+        {
+            GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1), components);
+            go.asset = true;
+            Resources.Put(path, go);
             return go;
         }
 

@@ -126,7 +126,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             Component c = GetComponentNoAdd(type);
-            if (c == null && blank && !destroyed && CanAdd(type)) c = AddComponent(type);
+            if (c == null && blank && !destroyed && CanAdd(type) && !EngineHost.NeverOnBlanks.Contains(type)) c = AddComponent(type);
             return c;
         }
 
@@ -140,7 +140,7 @@ namespace UnityEngine
             List<Component> found = new List<Component>();
             Collect(typeof(T), false, found);
             if (found.Count > 0) return (T)found[0];
-            return blank && !destroyed && CanAdd(typeof(T)) ? (T)AddComponent(typeof(T)) : null;
+            return blank && !destroyed && CanAdd(typeof(T)) && !EngineHost.NeverOnBlanks.Contains(typeof(T)) ? (T)AddComponent(typeof(T)) : null;
         }
 
         public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }

@@ -51,6 +51,11 @@ namespace UnityEngine
             return files;
         }
 
+        internal static void Put(string path, GameObject prefab)
+        {
+            loaded[typeof(GameObject).FullName + ":" + path] = loaded[typeof(Object).FullName + ":" + path] = prefab;
+        }
+
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 

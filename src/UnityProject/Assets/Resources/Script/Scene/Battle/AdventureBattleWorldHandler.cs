@@ -59,6 +59,11 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
                         // 시작 시간 동기화
                         TimeManager.Instance.SyncTick((long)response["curTick"]);
 
+                        // 정예 스테이지는 남은 전투 횟수가 하나 준다.
+                        int remain = Session.Instance.teamInfo.getRemainBattleCount(param.StageId);
+                        if (remain > 0)
+                            Session.Instance.teamInfo.findStage(param.StageId).remainBattleCount = remain - 1;
+
                         if (!string.IsNullOrEmpty(helperTeamName))
                         {
                             FriendSchema friend = Session.Instance.teamInfo.findFriend(helperTeamName);
@@ -151,6 +156,11 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
                     {
                         Session.Instance.teamInfo.unlock.Add(monsterUid);
                     }
+                }
+
+                if (winTeamFlag == 0)
+                {
+                    ApplyClear(param.StageId, param.LevelIdx, report.rank);
                 }
 
                 report.rewardInfo = rewardInfo;
@@ -278,6 +288,27 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
                 BattlePlayer.Instance.Reset(null);
                 return true;
             });
+    }
+
+    // 이긴 레벨의 별과 클리어를 내 팀에 반영하고, 월드맵에서 보여줄 클리어/해금 연출을 예약한다.
+    static void ApplyClear(int stageId, int levelIdx, int rank)
+    {
+        MonsterTeamScheme team = Session.Instance.teamInfo;
+        bool stageWasCleared = team.isClearedStage(stageId);
+        StageSchema stage = team.findStage(stageId);
+        if (rank > team.getLevelRank(stageId, levelIdx))
+            team.setLevelRank(stageId, levelIdx, rank);
+        if (levelIdx <= stage.lastClearedLevelIdx)
+            return;
+        stage.lastClearedLevelIdx = levelIdx;
+
+        WorldMapSceneParam mapParam = SceneParam.Instance<WorldMapSceneParam>();
+        if (!stageWasCleared && team.isClearedStage(stageId))
+            mapParam.AddStageClearEvent(stageId);
+        else
+            mapParam.AddLevelUnlockEvent(stageId, levelIdx + 1);
+        foreach (int unlocked in team.getUnlockableStageIds(stageId, levelIdx))
+            mapParam.AddStageUnlockEvent(unlocked);
     }
 
     static ScoreInfo CreateScoreInfo(AdventureBattleReport report) {

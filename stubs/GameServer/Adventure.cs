@@ -1,0 +1,164 @@
+// Stand-in for the game server's adventure requests: the battle's seed, starting a level (energy, the elite battle
+// count), its end (the level's stars and clear, the reward by the game's own Sandbox.getAdventureBattleReward),
+// leaving, continuing after a defeat, and the all-stars reward of an area (AreaRewards.json beside the server).
+using System.Collections.Generic;
+using System.IO;
+using Core;
+using JsonFx.Json;
+using LitJson;
+
+namespace GameServer
+{
+    class Adventure
+    {
+        readonly Server server;
+        readonly System.Random random = new System.Random();
+
+        public Adventure(Server server)
+        {
+            this.server = server;
+            server.Handle(RequestType.GetBattleRandSeed, GetBattleRandSeed);
+            server.Handle(RequestType.StartAdventureBattle, StartAdventureBattle);
+            server.Handle(RequestType.EndAdventureBattle, EndAdventureBattle);
+            server.Handle(RequestType.LeaveAdventureBattle, LeaveAdventureBattle);
+            server.Handle(RequestType.ContinueBattle, ContinueBattle);
+            server.Handle(RequestType.CompleteStageReward, CompleteStageReward);
+        }
+
+        State state { get { return server.State; } }
+
+        // The seed of the team's next battle, which its start answers again.
+        JsonData GetBattleRandSeed(Call call)
+        {
+            state.Team(call);
+            Account account = state.Account(call);
+            account.battleSeed = random.Next(1, int.MaxValue);
+            JsonData res = new JsonData();
+            res["randSeed"] = account.battleSeed;
+            return res;
+        }
+
+        // The level must be open to the team, an elite level have battles left, the team the level's energy.
+        JsonData StartAdventureBattle(Call call)
+        {
+            MonsterTeamScheme team = state.Team(call);
+            int stageId = call.Body.OptInt("stageId"), levelIdx = call.Body.OptInt("levelIdx");
+            server.Balance.Use();
+            LevelInfo level = BalanceManager.getStageTable().findLevel(stageId, levelIdx);
+            if (level == null || !team.canEnterLevel(stageId, levelIdx))
+                throw new ServerError("LockedLevel", stageId + "/" + levelIdx);
+            int remain = team.getRemainBattleCount(stageId);
+            if (remain == 0)
+                throw new ServerError("Adventure_OverMaxBattleCount", stageId.ToString());
+            long now = TimeUtil.GetCurrentTick();
+            Teams.UpdateEnergy(team, now);
+            if (team.curEnergy < level.decEnergyAmount)
+                throw new ServerError("NotEnoughEnergy", team.curEnergy.ToString());
+            if (team.isFullEnergy())
+                team.lastUseEnergyTime = now;
+            team.curEnergy -= level.decEnergyAmount;
+            if (remain > 0)
+                team.findStage(stageId).remainBattleCount = remain - 1;
+
+            JsonData res = new JsonData();
+            res["randSeed"] = state.Account(call).battleSeed;
+            res["curEnergy"] = team.curEnergy;
+            res["lastUseEnergyTime"] = team.lastUseEnergyTime;
+            res["canUseFastPlay"] = true;
+            res["curTick"] = now;
+            return res;
+        }
+
+        // A won battle (winTeamFlag 0) clears the level with the stars its score gives (BattleHelper's rule) and pays
+        // the level's reward; a lost one changes nothing.
+        JsonData EndAdventureBattle(Call call)
+        {
+            MonsterTeamScheme team = state.Team(call);
+            JsonData res = new JsonData();
+            res["curTick"] = TimeUtil.GetCurrentTick();
+            if (call.Body.OptInt("winTeamFlag") != 0)
+                return res;
+
+            int stageId = call.Body.OptInt("stageId"), levelIdx = call.Body.OptInt("levelIdx"), seed = call.Body.OptInt("randSeed");
+            server.Balance.Use();
+            Reward.ScoreInfo score = Serialize.deserializeFromJson<Reward.ScoreInfo>(call.Get("scoreInfo"));
+            int rank = BattleHelper.calcAdventureBattleRank(score);
+            StageSchema stage = team.findStage(stageId);
+            if (rank > team.getLevelRank(stageId, levelIdx))
+                team.setLevelRank(stageId, levelIdx, rank);
+            if (levelIdx > stage.lastClearedLevelIdx)
+                stage.lastClearedLevelIdx = levelIdx;
+            Rewards.Apply(state, team, Sandbox.getAdventureBattleReward(seed, stageId, levelIdx, rank, team, score, null), seed, res);
+            return res;
+        }
+
+        JsonData LeaveAdventureBattle(Call call)
+        {
+            state.Team(call);
+            return new JsonData();
+        }
+
+        // Continuing costs the stage table's crystal (newCrystal).
+        JsonData ContinueBattle(Call call)
+        {
+            MonsterTeamScheme team = state.Team(call);
+            server.Balance.Use();
+            int price = BalanceManager.getStageTable().contineReqCrystal;
+            if (team.crystal < price)
+                throw new ServerError("NotEnoughCrystal", price.ToString());
+            team.crystal -= price;
+            JsonData res = new JsonData();
+            res["newCrystal"] = team.crystal;
+            return res;
+        }
+
+        // The area's reward (stageIdx: the area), once all its stars are earned: the stars of its stages' points.
+        JsonData CompleteStageReward(Call call)
+        {
+            MonsterTeamScheme team = state.Team(call);
+            int areaId = call.Body.OptInt("stageIdx");
+            StageRewardSchema reward = team.GetStageReward(areaId);
+            if (reward == null || reward.isReceived)
+                throw new ServerError("AlreadyReceived", areaId.ToString());
+            server.Balance.Use();
+            int stars = 0;
+            foreach (int stageId in AreaReward.All().Find(a => a.id == areaId).stageIds)
+            {
+                if (team.isClearedStage(stageId))
+                    stars += team.findStage(stageId).getAverageRank();
+            }
+            if (stars < reward.starCount)
+                throw new ServerError("NotEnoughStar", stars + "/" + reward.starCount);
+            reward.isReceived = true;
+            team.gold += reward.gold;
+            team.crystal += reward.crystal;
+
+            JsonData res = new JsonData();
+            res["stageId"] = areaId;
+            res["isReceived"] = true;
+            res["newGold"] = team.gold;
+            res["newCrystal"] = team.crystal;
+            return res;
+        }
+    }
+
+    // An area's all-stars reward: the stars of its stages that earn it, and what it pays.
+    class AreaReward
+    {
+        public int id;
+        public int starCount;
+        public int crystal;
+        public int gold;
+        public List<int> stageIds;
+
+        public static List<AreaReward> All()
+        {
+            return JsonReader.Deserialize<List<AreaReward>>(File.ReadAllText(Server.DataFile("AreaRewards.json")));
+        }
+
+        public StageRewardSchema ToSchema()
+        {
+            return new StageRewardSchema { id = id, starCount = starCount, crystal = crystal, gold = gold };
+        }
+    }
+}
