@@ -1,5 +1,6 @@
 // The Camp lobby through the Player in-process: moving to a scene and back with the back key, and the back key's quit
-// dialog. The account and team are made once (first-start.txt); each test starts from a copy of that data folder.
+// dialog. The account and team are made once (first-start.txt); each test starts from a copy of that data folder (or
+// of the fixture's copy whose team has cleared the first stage).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,16 +10,49 @@ using Xunit;
 public class CampFixture : IDisposable
 {
     public readonly string Data = Path.Combine(Path.GetTempPath(), "player-camp-" + Guid.NewGuid().ToString("N"));
+    string cleared;
 
     public CampFixture()
     {
+        Play(Data, "first-start.txt");
+    }
+
+    // A copy of Data whose team has won the first stage's three levels (world-map.txt), made when first asked for.
+    public string Cleared
+    {
+        get
+        {
+            if (cleared != null) return cleared;
+            string folder = Path.Combine(Path.GetTempPath(), "player-cleared-" + Guid.NewGuid().ToString("N"));
+            Copy(Data, folder);
+            Play(folder, "world-map.txt");
+            return cleared = folder;
+        }
+    }
+
+    static void Play(string data, string script)
+    {
         Player.Player player = new Player.Player();
-        player.Start(Data);
-        try { StartPathTests.Run(player, File.ReadAllLines(Path.Combine(StartPathTests.Scripts, "first-start.txt")).Where(l => l != "quit")); }
+        player.Start(data);
+        try { StartPathTests.Run(player, File.ReadAllLines(Path.Combine(StartPathTests.Scripts, script)).Where(l => l != "quit")); }
         finally { player.Stop(); }
     }
 
-    public void Dispose() { Directory.Delete(Data, true); }
+    public static void Copy(string from, string to)
+    {
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(to, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(Data, true);
+        if (cleared != null) Directory.Delete(cleared, true);
+    }
 }
 
 // The test classes that share one first start.
@@ -32,15 +66,11 @@ public abstract class CampSession : IDisposable
     protected readonly StringWriter output = new StringWriter();
     protected readonly Player.Player player = new Player.Player();
 
-    protected CampSession(CampFixture fixture)
+    // from: the fixture's folder to copy (its Data when none is given).
+    protected CampSession(CampFixture fixture, string from = null)
     {
         Directory.CreateDirectory(data);
-        foreach (string file in Directory.GetFiles(fixture.Data, "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Combine(data, Path.GetRelativePath(fixture.Data, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
+        CampFixture.Copy(from ?? fixture.Data, data);
         player.Out = output;
         player.Start(data);
         Run(LogIn);

@@ -61,6 +61,8 @@ namespace GameServer
                 team.findStage(stageId).remainBattleCount = remain - 1;
 
             JsonData res = new JsonData();
+            if (call.Body.OptBool("isEventArea"))
+                res["eventArea"] = CountEventAreaBattle(team, call.Body.OptInt("areaId"), now).toJson();
             res["randSeed"] = state.Account(call).battleSeed;
             res["curEnergy"] = team.curEnergy;
             res["lastUseEnergyTime"] = team.lastUseEnergyTime;
@@ -90,6 +92,29 @@ namespace GameServer
                 stage.lastClearedLevelIdx = levelIdx;
             Rewards.Apply(state, team, Sandbox.getAdventureBattleReward(seed, stageId, levelIdx, rank, team, score, null), seed, res);
             return res;
+        }
+
+        // A battle in an open event area counts against its event's battles (a new event starts the count again).
+        static EventAreaSchema CountEventAreaBattle(MonsterTeamScheme team, int areaId, long now)
+        {
+            ServiceEventScheduleSchema open = Events.Running().Find(e => e.eventType == (int)ServiceEventType.EventArea
+                && e.startDate <= now && e.data.matchEventAreaId(areaId));
+            if (open == null)
+                throw new ServerError("Adventure_EventIsOver", areaId.ToString());
+            EventAreaSchema area = team.eventAreas.Find(a => a.areaId == areaId);
+            if (area == null)
+                team.eventAreas.Add(area = new EventAreaSchema { areaId = areaId });
+            if (area.eventId != open._id)
+            {
+                area.eventId = open._id;
+                area.battleCount = 0;
+            }
+            int max = open.data.eventAreaMaxBattleCount;
+            if (max != -1 && area.battleCount >= max)
+                throw new ServerError("Adventure_OverMaxBattleCount", areaId.ToString());
+            area.battleCount++;
+            area.lastEventDate = now;
+            return area;
         }
 
         JsonData LeaveAdventureBattle(Call call)

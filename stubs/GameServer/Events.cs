@@ -1,6 +1,6 @@
 // Stand-in for the game server's event requests: the service events of its data (ServiceEvents.json beside it: stage
-// events, event areas, banners, purchase bonuses, login gifts), the dungeon schedules that the server keeps in its
-// state (none is a valid answer), the login gift's daily mail, and the game events (GameEventInfo) a team has finished.
+// events, event areas, banners, purchase bonuses, login gifts), the dungeon schedules (DungeonSchedules.json) and the
+// event areas they open, the login gift's daily mail, and the game events (GameEventInfo) a team has finished.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,24 +21,51 @@ namespace GameServer
             server.Handle(RequestType.ParticipateLoginGiftEvent, ParticipateLoginGiftEvent);
         }
 
-        // The service events not yet over (the client picks those running and of its type).
+        // The service events not yet over (the client picks those running and of its type), with the event area that
+        // a dungeon's schedule opens this hour.
         internal static List<ServiceEventScheduleSchema> Running()
         {
             long now = TimeUtil.GetCurrentTick();
             string text = File.ReadAllText(Server.DataFile("ServiceEvents.json"));
-            return Serialize.deserializeListFromJson<ServiceEventScheduleSchema>(text).FindAll(e => e.endDate > now);
+            List<ServiceEventScheduleSchema> events = Serialize.deserializeListFromJson<ServiceEventScheduleSchema>(text);
+            DateTime today = DateTime.Today;
+            foreach (DungeonScheduleSchema schedule in DungeonSchedules())
+            {
+                if (!ServiceEventWeekDayUtil.hasWeekDay(schedule.weekDay, 1 << (int)today.DayOfWeek))
+                    continue;
+                for (int n = 0; n + 1 < schedule.hourlyPlans.Count; n += 2)
+                {
+                    ServiceEventScheduleSchema open = new ServiceEventScheduleSchema
+                    {
+                        _id = "dungeon-" + schedule.areaId + "-" + today.ToString("yyyyMMdd") + "-" + schedule.hourlyPlans[n],
+                        eventType = (int)ServiceEventType.EventArea,
+                        startDate = TimeUtil.ConvertDateTimeToTick(today.AddHours(schedule.hourlyPlans[n])),
+                        endDate = TimeUtil.ConvertDateTimeToTick(today.AddHours(schedule.hourlyPlans[n + 1])),
+                        data = new ServiceEventDataSchema { eventAreaMaxBattleCount = -1 },
+                    };
+                    open.data.eventAreaIdList.Add(schedule.areaId);
+                    if (open.startDate <= now && now < open.endDate)
+                        events.Add(open);
+                }
+            }
+            return events.FindAll(e => e.endDate > now);
+        }
+
+        // The week days (ServiceEventWeekDayUtil) and hours (from, to, ...) each dungeon area opens.
+        static List<DungeonScheduleSchema> DungeonSchedules()
+        {
+            return Serialize.deserializeListFromJson<DungeonScheduleSchema>(File.ReadAllText(Server.DataFile("DungeonSchedules.json")));
         }
 
         // curTick: the server's time (ms); events: the service events not yet over; dungeonSchedules: the week days and
         // hours each dungeon area opens.
         JsonData GetStageEventList(Call call)
         {
-            State state = server.State;
-            state.Account(call);
+            server.State.Account(call);
             JsonData res = new JsonData();
             res["curTick"] = TimeUtil.GetCurrentTick();
             res["events"] = Running().toJson();
-            res["dungeonSchedules"] = state.dungeonSchedules.toJson();
+            res["dungeonSchedules"] = DungeonSchedules().toJson();
             return res;
         }
 

@@ -1,6 +1,5 @@
-// Stand-in for the game server's storage: accounts, teams (as the client's MonsterTeamScheme), notices, dungeon
-// schedules and what teams have taken (coupons, login gifts), kept in memory and written to one JSON file when the
-// server stops.
+// Stand-in for the game server's storage: accounts, teams (as the client's MonsterTeamScheme), notices and what
+// teams have taken (coupons, login gifts), kept in memory and written to one JSON file when the server stops.
 using System.Collections.Generic;
 using System.IO;
 using JsonFx.Json;
@@ -16,8 +15,8 @@ namespace GameServer
         public List<Account> accounts = new List<Account>();
         public List<MonsterTeamScheme> teams = new List<MonsterTeamScheme>();
         public List<ServiceEventScheduleSchema> notices = new List<ServiceEventScheduleSchema>();
-        public List<DungeonScheduleSchema> dungeonSchedules = new List<DungeonScheduleSchema>();
         public Dictionary<string, List<string>> usedCoupons = new Dictionary<string, List<string>>();   // by team
+        public Dictionary<string, Dictionary<string, int>> battlePowers = new Dictionary<string, Dictionary<string, int>>();  // by team, tacticsUid
         public Dictionary<string, string> loginGiftDays = new Dictionary<string, string>();   // by team/event: the last day sent
 
         public static State Load(string file)

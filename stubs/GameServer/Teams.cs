@@ -1,6 +1,7 @@
 // Stand-in for the game server's team requests: a new team with its starter monsters (made by the game's own
-// TeamGenerator, as the client's intro shows them), entering and leaving a team, the scene the player is in, and
-// the phone number a team registers.
+// TeamGenerator, as the client's intro shows them), entering and leaving a team, the scene the player is in, the
+// phone number a team registers and its battle power.
+using System.Collections.Generic;
 using Core;
 using LitJson;
 
@@ -18,6 +19,7 @@ namespace GameServer
             server.Handle(RequestType.LeaveTeam, LeaveTeam);
             server.Handle(RequestType.ChangeScene, ChangeScene);
             server.Handle(RequestType.SetPhoneNumber, SetPhoneNumber);
+            server.Handle(RequestType.UpdateBattlePower, UpdateBattlePower);
         }
 
         State state { get { return server.State; } }
@@ -104,6 +106,14 @@ namespace GameServer
         JsonData SetPhoneNumber(Call call)
         {
             state.Team(call).phoneNumber = call.Get("phoneNumber");
+            return new JsonData();
+        }
+
+        // The battle power of each of the team's tactics (by tacticsUid), as the client computed it.
+        JsonData UpdateBattlePower(Call call)
+        {
+            MonsterTeamScheme team = state.Team(call);
+            state.battlePowers[team._id] = Serialize.deserializeFromJson<Dictionary<string, int>>(call.Body["battlePowers"]);
             return new JsonData();
         }
 

@@ -35,6 +35,7 @@ namespace Player
         public void Start(string dataDir)
         {
             HttpWatch.Install();
+            Statics.Reset();
             EngineHost.NeverOnBlanks.Add(typeof(GlobalPrefab));     // the pool adds it to its own objects
             EngineHost.Reset();
             DataPath = dataDir ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
@@ -208,6 +209,7 @@ namespace Player
                 WorldMapWidget area = AddChild(map, "Area_" + (i + 1), typeof(WorldMapWidget)).GetComponent<WorldMapWidget>();
                 area.AreaId = i + 1;
                 area.Type = type;
+                area.IsEventArea = type == WorldMapWidget.AreaType.Dungeon;     // opened by its schedule
                 return area;
             }).ToArray();
             BattlePlayer battleUI = AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleUI", typeof(BattlePlayer)).GetComponent<BattlePlayer>();
@@ -294,6 +296,8 @@ namespace Player
         {
             { "GlobalPrefabPool/Notice_SimpleNotice_Prefab", new[] { "Notice_Type:UILabel", "Notice_Label:UILabel", "Button_OK:UIButtonScale" } },
             { "GlobalPrefabPool/Notice_SimpleNoticeLarge_Prefab", new[] { "Notice_Type:UILabel", "Notice_Label:UILabel", "Button_OK:UIButtonScale" } },
+            { "GlobalPrefabPool/Notice_StarReward_Prefab", new[] { "Notice_Top:UILabel", "Notice_Center:UILabel", "Notice_Bottom:UILabel",
+                "Button_OK:UIButtonScale" } },
             { "GlobalPrefabPool/MessageWindow_Prefab", new[] { "Label_Title:UILabel", "Label_Content:UILabel",
                 "MessageWindow_Button_Yes:BoxCollider", "MessageWindow_Button_No:BoxCollider" } },
             { "GlobalPrefabPool/SuccessWindow_Prefab", new[] { "Label_Title:UILabel", "Label_Content:UILabel", "Label_Success:UILabel",
@@ -310,7 +314,7 @@ namespace Player
         {
             { "MailScene.menus", 3 }, { "MailScene.badges", 3 }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
             { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
-            { "BattleInfoRenderer.targetingLineConfig", 1 },
+            { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 },
         };
 
         // The values that the scenes' files set (Type.field: value).
@@ -487,9 +491,11 @@ namespace Player
             return null;
         }
 
+        // "@name" stands for the active GameObject of that name (a list item handed to its list's handler).
         static object Convert(string value, Type type)
         {
             if (type == typeof(string)) return value;
+            if (type == typeof(GameObject)) return UnityEngine.Object.FindObjectsOfType<GameObject>().First(g => g.name == value.Substring(1));
             if (type.IsEnum) return Enum.Parse(type, value);
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }

@@ -4,9 +4,10 @@ using System;
 
 namespace UnityEngine
 {
+    // A blank clip stands for a sound of one second (silent).
     public class AudioClip : Object
     {
-        public float length { get; set; }
+        public float length { get; set; } = 1f;
     }
 
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }

@@ -59,6 +59,10 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
                         // 시작 시간 동기화
                         TimeManager.Instance.SyncTick((long)response["curTick"]);
 
+                        // 이벤트 지역의 전투 횟수
+                        if (response.Contains("eventArea"))
+                            Session.Instance.teamInfo.UpdateEventAreaInfo(Serialize.deserializeFromJson<EventAreaSchema>(response["eventArea"]));
+
                         // 정예 스테이지는 남은 전투 횟수가 하나 준다.
                         int remain = Session.Instance.teamInfo.getRemainBattleCount(param.StageId);
                         if (remain > 0)

@@ -1,0 +1,150 @@
+// The world map and the adventure battle through the Player in-process, on a copy of the shared first start (or of
+// its copy whose team has won the first stage's three levels): areas and levels, the login gift, a battle won, lost
+// and continued, the report's ways on, and the all-stars reward.
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+public abstract class AdventureSession : CampSession
+{
+    protected AdventureSession(CampFixture fixture, string from) : base(fixture, from) { }
+
+    protected static readonly string[] ToWorldMap = { "call MainScene.ShowBattleMode", "call MoveScene@WorldMap.OnClick", "until WorldMapScene 10", "wait 3" };
+
+    // The level the level select shows is started and fought to its report (one wave).
+    protected static readonly string[] Fight = { "call LevelSelectWidget.StartBattle", "until BattleScene 10", "wait 3",
+        "call BattleScene.StartBattle", "until BattleReportScene 300", "wait 3" };
+
+    // The team as the server kept it.
+    protected JsonElement Team()
+    {
+        return JsonDocument.Parse(ServerAccount()).RootElement.GetProperty("teams")[0];
+    }
+
+    protected static JsonElement Stage(JsonElement team, int stageId)
+    {
+        return team.GetProperty("stageList").EnumerateArray().First(s => s.GetProperty("stageId").GetInt32() == stageId);
+    }
+
+    protected static LevelWidget Level(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType<LevelWidget>().First(l => l.name == name);
+    }
+}
+
+[Collection("Camp")]
+public class AdventureTests : AdventureSession
+{
+    public AdventureTests(CampFixture fixture) : base(fixture, null) { }
+
+    [Fact]
+    public void TheWorldMapShowsItsAreasTheLevelsOpenToTheTeamAndTheLockedOnes()
+    {
+        Run(ToWorldMap);
+        string screen = player.Run("dump");
+        Assert.Contains("labelAreaName \"Green Valley\"", screen);
+        Assert.Contains("labelMapName \"Forest Road\"", screen);
+        Assert.False(Level("Level_1").IsLocked);
+        Assert.True(Level("Level_2").IsLocked);
+        Run("call WorldMapScene.CloseLevelSelect", "call WorldMapScene.ChangeToEliteArea", "wait 2", "call WorldMapPointWidget@10010.OnClick", "wait 1");
+        Assert.Contains("labelAreaName \"Green Valley (Elite)\"", player.Run("dump"));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<LevelSelectWidget>());
+        Run("call WorldMapScene.ChangeToDungeonArea", "until WorldMapScene.DungeonLockedUI 2");
+    }
+
+    [Fact]
+    public void TheAttendanceGiftIsMailedOnceADay()
+    {
+        Run(ToWorldMap);
+        Assert.Single(Team().GetProperty("mailList").EnumerateArray(), m => m.GetProperty("title").GetString() == "Attendance gift");
+        player.Start(data);
+        Run(LogIn);
+        Run(ToWorldMap);
+        Assert.Single(Team().GetProperty("mailList").EnumerateArray(), m => m.GetProperty("title").GetString() == "Attendance gift");
+    }
+
+    [Fact]
+    public void AWonBattleClearsTheLevelAndPaysItsReward()
+    {
+        Run(ToWorldMap);
+        Run(Fight);
+        Run("call BattleRewardWidget.OnBackButton", "wait 3");
+        Assert.Contains("labelGold \"+100\"", player.Run("dump"));
+        JsonElement team = Team();
+        JsonElement stage = Stage(team, 10);
+        Assert.Equal(0, stage.GetProperty("lastClearedLevelIdx").GetInt32());
+        Assert.True(stage.GetProperty("ranks")[0].GetInt32() > 0);
+        Assert.Equal(5100, team.GetProperty("gold").GetInt32());
+        Assert.Equal(10, team.GetProperty("exp").GetInt32());
+        Assert.Equal(27, team.GetProperty("curEnergy").GetInt32());
+        Assert.All(team.GetProperty("monsters").EnumerateArray(), m => Assert.Equal(30, m.GetProperty("exp").GetInt32()));
+    }
+
+    [Fact]
+    public void TheReportGoesOnToTheNextLevelAndBackToTheMap()
+    {
+        Run(ToWorldMap);
+        Run(Fight);
+        Run("call BattleReportScene.MoveToNextStage", "until BattleScene 10", "wait 3");
+        Assert.Equal(1, ((AdventureBattleSceneParam)UnityEngine.Object.FindObjectOfType<BattleScene>().param).LevelIdx);
+        Run("call BattleScene.StartBattle", "until BattleReportScene 300", "wait 3", "call BattleReportScene.Back", "until WorldMapScene 10", "wait 3");
+        Assert.False(Level("Level_3").IsLocked);
+        Assert.Equal(1, Stage(Team(), 10).GetProperty("lastClearedLevelIdx").GetInt32());
+    }
+
+    [Fact]
+    public void ALockedLevelCannotBeStarted()
+    {
+        Run(ToWorldMap);
+        Run("call LevelSelectWidget.SelectLevel @Level_3", "call LevelSelectWidget.StartBattle", "until BattleScene 10", "wait 3",
+            "call BattleScene.StartBattle", "wait 2");
+        Assert.Contains("Notice_Label \"This level is not open yet.\"", player.Run("dump"));
+        Assert.Equal(30, Team().GetProperty("curEnergy").GetInt32());
+    }
+
+    [Fact]
+    public void TheAllStarsRewardIsRefusedBeforeTheAreasStarsAreEarned()
+    {
+        Run(ToWorldMap);
+        Run("call WorldMapScene.CloseLevelSelect", "wait 1", "call WorldMapScene.GetAllStarReward", "wait 1");
+        Assert.Contains("Notice_Bottom \"Stars earned: 0\"", player.Run("dump"));
+        Assert.Equal(100, Team().GetProperty("crystal").GetInt32());
+    }
+}
+
+[Collection("Camp")]
+public class ClearedStageTests : AdventureSession
+{
+    public ClearedStageTests(CampFixture fixture) : base(fixture, fixture.Cleared) { }
+
+    [Fact]
+    public void TheAllStarsRewardIsPaidOnce()
+    {
+        Run(ToWorldMap);
+        Run("call WorldMapScene.CloseLevelSelect", "wait 1", "call WorldMapScene.GetAllStarReward", "wait 1");
+        Assert.Contains("Notice_Bottom \"The reward is yours!\"", player.Run("dump"));
+        Run("call NoticeWindow.Close", "call WorldMapScene.GetAllStarReward", "wait 1");
+        Assert.Contains("Notice_Label \"奖励已领取\"", player.Run("dump"));
+        JsonElement team = Team();
+        Assert.Equal(130, team.GetProperty("crystal").GetInt32());
+        Assert.True(team.GetProperty("stageRewardInfo")[0].GetProperty("isReceived").GetBoolean());
+    }
+
+    [Fact]
+    public void ALostBattleClearsNothingContinuingCostsCrystalAndNoEnergyLeftIsRefused()
+    {
+        Run(ToWorldMap);
+        Run("call WorldMapScene.CloseLevelSelect", "wait 1", "call WorldMapPointWidget@20.OnClick", "wait 2", "call LevelSelectWidget.StartBattle",
+            "until BattleScene 10", "wait 3", "call BattleScene.StartBattle", "until BattlePlayer.DefeatMenu 200", "wait 2");
+        Assert.Contains("LabelContinueCost \"-10\"", player.Run("dump"));
+        Run("call BattlePlayer.Continue", "wait 2", "call BattleScene.StartBattle", "until BattlePlayer.DefeatMenu 200", "wait 2",
+            "call BattlePlayer.GoToReport", "until BattleReportScene 20", "wait 3", "call BattleReportScene.Retry", "until BattleScene 10",
+            "wait 3", "call BattleScene.StartBattle", "wait 2");
+        Assert.Contains("Notice_Label \"Not enough energy.\"", player.Run("dump"));
+        JsonElement team = Team();
+        Assert.Equal(-1, Stage(team, 20).GetProperty("lastClearedLevelIdx").GetInt32());
+        Assert.Equal(90, team.GetProperty("crystal").GetInt32());
+        Assert.Equal(8, team.GetProperty("curEnergy").GetInt32());
+    }
+}
