@@ -148,3 +148,40 @@ public class ClearedStageTests : AdventureSession
         Assert.Equal(8, team.GetProperty("curEnergy").GetInt32());
     }
 }
+
+[Collection("Camp")]
+public class HelperTests : AdventureSession
+{
+    public HelperTests(CampFixture fixture) : base(fixture, null) { }
+
+    // A second account on this device's server: the cached account cleared at the login screen, then the first start's
+    // way to a new team, "Red Foxes" (the phone number asked on its first Camp declined).
+    void SecondTeam()
+    {
+        Run("call OptionButton.ShowOptionWindow", "call OptionWindow.LogoutFacebook", "call MessageWindow.Yes", "until LoginScene", "wait 2",
+            "call OptionWindow.Close", "call LoginScene.GuiClearAccountCache", "until LoginScene 10", "wait 2", "call LoginScene.GuiSdkLogin",
+            "until ServerListWidget 10", "call ServerListWidget.Login");
+        string[] firstStart = File.ReadAllLines(Path.Combine(StartPathTests.Scripts, "first-start.txt"));
+        Run(firstStart.Skip(System.Array.IndexOf(firstStart, "until CreateAccountLimitNoticeWindow")).Where(l => l != "quit")
+            .Select(l => l.Replace("Iron Wolves", "Red Foxes")).ToArray());
+        Run("until PhoneNumberWindow 5", "call PhoneNumberWindow.OnCancel", "call MessageWindow.Yes", "wait 2");
+    }
+
+    [Fact]
+    public void AnotherTeamHelpsInTheBattleAndIsAskedToBeAFriend()
+    {
+        SecondTeam();
+        Run(ToWorldMap);
+        Run("call LevelSelectWidget.StartBattle", "until BattleScene 10", "wait 3", "call BattlePlayer.SelectHelper", "wait 2");
+        Assert.Contains("labelName \"Iron Wolves\"", player.Run("dump"));
+        Run("call HelperCallWidget.Select @[0]", "call HelperCallWidget.Confirm", "wait 3");
+        Assert.Contains("LabelBattlePower0 \"1744\"", player.Run("dump"));
+        Run("call BattleScene.StartBattle", "until HelperAddWindow 300", "call HelperAddWindow.AddHelperToFriendList", "wait 2");
+        Assert.Contains("Notice_Label \"A friend request was sent to Iron Wolves.\"", player.Run("dump"));
+        Run("call NoticeWindow.Close", "until BattleReportScene 20");
+        JsonElement helped = JsonDocument.Parse(ServerAccount()).RootElement.GetProperty("teams").EnumerateArray()
+            .First(t => t.GetProperty("_id").GetString() == "Iron Wolves");
+        Assert.Contains(helped.GetProperty("mailList").EnumerateArray(), m => m.GetProperty("mailType").GetInt32() == (int)MailType.RequestFriend
+            && m.GetProperty("sender").GetString() == "Red Foxes");
+    }
+}

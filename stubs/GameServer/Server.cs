@@ -31,6 +31,7 @@ namespace GameServer
             new Events(this);
             new Shop(this);
             new Adventure(this);
+            new Friends(this);
         }
 
         // A file of the server's own data, beside the server (coupons, the cash store's products, events, area rewards).

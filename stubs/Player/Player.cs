@@ -219,6 +219,11 @@ namespace Player
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleEffectConfig", typeof(BattleEffectConfig));
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleCamera", typeof(BattleCamera));
             AddChild(UICamera.mainCamera, "HUD", typeof(HUDRoot));
+            // A helper's item (the battle's helper list, the prepare menu) shows the helper's monster without a promotion badge.
+            foreach (HelperCallWidget helpers in prefabs.GetComponentsInChildren<HelperCallWidget>(true))
+                helpers.HelperPrefab.GetComponent<BattleHelperWidget>().monsterInfoWidget.promotionGrade = null;
+            foreach (BattleHelperWidget helper in prefabs.GetComponentsInChildren<BattleHelperWidget>(true))
+                helper.monsterInfoWidget.promotionGrade = null;
             // The formation grid's cells: an anchor a position, named "{x,y}" (7 by 7).
             foreach (CombatantListWidget grid in prefabs.GetComponentsInChildren<CombatantListWidget>(true))
                 for (int x = 0; x < 7; x++)
@@ -314,7 +319,7 @@ namespace Player
         {
             { "MailScene.menus", 3 }, { "MailScene.badges", 3 }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
             { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
-            { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 },
+            { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 },
         };
 
         // The values that the scenes' files set (Type.field: value).

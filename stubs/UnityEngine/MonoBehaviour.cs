@@ -61,7 +61,7 @@ namespace UnityEngine
         // a serializable record field a record.
         internal void FillBlankFields()
         {
-            if (EngineHost.fillDepth >= 4) return;
+            if (EngineHost.fillDepth >= 6) return;
             EngineHost.fillDepth++;
             try
             {

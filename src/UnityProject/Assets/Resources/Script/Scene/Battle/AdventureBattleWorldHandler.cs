@@ -174,9 +174,14 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
                 TeamBattlePowerUploader.CheckAndUpload(rewardInfo.monsterExps);
 
                 // 패배하면 이어하기 메뉴에서 결과 화면으로 간다.
+                // 친구가 아닌 도우미와 이겼으면 친구 신청을 물어본 뒤에 간다.
                 if (winTeamFlag == 0)
                 {
-                    MoveToReport();
+                    HelperInfo helper = BattleScene.Instance.param.helperInfo;
+                    if (helper != null && !string.IsNullOrEmpty(helper.teamName) && Session.Instance.teamInfo.findFriend(helper.teamName) == null)
+                        HelperAddWindow.Show(delegate() { MoveToReport(); });
+                    else
+                        MoveToReport();
                 }
                 return true;
             });
