@@ -94,6 +94,19 @@ public class AdventureTests : AdventureSession
     }
 
     [Fact]
+    public void InBattleFastPlayWaitsForLevelEightAutoPlayIsKeptAndLeavingReturnsToTheMap()
+    {
+        Run(ToWorldMap);
+        Run("call LevelSelectWidget.StartBattle", "until BattleScene 10", "wait 3", "call BattleGameMenuWidget.SetCheckedFast",
+            "call BattleGameMenuWidget.PressedToggleAutoPlay");
+        Assert.Contains("TipsLable \"Fast play opens at team level 8.\"", player.Run("dump"));
+        Assert.False(UnityEngine.Object.FindObjectOfType<BattleScene>().fastMode);
+        Assert.True(LocalSaveData.AutoPlay);
+        Run("call BattlePlayer.Exit", "until MessageWindow 5", "call MessageWindow.Yes", "until WorldMapScene 10");
+        Assert.Equal(30, Team().GetProperty("curEnergy").GetInt32());
+    }
+
+    [Fact]
     public void ALockedLevelCannotBeStarted()
     {
         Run(ToWorldMap);
