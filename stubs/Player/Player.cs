@@ -301,6 +301,8 @@ namespace Player
         {
             { "GlobalPrefabPool/Notice_SimpleNotice_Prefab", new[] { "Notice_Type:UILabel", "Notice_Label:UILabel", "Button_OK:UIButtonScale" } },
             { "GlobalPrefabPool/Notice_SimpleNoticeLarge_Prefab", new[] { "Notice_Type:UILabel", "Notice_Label:UILabel", "Button_OK:UIButtonScale" } },
+            { "GlobalPrefabPool/MessageWindowEx_Prefab", new[] { "Label_Title:UILabel", "Label_Content:UILabel", "IconType:UISprite",
+                "MessageWindow_Button_Yes:BoxCollider", "MessageWindow_Button_No:BoxCollider" } },
             { "GlobalPrefabPool/Notice_StarReward_Prefab", new[] { "Notice_Top:UILabel", "Notice_Center:UILabel", "Notice_Bottom:UILabel",
                 "Button_OK:UIButtonScale" } },
             { "GlobalPrefabPool/MessageWindow_Prefab", new[] { "Label_Title:UILabel", "Label_Content:UILabel",

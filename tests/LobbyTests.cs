@@ -1,0 +1,43 @@
+// The lobby's daily content through the Player in-process, on a copy of the shared first start: energy and gold
+// bought with crystal from the info bar.
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+[Collection("Camp")]
+public class LobbyTests : CampSession
+{
+    public LobbyTests(CampFixture fixture) : base(fixture) { }
+
+    JsonElement Team()
+    {
+        return JsonDocument.Parse(ServerAccount()).RootElement.GetProperty("teams")[0];
+    }
+
+    [Fact]
+    public void TheInfoBarBuysEnergyAndGoldWithCrystal()
+    {
+        Run("call InfoBar.BuyEnergy", "until MessageWindowEx 5");
+        Assert.Contains("Label_Content \"Buy 30 energy for 10 crystal?\"", player.Run("dump"));
+        Run("call MessageWindowEx.Yes", "wait 2", "call NoticeWindow.Close", "call InfoBar.BuyGold", "call MessageWindowEx.Yes", "wait 2");
+        string screen = player.Run("dump");
+        Assert.Contains("Notice_Label \"You got 10000 gold.\"", screen);
+        Assert.Contains("labelEnergy \"60/30\"", screen);
+        JsonElement team = Team();
+        Assert.Equal(80, team.GetProperty("crystal").GetInt32());
+        Assert.Equal(60, team.GetProperty("curEnergy").GetInt32());
+        Assert.Equal(15000, team.GetProperty("gold").GetInt32());
+    }
+
+    [Fact]
+    public void APurchaseBeyondTheCrystalHeldIsRefused()
+    {
+        foreach (int i in Enumerable.Range(0, 4))
+            Run("call InfoBar.BuyGold", "call MessageWindowEx.Yes", "wait 2", "call NoticeWindow.Close");
+        Run("call InfoBar.BuyGold", "call MessageWindowEx.Yes", "until DialogWidget 5", "wait 5");
+        Assert.Contains("LabelTalkText \"Not enough crystal. Buy some in the store?\"", player.Run("dump"));
+        JsonElement team = Team();
+        Assert.Equal(0, team.GetProperty("crystal").GetInt32());
+        Assert.Equal(4, team.GetProperty("buyGoldTimes").GetInt32());
+    }
+}
