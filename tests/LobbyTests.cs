@@ -1,5 +1,5 @@
 // The lobby's daily content through the Player in-process, on a copy of the shared first start: energy and gold
-// bought with crystal from the info bar.
+// bought with crystal from the info bar, the daily roulette.
 using System.Linq;
 using System.Text.Json;
 using Xunit;
@@ -39,5 +39,19 @@ public class LobbyTests : CampSession
         JsonElement team = Team();
         Assert.Equal(0, team.GetProperty("crystal").GetInt32());
         Assert.Equal(4, team.GetProperty("buyGoldTimes").GetInt32());
+    }
+
+    [Fact]
+    public void TheDailyRouletteSpinsOnceADayAndMailsThePrize()
+    {
+        Run("call MainScene.ShowDailyRoulette", "until DailyRouletteWindow 5", "wait 1");
+        Assert.Contains("label \"x500\"", player.Run("dump"));
+        Run("call DailyRouletteWindow.StartRoulette", "until DailyRouletteWindow.startBtnDisable 2", "wait 40");
+        Assert.Contains("Notice_Label \"Your prize has been sent to your mail.\"", player.Run("dump"));
+        Run("call NoticeWindow.Close", "call DailyRouletteWindow.StartRoulette", "wait 2");
+        Assert.Contains("Notice_Label \"No spins are left today.\"", player.Run("dump"));
+        JsonElement team = Team();
+        Assert.Equal(0, team.GetProperty("dailyRouletteChances").GetInt32());
+        Assert.Single(team.GetProperty("mailList").EnumerateArray(), m => m.GetProperty("title").GetString() == "Daily roulette");
     }
 }

@@ -32,6 +32,7 @@ namespace GameServer
             new Shop(this);
             new Adventure(this);
             new Friends(this);
+            new Daily(this);
         }
 
         // A file of the server's own data, beside the server (coupons, the cash store's products, events, area rewards).

@@ -255,7 +255,7 @@ namespace Player
         }
 
         // What prefab files under Resources hold beyond blank content: the pool of shared windows and widgets, the
-        // dialog's font, the named children that code looks up, a level's three stars, and the battle's projectiles.
+        // dialog's font, the named children and arrays that code looks up, and the battle's projectiles.
         static void PreparePrefabs()
         {
             GameObject pool = (GameObject)Resources.Load("GlobalPrefabPool");
@@ -264,7 +264,11 @@ namespace Player
             DialogWidget dialog = ((GameObject)Resources.Load("Ui/_Prefab/Conversation/Dialog_Prefab")).GetComponent<DialogWidget>();
             dialog.LabelTalkText.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
             foreach (KeyValuePair<string, string[]> p in PrefabChildren) AddNamedChildren((GameObject)Resources.Load(p.Key), p.Value);
-            Fill(((GameObject)Resources.Load("GlobalPrefabPool/LevelWidget")).GetComponent<LevelWidget>(), "stars", 3);
+            foreach (KeyValuePair<string, int> a in PrefabArrays)
+            {
+                string[] parts = a.Key.Split(':', '.');
+                Fill(((GameObject)Resources.Load(parts[0])).GetComponent(FindType(parts[1])), parts[2], a.Value);
+            }
             // The battle's projectiles (arrows, bullets, bolts): a ProjectileEffect and nothing more, which returns itself
             // to the pool when it lands.
             foreach (BattleResource.KeyType key in Enum.GetValues(typeof(BattleResource.KeyType)).Cast<BattleResource.KeyType>().Where(k =>
@@ -324,6 +328,12 @@ namespace Player
             { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 },
         };
 
+        // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places.
+        static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int>
+        {
+            { "GlobalPrefabPool/LevelWidget:LevelWidget.stars", 3 }, { "Ui/_Prefab/Shop/WishShop_Prefab:DailyRouletteWindow.itemsPosition", 6 },
+        };
+
         // The values that the scenes' files set (Type.field: value).
         static readonly Dictionary<string, string> SceneValues = new Dictionary<string, string>
         {
@@ -372,12 +382,12 @@ namespace Player
             return child;
         }
 
-        // Fills the array field with n elements: components on blank children, or serializable records whose
+        // Fills the array (or list) field with n elements: components on blank children, or serializable records whose
         // component and GameObject fields are blank children.
         static void Fill(Component owner, string field, int n)
         {
             FieldInfo f = owner.GetType().GetField(field);
-            Type type = f.FieldType.GetElementType();
+            Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
             Array a = Array.CreateInstance(type, n);
             for (int i = 0; i < n; i++)
             {
@@ -398,7 +408,7 @@ namespace Player
                 }
                 a.SetValue(record, i);
             }
-            f.SetValue(owner, a);
+            f.SetValue(owner, f.FieldType.IsArray ? a : Activator.CreateInstance(f.FieldType, a));
         }
 
         static Type FindType(string name)

@@ -109,7 +109,7 @@ public class DailyRouletteItem : MonoBehaviour
         case Core.DailyRouletteItemType.Energy:
         case Core.DailyRouletteItemType.ClearCard:
             return string.Format(Localizer.LT("code.dailyrouletteitem.cs.5"),
-                                 schema.x);
+                                 schema.y);
         case Core.DailyRouletteItemType.GoldCoupon:
             return string.Format(Localizer.LT("code.dailyrouletteitem.cs.2"),
                                  Util.GetMultiplierString(schema.y));

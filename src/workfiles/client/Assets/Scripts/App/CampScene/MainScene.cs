@@ -75,4 +75,9 @@ public class MainScene : UnifiedSceneBase
 	{
 		combatSelectMenu.Open();
 	}
+
+	void ShowDailyRoulette()
+	{
+		DailyRouletteWindow.Show();
+	}
 }
