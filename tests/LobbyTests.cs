@@ -1,5 +1,5 @@
 // The lobby's daily content through the Player in-process, on a copy of the shared first start: energy and gold
-// bought with crystal from the info bar, the daily roulette.
+// bought with crystal from the info bar, the daily roulette, the player rankings.
 using System.Linq;
 using System.Text.Json;
 using Xunit;
@@ -53,5 +53,17 @@ public class LobbyTests : CampSession
         JsonElement team = Team();
         Assert.Equal(0, team.GetProperty("dailyRouletteChances").GetInt32());
         Assert.Single(team.GetProperty("mailList").EnumerateArray(), m => m.GetProperty("title").GetString() == "Daily roulette");
+    }
+
+    [Fact]
+    public void TheRankingsListTheServersTeamsByPowerAndStars()
+    {
+        Run("call MainScene.ShowRanking", "until PlayerRankListPanel 5", "wait 2");
+        string screen = player.Run("dump");
+        Assert.Contains("labelName \"Iron Wolves\"", screen);
+        Assert.Contains("labelBattlePower \"1441\"", screen);
+        Assert.Contains("selfInfoText \"当前排名：1\"", screen);
+        Run("call PlayerRankListPanel.ChangeToStage", "wait 2");
+        Assert.Contains("selfInfoText \"当前闯关星级：0 排名1\"", player.Run("dump"));
     }
 }

@@ -1,7 +1,9 @@
 // Stand-in for the game server's daily requests: the daily roulette of the balance data (BalanceDailyRoulette): one
-// chance a day, the picked item sent by mail.
+// chance a day, the picked item sent by mail; the player rankings over the server's teams (battle power, monster
+// collection, stage stars).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Core;
 using LitJson;
 
@@ -19,6 +21,7 @@ namespace GameServer
             this.server = server;
             server.Handle(RequestType.GetDailyRouletteInfo, GetDailyRouletteInfo);
             server.Handle(RequestType.PickDailyRouletteItem, PickDailyRouletteItem);
+            server.Handle(RequestType.GetRankingList, GetRankingList);
         }
 
         State state { get { return server.State; } }
@@ -53,6 +56,49 @@ namespace GameServer
             JsonData res = new JsonData();
             res["selected"] = selected;
             res["remainChances"] = team.dailyRouletteChances;
+            return res;
+        }
+
+        // datas: the teams by the ranking's measure (reqType: battlePowerType, collectionType, stageType), the best first;
+        // rank and num: the team's place (1 the first) and measure.
+        JsonData GetRankingList(Call call)
+        {
+            MonsterTeamScheme team = state.Team(call);
+            server.Balance.Use();
+            string type = call.Get("reqType");
+            Func<MonsterTeamScheme, int> measure;
+            if (type == "collectionType")
+                measure = t => t.monsterCollectionList.Count;
+            else if (type == "stageType")
+                measure = t => t.stageList.Sum(s => s.ranks.Sum());
+            else
+                measure = t => t.getBattlePower(t.getMainTactics());
+            state.teams.ForEach(t => t.refresh());     // the monsters' stats, from which their battle power comes
+            List<MonsterTeamScheme> teams = state.teams.OrderByDescending(measure).ToList();
+
+            JsonData datas = new JsonData(JsonType.Array);
+            for (int i = 0; i < teams.Count; i++)
+            {
+                MonsterTeamScheme t = teams[i];
+                JsonData row = new JsonData();
+                row["_id"] = i + 1;
+                row["teamName"] = t._id;
+                row["level"] = t.level;
+                row["avatarRaceType"] = t.avatar.raceType;
+                row[type == "collectionType" ? "collectMonsterNum" : type == "stageType" ? "stageMax" : "battlePowerMax"] = measure(t);
+                row["monsterList"] = t.getMainTactics().personal.ConvertAll(p => t.findMonster(p.monsterUid)).ConvertAll(m => new MonsterInfoForRankSchema
+                {
+                    monsterUid = m._id, battlePower = m.getBattlePower(), grade = m.grade, level = m.level, raceType = m.raceType, roleType = m.roleType,
+                }).toJson();
+                datas.Add(row);
+            }
+            JsonData res = new JsonData();
+            res["reqType"] = type;
+            res["timestamp"] = TimeUtil.GetCurrentTick();
+            res["isNeedRefresh"] = true;
+            res["datas"] = datas;
+            res["rank"] = teams.IndexOf(team) + 1;
+            res["num"] = measure(team);
             return res;
         }
 

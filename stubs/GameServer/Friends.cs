@@ -34,6 +34,7 @@ namespace GameServer
             List<HelperInfo> helpers = new List<HelperInfo>();
             foreach (MonsterTeamScheme other in others.GetRange(0, System.Math.Min(MaxHelpers, others.Count)))
             {
+                other.refresh();        // the monsters' stats, from which their battle power comes
                 MonsterInfo avatar = other.findMonster(other.avatar.monsterUid);
                 FriendSchema friend = team.findFriend(other._id);
                 helpers.Add(new HelperInfo

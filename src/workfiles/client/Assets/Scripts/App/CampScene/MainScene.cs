@@ -80,4 +80,9 @@ public class MainScene : UnifiedSceneBase
 	{
 		DailyRouletteWindow.Show();
 	}
+
+	void ShowRanking()
+	{
+		PlayerRankListPanel.Show();
+	}
 }
