@@ -1,5 +1,5 @@
 // The lobby's daily content through the Player in-process, on a copy of the shared first start: energy and gold
-// bought with crystal from the info bar, the daily roulette, the player rankings.
+// bought with crystal from the info bar, the daily roulette, the player rankings, the VIP rewards.
 using System.Linq;
 using System.Text.Json;
 using Xunit;
@@ -65,5 +65,17 @@ public class LobbyTests : CampSession
         Assert.Contains("selfInfoText \"当前排名：1\"", screen);
         Run("call PlayerRankListPanel.ChangeToStage", "wait 2");
         Assert.Contains("selfInfoText \"当前闯关星级：0 排名1\"", player.Run("dump"));
+    }
+
+    [Fact]
+    public void AVipRewardOfALevelNotReachedIsRefused()
+    {
+        Run("call CashStoreWindowShow.OnClick", "until CashStoreWindow 10", "call CashStoreWindow.ShowVipPanel", "until VipDetailsWindow 5", "wait 1");
+        string screen = player.Run("dump");
+        Assert.Contains("blinkLabel \"尚未达到VIP 1\"", screen);
+        Assert.Contains("labelName \"10000 gold\"", screen);
+        Run("call VipDetailsWindow.GetVipLevelReward", "wait 2");
+        Assert.Contains("Notice_Label \"Your VIP level is not high enough yet.\"", player.Run("dump"));
+        Assert.Equal(0, Team().GetProperty("vipReward").GetArrayLength());
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the game server's daily requests: the daily roulette of the balance data (BalanceDailyRoulette): one
 // chance a day, the picked item sent by mail; the player rankings over the server's teams (battle power, monster
-// collection, stage stars).
+// collection, stage stars); a VIP level's reward (the Vip table's vipRewardList), by mail, once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +22,7 @@ namespace GameServer
             server.Handle(RequestType.GetDailyRouletteInfo, GetDailyRouletteInfo);
             server.Handle(RequestType.PickDailyRouletteItem, PickDailyRouletteItem);
             server.Handle(RequestType.GetRankingList, GetRankingList);
+            server.Handle(RequestType.ReceiveVipLevelReward, ReceiveVipLevelReward);
         }
 
         State state { get { return server.State; } }
@@ -100,6 +101,25 @@ namespace GameServer
             res["rank"] = teams.IndexOf(team) + 1;
             res["num"] = measure(team);
             return res;
+        }
+
+        // The reward of a VIP level the team has reached, once.
+        JsonData ReceiveVipLevelReward(Call call)
+        {
+            MonsterTeamScheme team = state.Team(call);
+            int level = call.Body.OptInt("vipLevel");
+            if (team.vipLevel < level)
+                throw new ServerError("NotReachedVipLevel", level.ToString());
+            if (team.GetVipRewardState(level))
+                throw new ServerError("AlreadyReceived", level.ToString());
+            VipReward reward = Shop.BalanceFile<VipTable>("Vip_Zenvalor").vipInfo.Find(v => v.vipLevel == level).vipRewardList;
+            team.UpdateVipRewardState(level, true);
+            team.mailList.Add(new MailSchema
+            {
+                mailUid = state.NewMailUid(), sender = "GM", mailType = (int)MailType.Gift, title = "VIP " + level,
+                gold = reward.gold, crystal = reward.crystal, clearCard = reward.clearCard, energy = reward.energy,
+            });
+            return new JsonData();
         }
 
         // The day's chances, given again on a new day.

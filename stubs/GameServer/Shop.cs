@@ -108,7 +108,7 @@ namespace GameServer
             return BalanceFile<VipTable>("Vip_Zenvalor").vipInfo.Find(v => v.vipLevel == team.vipLevel) ?? new VipRow();
         }
 
-        static T BalanceFile<T>(string name)
+        internal static T BalanceFile<T>(string name)
         {
             return JsonReader.Deserialize<T>(File.ReadAllText(Path.Combine(EngineHost.ResourcesRoot, "Resources", "Text", "BalanceData", name + ".json")));
         }
@@ -134,5 +134,14 @@ namespace GameServer
         public int vipLevel;
         public int energyBuyTimes;
         public int goldBuyTimes;
+        public VipReward vipRewardList;
+    }
+
+    class VipReward
+    {
+        public int gold;
+        public int crystal;
+        public int clearCard;
+        public int energy;
     }
 }

@@ -269,6 +269,9 @@ namespace Player
                 string[] parts = a.Key.Split(':', '.');
                 Fill(((GameObject)Resources.Load(parts[0])).GetComponent(FindType(parts[1])), parts[2], a.Value);
             }
+            // The VIP window's reward item shows one of its eleven reward icons.
+            Fill(((GameObject)Resources.Load("Ui/_Prefab/Vip_Detials_Window")).GetComponent<VipDetailsWindow>().rewardPrefab
+                .GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
             // The battle's projectiles (arrows, bullets, bolts): a ProjectileEffect and nothing more, which returns itself
             // to the pool when it lands.
             foreach (BattleResource.KeyType key in Enum.GetValues(typeof(BattleResource.KeyType)).Cast<BattleResource.KeyType>().Where(k =>
