@@ -1,6 +1,6 @@
 // The world map and the adventure battle through the Player in-process, on a copy of the shared first start (or of
-// its copy whose team has won the first stage's three levels): areas and levels, the login gift, a battle won, lost
-// and continued, the report's ways on, and the all-stars reward.
+// its copy whose team has won the first stage's three levels, and so reached team level 4): areas and levels, the
+// login gift, a battle won, lost and continued, the report's ways on, the all-stars reward, the daily login reward.
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -132,6 +132,19 @@ public class ClearedStageTests : AdventureSession
     public ClearedStageTests(CampFixture fixture) : base(fixture, fixture.Cleared) { }
 
     [Fact]
+    public void TheDailyLoginRewardIsOfferedOnceADay()
+    {
+        Run("until DailyRewardWindow 5", "call DailyRewardWindow.RequestGetReward", "until RewardWindow 10");
+        JsonElement team = Team();
+        Assert.Equal(6420, team.GetProperty("gold").GetInt32());
+        Assert.Equal(1, team.GetProperty("dailyRewardCounter").GetInt32());
+        player.Start(data);
+        Run(LogIn);
+        Run("wait 2");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<DailyRewardWindow>());
+    }
+
+    [Fact]
     public void TheAllStarsRewardIsPaidOnce()
     {
         Run(ToWorldMap);
@@ -158,7 +171,7 @@ public class ClearedStageTests : AdventureSession
         JsonElement team = Team();
         Assert.Equal(-1, Stage(team, 20).GetProperty("lastClearedLevelIdx").GetInt32());
         Assert.Equal(90, team.GetProperty("crystal").GetInt32());
-        Assert.Equal(8, team.GetProperty("curEnergy").GetInt32());
+        Assert.Equal(13, team.GetProperty("curEnergy").GetInt32());
     }
 }
 

@@ -1,6 +1,7 @@
 // Stand-in for the game server's daily requests: the daily roulette of the balance data (BalanceDailyRoulette): one
 // chance a day, the picked item sent by mail; the player rankings over the server's teams (battle power, monster
-// collection, stage stars); a VIP level's reward (the Vip table's vipRewardList), by mail, once.
+// collection, stage stars); a VIP level's reward (the Vip table's vipRewardList), by mail, once; the daily login
+// reward of DailyRewardTable (gold and crystal at once, the rest by mail).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +24,7 @@ namespace GameServer
             server.Handle(RequestType.PickDailyRouletteItem, PickDailyRouletteItem);
             server.Handle(RequestType.GetRankingList, GetRankingList);
             server.Handle(RequestType.ReceiveVipLevelReward, ReceiveVipLevelReward);
+            server.Handle(RequestType.GetDailyReward, GetDailyReward);
         }
 
         State state { get { return server.State; } }
@@ -120,6 +122,44 @@ namespace GameServer
                 gold = reward.gold, crystal = reward.crystal, clearCard = reward.clearCard, energy = reward.energy,
             });
             return new JsonData();
+        }
+
+        // The next day's reward of the table (the first again after the last, or after a day missed), once a day.
+        JsonData GetDailyReward(Call call)
+        {
+            MonsterTeamScheme team = state.Team(call);
+            server.Balance.Use();
+            long now = TimeUtil.GetCurrentTick();
+            long days = team.dailyRewardCounter == 0 ? 2 : (now - team.lastDailyRewardDate) / TimeUtil.kDayToMillisec;
+            if (days == 0)
+                throw new ServerError("AlreadyReceived", "daily reward");
+            int day = days == 1 && team.dailyRewardCounter < BalanceManager.getDailyRewardTable().getMaxDailyReward() ? team.dailyRewardCounter + 1 : 1;
+            DailyRewardPresetInfo reward = BalanceManager.getDailyRewardTable().find(day).reward;
+            team.dailyRewardCounter = day;
+            team.lastDailyRewardDate = now;
+            team.gold += reward.gold;
+            team.crystal += reward.crystal;
+
+            JsonData body = new JsonData();
+            body["newLastDailyRewardDate"] = team.lastDailyRewardDate;
+            body["newDailyRewardCounter"] = team.dailyRewardCounter;
+            body["newGold"] = team.gold;
+            body["newCrystal"] = team.crystal;
+            JsonData res = new JsonData();
+            res["curTick"] = now;
+            res["dailyReward"] = body;
+            if (reward.energy > 0 || reward.honorPoint > 0 || reward.fastPlay > 0 || reward.itemType != -1 || reward.monsterGrade != -1)
+            {
+                MailSchema mail = new MailSchema
+                {
+                    mailUid = state.NewMailUid(), sender = "GM", mailType = (int)MailType.Gift, title = "Daily reward",
+                    energy = reward.energy, honorPoint = reward.honorPoint, fastPlay = reward.fastPlay, itemType = reward.itemType,
+                    itemNum = reward.itemNum, monsterGrade = reward.monsterGrade,
+                };
+                team.mailList.Add(mail);
+                res["newMails"] = new List<MailSchema> { mail }.toJson();
+            }
+            return res;
         }
 
         // The day's chances, given again on a new day.

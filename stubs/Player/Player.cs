@@ -269,9 +269,11 @@ namespace Player
                 string[] parts = a.Key.Split(':', '.');
                 Fill(((GameObject)Resources.Load(parts[0])).GetComponent(FindType(parts[1])), parts[2], a.Value);
             }
-            // The VIP window's reward item shows one of its eleven reward icons.
+            // The VIP window's and the login reward's items show one of their reward icons (eleven, ten).
             Fill(((GameObject)Resources.Load("Ui/_Prefab/Vip_Detials_Window")).GetComponent<VipDetailsWindow>().rewardPrefab
                 .GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
+            Fill(((GameObject)Resources.Load("Ui/_Prefab/Login_Reward/Login_Reward_Prefab")).GetComponent<DailyRewardWindow>().gridItemPrefab
+                .GetComponent<DailyRewardItemWidget>(), "iconRewards", 10);
             // The battle's projectiles (arrows, bullets, bolts): a ProjectileEffect and nothing more, which returns itself
             // to the pool when it lands.
             foreach (BattleResource.KeyType key in Enum.GetValues(typeof(BattleResource.KeyType)).Cast<BattleResource.KeyType>().Where(k =>
