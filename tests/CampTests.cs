@@ -77,8 +77,11 @@ public abstract class CampSession : IDisposable
     }
 
     // From the login screen (the SDK signed in) to the Camp.
-    protected static readonly string[] LogIn = { "until ServerListWidget 10", "call ServerListWidget.Login", "until LoginScene.loginSuccessUI",
+    protected static readonly string[] ToCamp = { "until ServerListWidget 10", "call ServerListWidget.Login", "until LoginScene.loginSuccessUI",
         "call LoginScene.GuiEnterTeam", "until MainScene 10", "wait 2" };
+
+    // From the login screen to the Camp, whose event banner (shown once an hour) is closed.
+    protected static readonly string[] LogIn = ToCamp.Concat(new[] { "until EventImageWindow 5", "call EventImageWindow.Close", "wait 1" }).ToArray();
 
     protected string Run(params string[] commands) { return StartPathTests.Run(player, commands); }
 

@@ -1,5 +1,5 @@
 // The lobby's daily content through the Player in-process, on a copy of the shared first start: energy and gold
-// bought with crystal from the info bar, the daily roulette, the player rankings, the VIP rewards.
+// bought with crystal from the info bar, the daily roulette, the player rankings, the VIP rewards, the event banners.
 using System.Linq;
 using System.Text.Json;
 using Xunit;
@@ -77,5 +77,20 @@ public class LobbyTests : CampSession
         Run("call VipDetailsWindow.GetVipLevelReward", "wait 2");
         Assert.Contains("Notice_Label \"Your VIP level is not high enough yet.\"", player.Run("dump"));
         Assert.Equal(0, Team().GetProperty("vipReward").GetArrayLength());
+    }
+
+    [Fact]
+    public void TheEventBannerShowsTheServersImageAndItsButtonsOpenTheCouponAndTheStore()
+    {
+        player.Stop();
+        player.Start(data);
+        Run(ToCamp);
+        Run("until EventImageWindow 5", "until EventImageWindow.texEventImage 5");
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<EventImageWindow>().texEventImage.mainTexture);
+        Run("call EventImageWindow.Close", "call EventImageWindow.OnLeftAction @0", "until CouponWindow 1", "call CouponWindow.Close");
+        player.Stop();
+        player.Start(data);
+        Run(ToCamp);
+        Run("until EventImageWindow 5", "call EventImageWindow.Close", "call EventImageWindow.OnRightAction @0", "until CashStoreWindow 5");
     }
 }

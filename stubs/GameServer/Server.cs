@@ -1,5 +1,6 @@
 // Stand-in for the game server: HTTP on 127.0.0.1, POST /{RequestType}[/{userId}] with a plain JSON body, answered
-// with plain JSON (errors as {"errMsg":"Code:hint"}) computed from the request and the state the server keeps.
+// with plain JSON (errors as {"errMsg":"Code:hint"}) computed from the request and the state the server keeps; GET
+// /EventImage/... the event banners' (blank) images.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +35,13 @@ namespace GameServer
             new Friends(this);
             new Daily(this);
         }
+
+        // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).
+        static readonly byte[] BlankImage = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+
+        // Where this server answers, for the URLs it hands out (event banners).
+        internal string BaseUrl { get { return "http://127.0.0.1:" + port + "/"; } }
 
         // A file of the server's own data, beside the server (coupons, the cash store's products, events, area rewards).
         internal static string DataFile(string name)
@@ -92,6 +100,12 @@ namespace GameServer
             HttpListenerResponse response = context.Response;
             string[] path = context.Request.Url.AbsolutePath.Trim('/').Split('/');
             Func<Call, object> handler;
+            if (context.Request.HttpMethod == "GET" && path[0] == "EventImage")
+            {
+                response.ContentType = "image/png";
+                response.Close(BlankImage, false);
+                return;
+            }
             if (context.Request.HttpMethod != "POST" || !handlers.TryGetValue(path[0], out handler))
             {
                 Console.Error.WriteLine("GameServer: no answer for " + path[0]);

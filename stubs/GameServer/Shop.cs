@@ -31,11 +31,18 @@ namespace GameServer
             return JsonMapper.ToObject(File.ReadAllText(Server.DataFile("CashStore.json")));
         }
 
-        // The answer is the list of events not yet over (the client picks the image events).
+        // The answer is the list of events not yet over (the client picks the image events), their images' paths made
+        // URLs of this server.
         JsonData GetEventImageUrlList(Call call)
         {
             server.State.Account(call);
-            return Events.Running().toJson();
+            List<ServiceEventScheduleSchema> events = Events.Running();
+            foreach (ServiceEventScheduleSchema e in events)
+            {
+                if (!string.IsNullOrEmpty(e.data.eventImageUrl) && !e.data.eventImageUrl.StartsWith("http"))
+                    e.data.eventImageUrl = server.BaseUrl + e.data.eventImageUrl;
+            }
+            return events.toJson();
         }
 
         // curTick: the server's time (ms); events: the events not yet over (the client picks the purchase events).

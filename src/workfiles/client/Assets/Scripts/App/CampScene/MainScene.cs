@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
@@ -36,11 +37,48 @@ public class MainScene : UnifiedSceneBase
 		if (GameEventManager.Instance.CheckAndRun())
 			return;
 
-		int currentDay;
-		if (SceneLoader.Instance.PrevSceneType == SceneType.Login && Session.Instance.ShouldGetDailyReward(out currentDay))
+		bool fromLogin = SceneLoader.Instance.PrevSceneType == SceneType.Login;
+		CheckEventImages(delegate() {
+			int currentDay;
+			if (fromLogin && Session.Instance.ShouldGetDailyReward(out currentDay))
+			{
+				DailyRewardWindow.Show(CheckMailNow);
+			}
+		});
+	}
+
+	// 이벤트 이미지(공지 배너)를 한 시간에 한 번 보여준다. 오늘 보지 않기를 골랐으면 보이지 않는다.
+	void CheckEventImages(EventImageWindowCallback callback)
+	{
+		int checkCount;
+		if (LocalSaveData.DontShowEventImagesToday || !GameClient.Instance.ShouldCheckEventImage(out checkCount))
 		{
-			DailyRewardWindow.Show(CheckMailNow);
+			callback();
+			return;
 		}
+
+		GameClient.Instance.GetEventImageUrlList(delegate(ResponseType responseType, JsonData data) {
+			List<ServiceEventScheduleSchema> images = new List<ServiceEventScheduleSchema>();
+			if (responseType == ResponseType.OK && data.IsArray)
+			{
+				for (int i = 0; i < data.Count; ++i)
+				{
+					ServiceEventScheduleSchema schedule = Serialize.deserializeFromJson<ServiceEventScheduleSchema>(data[i]);
+					// eventImageType 2 는 상점(IAP)의 이미지
+					if (schedule.eventType == (int)ServiceEventType.EventImage && !string.IsNullOrEmpty(schedule.data.eventImageUrl)
+						&& schedule.data.eventImageType != 2)
+					{
+						images.Add(schedule);
+					}
+				}
+			}
+
+			if (images.Count > 0)
+				EventImageWindow.Show(images.ToArray(), callback);
+			else
+				callback();
+			return true;
+		});
 	}
 
 	protected override void OnClose()
