@@ -1,5 +1,6 @@
 // The lobby's daily content through the Player in-process, on a copy of the shared first start: energy and gold
-// bought with crystal from the info bar, the daily roulette, the player rankings, the VIP rewards, the event banners.
+// bought with crystal from the info bar, the daily roulette, the player rankings, the VIP rewards, the event banners,
+// the activity panel.
 using System.Linq;
 using System.Text.Json;
 using Xunit;
@@ -92,5 +93,20 @@ public class LobbyTests : CampSession
         player.Start(data);
         Run(ToCamp);
         Run("until EventImageWindow 5", "call EventImageWindow.Close", "call EventImageWindow.OnRightAction @0", "until CashStoreWindow 5");
+    }
+
+    // The activity panel's item lists hold their item template first, then the items (#1 the first item).
+    [Fact]
+    public void TheActivitiesGiveTheSignInTheLoginDaysAndTheLimitTimeRewardsOnce()
+    {
+        Run("call MainScene.ShowActivity", "until ActivityPanel 5", "wait 2", "call ActivityPanel.RequestSignInReward", "wait 3");
+        Assert.Contains("signInDaysText \"已签到[FFFF00]1天[-]\"", player.Run("dump"));
+        Run("call RewardWindow.Close", "call ActivityPanel.RequestSignInReward", "wait 2");
+        Assert.Contains("Notice_Label \"This reward has already been received.\"", player.Run("dump"));
+        Run("call NoticeWindow.Close", "call ActivityPanel.ChangeToLoginReward", "wait 2", "call LoginActivityRewardWidget#1.OnClickRewardBtn", "wait 2",
+            "call ActivityPanel.ChangeToAciheveMent", "wait 2", "call LimitTimeActivityWidget#1.OnClickGetRewardBtn", "wait 2");
+        JsonElement team = Team();
+        Assert.Equal(8000, team.GetProperty("gold").GetInt32());
+        Assert.Equal(130, team.GetProperty("crystal").GetInt32());
     }
 }

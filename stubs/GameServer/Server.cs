@@ -34,6 +34,7 @@ namespace GameServer
             new Adventure(this);
             new Friends(this);
             new Daily(this);
+            new Activities(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

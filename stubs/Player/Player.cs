@@ -269,11 +269,16 @@ namespace Player
                 string[] parts = a.Key.Split(':', '.');
                 Fill(((GameObject)Resources.Load(parts[0])).GetComponent(FindType(parts[1])), parts[2], a.Value);
             }
-            // The VIP window's and the login reward's items show one of their reward icons (eleven, ten).
+            // The reward items (of the VIP window, the login reward, the activity panel's sign-in, login and limit-time
+            // rewards) show one of their reward icons.
             Fill(((GameObject)Resources.Load("Ui/_Prefab/Vip_Detials_Window")).GetComponent<VipDetailsWindow>().rewardPrefab
                 .GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
             Fill(((GameObject)Resources.Load("Ui/_Prefab/Login_Reward/Login_Reward_Prefab")).GetComponent<DailyRewardWindow>().gridItemPrefab
                 .GetComponent<DailyRewardItemWidget>(), "iconRewards", 10);
+            ActivityPanel activities = ((GameObject)Resources.Load("Ui/_Prefab/Activity/ActivityPanel")).GetComponent<ActivityPanel>();
+            Fill(activities.signinItemPrefab.GetComponent<SigninItemWidget>(), "iconRewards", 9);
+            Fill(activities.loginActivityPrefab.GetComponent<LoginActivityRewardWidget>().rewardItemPrefab.GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
+            Fill(activities.limitTimeActivityPrefab.GetComponent<LimitTimeActivityWidget>().rewardItemPrefab.GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
             // The battle's projectiles (arrows, bullets, bolts): a ProjectileEffect and nothing more, which returns itself
             // to the pool when it lands.
             foreach (BattleResource.KeyType key in Enum.GetValues(typeof(BattleResource.KeyType)).Cast<BattleResource.KeyType>().Where(k =>
@@ -333,10 +338,12 @@ namespace Player
             { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 },
         };
 
-        // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places.
+        // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,
+        // the activity panel's tabs.
         static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int>
         {
             { "GlobalPrefabPool/LevelWidget:LevelWidget.stars", 3 }, { "Ui/_Prefab/Shop/WishShop_Prefab:DailyRouletteWindow.itemsPosition", 6 },
+            { "Ui/_Prefab/Activity/ActivityPanel:ActivityPanel.activityBtns", 5 },
         };
 
         // The values that the scenes' files set (Type.field: value).
@@ -427,12 +434,15 @@ namespace Player
         }
 
         // An active component of the type; "Type@name": the one on the object of that name.
+        // "Type#n": the n-th (from 0) of a list's items of that type, in the order they were made.
         static Component Active(string what)
         {
-            string[] parts = what.Split('@');
+            string[] parts = what.Split('@', '#');
             Type type = FindType(parts[0]);
             if (parts.Length == 1) return UnityEngine.Object.FindObjectOfType(type) as Component;
-            return UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().FirstOrDefault(c => c.gameObject.name == parts[1]);
+            Component[] found = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToArray();
+            if (what.Contains("#")) return found.ElementAtOrDefault(int.Parse(parts[1]));
+            return found.FirstOrDefault(c => c.gameObject.name == parts[1]);
         }
 
         // An active component of the type, or (Type.field) the object that field of the active component holds is active.

@@ -80,7 +80,7 @@ namespace UnityEngine
             List<Object> found = new List<Object>();
             foreach (GameObject go in objects)
             {
-                if (go.destroyed || !(includeInactive || go.activeInHierarchy)) continue;
+                if (go.destroyed || !(includeInactive || (go.activeInHierarchy && !go.IsAsset))) continue;     // as Unity: no prefab assets
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 else foreach (Component c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
                 if (first && found.Count > 0) break;

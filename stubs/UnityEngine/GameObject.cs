@@ -16,6 +16,8 @@ namespace UnityEngine
         internal bool blank;
         // An asset (a loaded prefab) is outside the scene: never active in hierarchy.
         internal bool asset;
+        // Part of a prefab asset (what Resources.Load gives), not of the scene.
+        internal bool IsAsset { get { return trans.root.gameObject.asset; } }
         bool dying;
 
         public GameObject() : this("New Game Object") { }

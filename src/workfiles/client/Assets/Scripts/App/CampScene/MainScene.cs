@@ -123,4 +123,9 @@ public class MainScene : UnifiedSceneBase
 	{
 		PlayerRankListPanel.Show();
 	}
+
+	void ShowActivity()
+	{
+		ActivityPanel.Show();
+	}
 }
