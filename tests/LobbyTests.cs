@@ -1,6 +1,6 @@
 // The lobby's daily content through the Player in-process, on a copy of the shared first start: energy and gold
 // bought with crystal from the info bar, the daily roulette, the player rankings, the VIP rewards, the event banners,
-// the activity panel.
+// the activity panel, a scripted game event.
 using System.Linq;
 using System.Text.Json;
 using Xunit;
@@ -108,5 +108,22 @@ public class LobbyTests : CampSession
         JsonElement team = Team();
         Assert.Equal(8000, team.GetProperty("gold").GetInt32());
         Assert.Equal(130, team.GetProperty("crystal").GetInt32());
+    }
+
+    [Fact]
+    public void AScriptedEventRunsItsBattleAndPaysItsCrystalOnce()
+    {
+        Run("call MainScene.ShowCombatSelect", "call MoveScene@SkillLearn.OnClick", "until SkillLearnScene 10", "until DialogWidget 10", "wait 10");
+        Assert.Contains("LabelTalkText \"A goblin band is spying on the training grounds! Drive them off!\"", player.Run("dump"));
+        Run("call DialogWidget.OnNext", "until BattleScene 10", "wait 3", "call BattleScene.StartBattle", "until WorldMapScene 300", "wait 2");
+        player.Stop();
+        player.Start(data);
+        Run(LogIn);
+        Run("call MainScene.ShowCombatSelect", "call MoveScene@SkillLearn.OnClick", "until SkillLearnScene 10", "wait 3");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<DialogWidget>());
+        JsonElement team = Team();
+        Assert.Equal(110, team.GetProperty("crystal").GetInt32());
+        Assert.Contains(team.GetProperty("gameEventList").EnumerateArray(), e => e.GetProperty("gameEventId").GetInt32() == 101
+            && e.GetProperty("completed").GetBoolean());
     }
 }

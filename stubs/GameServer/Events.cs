@@ -1,10 +1,12 @@
 // Stand-in for the game server's event requests: the service events of its data (ServiceEvents.json beside it: stage
 // events, event areas, banners, purchase bonuses, login gifts), the dungeon schedules (DungeonSchedules.json) and the
-// event areas they open, the login gift's daily mail, and the game events (GameEventInfo) a team has finished.
+// event areas they open, the login gift's daily mail, and the game events (GameEventInfo) a team has finished, with
+// their crystal (GameEventRewards.json).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using Core;
+using JsonFx.Json;
 using LitJson;
 
 namespace GameServer
@@ -69,11 +71,17 @@ namespace GameServer
             return res;
         }
 
-        // The event is finished for the team (its data gives no reward): newCrystal is the team's crystal.
+        // The event is finished for the team; the first time it pays its crystal (GameEventRewards.json beside the server):
+        // newCrystal.
         JsonData CompleteGameEvent(Call call)
         {
             MonsterTeamScheme team = server.State.Team(call);
-            team.findGameEvent(call.Body.OptInt("gameEventId")).completed = true;
+            int id = call.Body.OptInt("gameEventId");
+            GameEventSchema done = team.findGameEvent(id);
+            EventReward reward = JsonReader.Deserialize<List<EventReward>>(File.ReadAllText(Server.DataFile("GameEventRewards.json"))).Find(r => r.id == id);
+            if (!done.completed && reward != null)
+                team.crystal += reward.crystal;
+            done.completed = true;
             JsonData res = new JsonData();
             res["newCrystal"] = team.crystal;
             return res;
@@ -116,5 +124,11 @@ namespace GameServer
             res["sentMails"] = sent.toJson();
             return res;
         }
+    }
+
+    class EventReward
+    {
+        public int id;
+        public int crystal;
     }
 }

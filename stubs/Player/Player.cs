@@ -335,7 +335,7 @@ namespace Player
         {
             { "MailScene.menus", 3 }, { "MailScene.badges", 3 }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
             { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
-            { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 },
+            { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 }, { "RuneEquipWidget.slotsEquip", 3 },
         };
 
         // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,

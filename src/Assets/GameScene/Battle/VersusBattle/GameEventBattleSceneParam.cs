@@ -11,7 +11,7 @@ public class GameEventBattleSceneParam : BattleSceneParam
 
     public override BattleWorldHandler CreateHandler()
     {
-        return null;
+        return new GameObject("GameEventBattleWordHandler").AddComponent<GameEventBattleWordHandler>();
     }
     public override Core.CoopModeType coopMode		{ get{ return Core.CoopModeType.Single; } } 
     public override int 		decEnergyAmount { get { return -1; } }

@@ -15,6 +15,11 @@ public class GameEventBattleWordHandler : BattleWorldHandler
         List<MonsterTeamScheme> teams = BattleScene.Instance.world.createPlayerTeamWithHelper();
 
         BattleScene.Instance.world.AddTeamList(COMBATANT_FLAG.A, teams);
+
+        // 이벤트 전투의 상대: 스테이지 테이블의 프리셋 팀
+        MonsterTeamInfo enemy = new MonsterTeamInfo();
+        BalanceManager.getStageTable().createPresetTeamInfo(param.PresetName, ref enemy);
+        BattleScene.Instance.world.AddTeam(COMBATANT_FLAG.B, enemy);
     }
 
     public override void StartBattle()
