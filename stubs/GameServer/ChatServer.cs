@@ -1,6 +1,7 @@
 // Stand-in for the chat server: TCP on 127.0.0.1, frames of a 4-byte little-endian length (the 4 bytes included)
 // and UTF-8 JSON. It relays ChatClient's messages to the users of the same public channel, guild, or to the
-// whispered name, as {type (a ChatType name), sender, target, msg, time}.
+// whispered name (or an Error "Chat_NotOnline" back when nobody of that name is connected), as {type (a ChatType
+// name), sender, target, msg, time}.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -121,7 +122,10 @@ namespace GameServer
                 case "whisper":
                     JsonData whisper = Message(ChatType.Whisper, user, text);
                     whisper["target"] = message.OptString("target", string.Empty);
-                    users.FindAll(u => u == user || u.name == (string)whisper["target"]).ForEach(u => Send(u, whisper));
+                    if (!users.Exists(u => u.name == (string)whisper["target"]))
+                        Send(user, Message(ChatType.Error, user, "Chat_NotOnline"));      // a string resource key
+                    else
+                        users.FindAll(u => u == user || u.name == (string)whisper["target"]).ForEach(u => Send(u, whisper));
                     break;
                 case "enterGuildChannel":
                     user.guild = message.OptString("guildName", null);

@@ -178,8 +178,8 @@ namespace Player
                 scenes.Add(new UnifiedSceneManager.Scene { Type = scene.SceneType, Prefab = scene });
             }
             // What the scene file holds beyond blank content: the team name on the entry screen, the starter sets to
-            // choose from, the Camp's team panel, option button and info bar (with the cash store's button), the
-            // battle's interface, the floating texts' root.
+            // choose from, the Camp's team panel, option button, info bar (with the cash store's button) and chat widget,
+            // the battle's interface, the floating texts' root.
             LoginScene login = prefabs.GetComponentsInChildren<LoginScene>(true)[0];
             login.labelTeamName.transform.parent = login.loginSuccessUI.transform;
             IntroScene intro = prefabs.GetComponentsInChildren<IntroScene>(true)[0];
@@ -192,6 +192,7 @@ namespace Player
             AddChild(camp, "TeamInfo", typeof(TeamInfoWidget)).GetComponent<TeamInfoWidget>().showPlayerTeamInfo = true;
             AddChild(camp, "OptionButton", typeof(OptionButton));
             AddChild(AddChild(camp, "InfoBar", typeof(InfoBar)).GetComponent<InfoBar>(), "CashStoreWindowShow", typeof(CashStoreWindowShow));
+            AddChild(camp, "ChatWidget", typeof(ChatWidget));
             // The Camp's menus, one MoveScene button a scene, named after it: the battle modes in the battle-mode window,
             // the team's preparation in the combat-select menu (closed until opened), the rest on the Camp itself.
             AddMoveScenes(camp.battleModeSelectWindow, SceneType.WorldMap, SceneType.Explorer, SceneType.Colosseum, SceneType.Survival,
@@ -279,6 +280,9 @@ namespace Player
             Fill(activities.signinItemPrefab.GetComponent<SigninItemWidget>(), "iconRewards", 9);
             Fill(activities.loginActivityPrefab.GetComponent<LoginActivityRewardWidget>().rewardItemPrefab.GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
             Fill(activities.limitTimeActivityPrefab.GetComponent<LimitTimeActivityWidget>().rewardItemPrefab.GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
+            // The chat window's log shows its lines in a label.
+            UITextList chatLog = ((GameObject)Resources.Load("Ui/_Prefab/Chat/Chat_Window_Prefab")).GetComponent<ChatWindow>().TextList;
+            chatLog.textLabel = AddChild(chatLog, "Label", typeof(UILabel)).GetComponent<UILabel>();
             // The battle's projectiles (arrows, bullets, bolts): a ProjectileEffect and nothing more, which returns itself
             // to the pool when it lands.
             foreach (BattleResource.KeyType key in Enum.GetValues(typeof(BattleResource.KeyType)).Cast<BattleResource.KeyType>().Where(k =>

@@ -119,6 +119,7 @@ public class IntroScene : UnifiedSceneBase
 					}
 
 					SceneParamManager.Instance.Clear();
+					ChatClient.Instance.StartConnect();
 					SceneLoader.Instance.Load(SceneType.Camp);
 					
 					return true;

@@ -633,6 +633,7 @@ public class LoginScene : UnifiedSceneBase {
 
                 TimeManager.Instance.SyncTick(curTick);
                 SceneParamManager.Instance.Clear();
+                ChatClient.Instance.StartConnect();
                 SceneLoader.Instance.Load(SceneType.Camp);
                 return true;
             }
