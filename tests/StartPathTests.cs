@@ -143,4 +143,17 @@ public class StartPathTests : IDisposable
         finally { player.Stop(); }
         Assert.Contains("\"phoneNumber\":\"01012345678\"", File.ReadAllText(Path.Combine(data, "GameServer.json")));
     }
+
+    [Fact]
+    public void TheChatMonitorToolOpensItsChatWindowOnTheChatServer()
+    {
+        Player.Player player = new Player.Player();
+        player.Start(NewFolder());
+        try
+        {
+            Run(player, new[] { "until LoginScene 10", "load MonitoringTool", "until ChatWindow 5", "wait 5" });
+            Assert.Contains("You entered channel 1.", player.Run("dump"));
+        }
+        finally { player.Stop(); }
+    }
 }

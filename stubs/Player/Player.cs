@@ -1,6 +1,6 @@
 // The Player: plays the role of the Unity player for the game's scripts. It starts the game server stand-in,
 // builds each Unity scene as its scene file would, runs the frames on the simulated clock and takes commands
-// (wait, until, call, set, dump, quit) between frames. Tests drive it in-process.
+// (wait, until, call, set, key, load, dump, quit) between frames. Tests drive it in-process.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -91,6 +91,10 @@ namespace Player
                         return Set(words[1], words.Length > 2 ? words[2] : "");
                     case "key":
                         return Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                    case "load":
+                        Application.LoadLevel(words[1]);
+                        Frame();
+                        return "loaded " + words[1];
                     case "dump":
                         return Dump();
                     case "quit":
@@ -155,6 +159,8 @@ namespace Player
             }
             else if (name == "WorldBoss")
                 EngineHost.CreateBlank("WorldBossScene", typeof(WorldBossScene));
+            else if (name == "MonitoringTool")
+                EngineHost.CreateBlank("MonitoringTool", typeof(MonitoringTool));
             else if (Enum.TryParse(name, out unified))
                 BuildUnified(unified);
             else

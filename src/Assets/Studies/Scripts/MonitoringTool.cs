@@ -12,6 +12,7 @@ public class MonitoringTool : MonoBehaviour
         Session.Instance.OfflineMode = false;
         Session.Instance.teamInfo = new MonsterTeamScheme();
         Session.Instance.teamInfo._id = teamName;
+        ChatClient.Instance.StartConnect();
         ChatWindow.Show();
     }
 }
