@@ -71,6 +71,18 @@ public class ChatTests : CampSession
     }
 
     [Fact]
+    public void AnotherPublicChannelIsNotHeardInTheFirst()
+    {
+        Run("set ChatWindow.InputTarget 2", "call ChatWindow.ChangeTarget");
+        Until(() => Log().Contains("You entered channel 2."));
+        Run("set ChatWindow.InputChat in two", "call ChatWindow.SendChat");
+        Until(() => Log().Contains(": in two"));
+        Pump();
+        Assert.Contains(": in two", Log());
+        Assert.False(Got("ChatToPublic", "in two"));
+    }
+
+    [Fact]
     public void AWhisperReachesItsTargetAndAnAbsentTargetIsNotOnline()
     {
         Run("call ChatWindow.SelectWhisperTab", "set ChatWindow.InputTarget Red Foxes", "call ChatWindow.ChangeTarget",
