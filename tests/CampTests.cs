@@ -66,11 +66,13 @@ public abstract class CampSession : IDisposable
     protected readonly StringWriter output = new StringWriter();
     protected readonly Player.Player player = new Player.Player();
 
-    // from: the fixture's folder to copy (its Data when none is given).
-    protected CampSession(CampFixture fixture, string from = null)
+    // from: the fixture's folder to copy (its Data when none is given); edit: a change to the server's kept state.
+    protected CampSession(CampFixture fixture, string from = null, Func<string, string> edit = null)
     {
         Directory.CreateDirectory(data);
         CampFixture.Copy(from ?? fixture.Data, data);
+        string state = Path.Combine(data, "GameServer.json");
+        if (edit != null) File.WriteAllText(state, edit(File.ReadAllText(state)));
         player.Out = output;
         player.Start(data);
         Run(LogIn);

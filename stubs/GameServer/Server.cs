@@ -35,6 +35,7 @@ namespace GameServer
             new Friends(this);
             new Daily(this);
             new Activities(this);
+            new Pub(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

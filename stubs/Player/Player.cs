@@ -240,6 +240,18 @@ namespace Player
                 string[] parts = a.Key.Split('.');
                 foreach (Component c in prefabs.GetComponentsInChildren(FindType(parts[0]), true)) Fill(c, parts[1], a.Value);
             }
+            // The stat graph's six values, in the order of its hexagon's corners.
+            string[] statNames = { "meleeatk", "defense", "intelligence", "perception", "agility", "stamina" };
+            foreach (MonsterStatGraph graph in prefabs.GetComponentsInChildren<MonsterStatGraph>(true))
+                for (int i = 0; i < statNames.Length; i++) graph.GraphValues[i].PropertyName = statNames[i];
+            // The draw scene's three cards; the ten draws' slot shows its monsters in the scene's grid, and the last one's race
+            // without a promotion badge.
+            GotchaScene gotcha = prefabs.GetComponentsInChildren<GotchaScene>(true)[0];
+            gotcha.SlotList = Enumerable.Range(0, 3).Select(i => (GotchaSlotWidgetBase)AddChild(gotcha, "Card" + i, typeof(GotchaSlotWidget))
+                .GetComponent<GotchaSlotWidget>()).ToArray();
+            Gotcha10Scene gotcha10 = prefabs.GetComponentsInChildren<Gotcha10Scene>(true)[0];
+            gotcha10.GotchaSlotWidget.GridItemWidgets = gotcha10.GridItemWidgets;
+            gotcha10.LastMonsterInfo.promotionGrade = null;
             foreach (KeyValuePair<string, string> v in SceneValues)
             {
                 string[] parts = v.Key.Split('.');
@@ -346,6 +358,7 @@ namespace Player
             { "MailScene.menus", 3 }, { "MailScene.badges", 3 }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
             { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
             { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 }, { "RuneEquipWidget.slotsEquip", 3 },
+            { "MonsterStatGraph.GraphValues", 6 }, { "Gotcha10Scene.GridItemWidgets", 10 },
         };
 
         // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,

@@ -33,6 +33,21 @@ public class Gotcha10SlotWidget : GotchaSlotWidgetBase
 
     private List<MonsterInfo> _monsterInfos = new List<MonsterInfo>();
 
+    /// <summary>
+    /// The ten draws' roulette: the ten-draw scene's own when the widget is in it, else the gotcha scene's
+    /// </summary>
+    private MonsterRouletteInfo LastRouletteInfo
+    {
+        get
+        {
+            if (NGUITools.FindInParents<Gotcha10Scene>(gameObject) != null)
+            {
+                return SceneParam.Instance<Gotcha10SceneParams>().lastRouletteInfo;
+            }
+            return GotchaScene.Instance.LastRouletteInfo;
+        }
+    }
+
     #region Implements GotchaSlotWidgetBase
 
     public override void Invalidate()
@@ -89,9 +104,9 @@ public class Gotcha10SlotWidget : GotchaSlotWidgetBase
     void SetPrice()
     {
         int price = 0;
-        if (GotchaScene.Instance.LastRouletteInfo != null)
+        if (LastRouletteInfo != null)
         {
-            price = GotchaScene.Instance.LastRouletteInfo.price;
+            price = LastRouletteInfo.price;
         }
 
         LabelCost.text = (-price).ToString("N0");
@@ -114,7 +129,7 @@ public class Gotcha10SlotWidget : GotchaSlotWidgetBase
             OnSelect(this);
         }
 
-        GameClient.Instance.Gotcha10(Serialize.serializeToJson(GotchaScene.Instance.LastRouletteInfo), (responseType, response) =>
+        GameClient.Instance.Gotcha10(Serialize.serializeToJson(LastRouletteInfo), (responseType, response) =>
         {
             _processing = false;
             UIBlocker.Unblock();
