@@ -8,7 +8,7 @@ using Xunit;
 
 public abstract class AdventureSession : CampSession
 {
-    protected AdventureSession(CampFixture fixture, string from) : base(fixture, from) { }
+    protected AdventureSession(CampFixture fixture, string from, System.Func<string, string> edit = null) : base(fixture, from, edit) { }
 
     protected static readonly string[] ToWorldMap = { "call MainScene.ShowBattleMode", "call MoveScene@WorldMap.OnClick", "until WorldMapScene 10", "wait 3" };
 

@@ -1,6 +1,7 @@
 // Stand-in for the game server's adventure requests: the battle's seed, starting a level (energy, the elite battle
 // count), its end (the level's stars and clear, the reward by the game's own Sandbox.getAdventureBattleReward),
-// leaving, continuing after a defeat, and the all-stars reward of an area (AreaRewards.json beside the server).
+// leaving, continuing after a defeat, the all-stars reward of an area (AreaRewards.json beside the server), a sweep
+// with a clear card and an elite stage's battle count (its daily reset, or one bought with crystal).
 using System.Collections.Generic;
 using System.IO;
 using Core;
@@ -23,6 +24,8 @@ namespace GameServer
             server.Handle(RequestType.LeaveAdventureBattle, LeaveAdventureBattle);
             server.Handle(RequestType.ContinueBattle, ContinueBattle);
             server.Handle(RequestType.CompleteStageReward, CompleteStageReward);
+            server.Handle(RequestType.UseClearCard, UseClearCard);
+            server.Handle(RequestType.RefreshBattleCount, RefreshBattleCount);
         }
 
         State state { get { return server.State; } }
@@ -91,6 +94,78 @@ namespace GameServer
             if (levelIdx > stage.lastClearedLevelIdx)
                 stage.lastClearedLevelIdx = levelIdx;
             Rewards.Apply(state, team, Sandbox.getAdventureBattleReward(seed, stageId, levelIdx, rank, team, score, null), seed, res);
+            return res;
+        }
+
+        // A sweep of a stage cleared with full stars: a clear card and the energy of its last level, a battle of the
+        // stage's count, and the reward of its last level won with full stars.
+        JsonData UseClearCard(Call call)
+        {
+            MonsterTeamScheme team = state.Team(call);
+            int stageId = call.Body.OptInt("stageId");
+            server.Balance.Use();
+            StageSchema stage = team.findStage(stageId);
+            if (!team.isClearedStage(stageId) || stage.getAverageRank() < 3)
+                throw new ServerError("NotEnoughStar", stageId.ToString());
+            if (team.clearCard < 1)
+                throw new ServerError("NotEnoughClearCard", team.clearCard.ToString());
+            int remain = team.getRemainBattleCount(stageId);
+            if (remain == 0)
+                throw new ServerError("Adventure_OverMaxBattleCount", stageId.ToString());
+            List<LevelInfo> levels = BalanceManager.getStageTable().findStage(stageId).levels;
+            long now = TimeUtil.GetCurrentTick();
+            Teams.UpdateEnergy(team, now);
+            if (team.curEnergy < levels[levels.Count - 1].decEnergyAmount)
+                throw new ServerError("NotEnoughEnergy", team.curEnergy.ToString());
+            if (team.isFullEnergy())
+                team.lastUseEnergyTime = now;
+            team.curEnergy -= levels[levels.Count - 1].decEnergyAmount;
+            team.clearCard--;
+            if (remain > 0)
+                stage.remainBattleCount = remain - 1;
+
+            int seed = random.Next(1, int.MaxValue);
+            JsonData res = new JsonData();
+            Rewards.Apply(state, team, Sandbox.getAdventureBattleReward(seed, stageId, levels.Count - 1, 3, team, null, null), seed, res);
+            res["randSeed"] = seed;
+            res["curTick"] = now;
+            res["newRemainBattleCount"] = team.getRemainBattleCount(stageId);
+            res["curEnergy"] = team.curEnergy;
+            res["lastUseEnergyTime"] = team.lastUseEnergyTime;
+            res["newClearCard"] = team.clearCard;
+            return res;
+        }
+
+        // An elite stage's battle count: back to its most once its reset time (the midnight after the last) has come, or
+        // at once for the stage table's crystal (useMoney).
+        JsonData RefreshBattleCount(Call call)
+        {
+            MonsterTeamScheme team = state.Team(call);
+            int stageId = call.Body.OptInt("stageId");
+            server.Balance.Use();
+            StageTable table = BalanceManager.getStageTable();
+            long now = TimeUtil.GetCurrentTick(), next;
+            long midnight = TimeUtil.ConvertDateTimeToTick(TimeUtil.ConvertToDateTime(now).Date.AddDays(1));
+            string key = team._id + "/" + stageId;
+            if (!state.battleCountResets.TryGetValue(key, out next))
+                next = midnight;
+            bool reset = now >= next;
+            if (call.Body.OptBool("useMoney"))
+            {
+                if (team.crystal < table.eliteStageResetPrice)
+                    throw new ServerError("NotEnoughCrystal", table.eliteStageResetPrice.ToString());
+                team.crystal -= table.eliteStageResetPrice;
+                reset = true;
+            }
+            StageSchema stage = team.findStage(stageId);
+            if (reset && stage != null)
+                stage.remainBattleCount = team.getMaxBattleCount(stageId);
+            state.battleCountResets[key] = next = reset ? midnight : next;
+
+            JsonData res = new JsonData();
+            res["nextBattleCountResetTime"] = next;
+            res["remainBattleCount"] = team.getRemainBattleCount(stageId);
+            res["newCrystal"] = team.crystal;
             return res;
         }
 

@@ -36,6 +36,7 @@ namespace GameServer
             new Daily(this);
             new Activities(this);
             new Pub(this);
+            new Explorer(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

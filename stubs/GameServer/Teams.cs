@@ -57,6 +57,7 @@ namespace GameServer
             team.avatar.monsterUid = leader._id;
             team.avatar.raceType = leader.raceType;
             team.avatar.roleType = leader.roleType;
+            team.explorerMode = Explorer.NewMap(1);
             team.avatar.grade = leader.grade;
 
             long now = TimeUtil.GetCurrentTick();

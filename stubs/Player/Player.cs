@@ -219,12 +219,15 @@ namespace Player
                 area.IsEventArea = type == WorldMapWidget.AreaType.Dungeon;     // opened by its schedule
                 return area;
             }).ToArray();
+            // The sweep's reward panel stands beside the level select, which hides while it shows.
+            map.GetComponentsInChildren<LevelSelectWidget>(true)[0].useClearCardRewardWidget.transform.parent = map.transform;
             BattlePlayer battleUI = AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleUI", typeof(BattlePlayer)).GetComponent<BattlePlayer>();
             Fill(battleUI, "LabelBattlePower", 2);
             battleUI.NewTypeController.gameObject.SetActive(false);
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleInfoRenderer", typeof(BattleInfoRenderer));
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleEffectConfig", typeof(BattleEffectConfig));
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleCamera", typeof(BattleCamera));
+            AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleReplayer", typeof(BattleReplayer));
             AddChild(UICamera.mainCamera, "HUD", typeof(HUDRoot));
             // A helper's item (the battle's helper list, the prepare menu) shows the helper's monster without a promotion badge.
             foreach (HelperCallWidget helpers in prefabs.GetComponentsInChildren<HelperCallWidget>(true))

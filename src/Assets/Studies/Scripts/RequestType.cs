@@ -209,4 +209,5 @@ public enum RequestType
 	GetMonthCardReward,				// 월정액
 	GetColosseumBattleRecord,	// 내전 전투 기록 가져오기
 	GetTipsInfo,						//팁 가져오기
+	ResetExplorerMode,				// reset the explorer map
 }

@@ -3353,7 +3353,7 @@ public class GameClient : MonoBehaviour
             var req = new LitJson.JsonData();
             req["teamName"] = (LitJson.JsonData)Session.Instance.TeamName;
             
-            this.Request(RequestType.NextExplorerTurn, Session.Instance.UserId, req, callback);
+            this.Request(RequestType.ResetExplorerMode, Session.Instance.UserId, req, callback);
         }
     }
 

@@ -56,7 +56,7 @@ public class ExplorerBattleWorldHandler : BattleWorldHandler
             // Helper Name.
             string helperTeamName = param.getHelperTeamName(0);
 
-            GameClient.Instance.StartExplorerBattle(param.presetId, Session.Instance.teamInfo.mainTacticsUid,
+            GameClient.Instance.StartExplorerBattle(param.NodeId, Session.Instance.teamInfo.mainTacticsUid,
                 delegate(ResponseType responseType, LitJson.JsonData response)
                 {
                     if (responseType == ResponseType.OK)
