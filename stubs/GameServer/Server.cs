@@ -37,6 +37,7 @@ namespace GameServer
             new Activities(this);
             new Pub(this);
             new Explorer(this);
+            new Monsters(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

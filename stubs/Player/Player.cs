@@ -247,6 +247,19 @@ namespace Player
             string[] statNames = { "meleeatk", "defense", "intelligence", "perception", "agility", "stamina" };
             foreach (MonsterStatGraph graph in prefabs.GetComponentsInChildren<MonsterStatGraph>(true))
                 for (int i = 0; i < statNames.Length; i++) graph.GraphValues[i].PropertyName = statNames[i];
+            // A monster list's items are checkboxes; the monster list scene's selects its first monster when it shows a
+            // page, tells the list of a tap on a monster and sorts by the scene's filter.
+            foreach (MonsterListWidget list in prefabs.GetComponentsInChildren<MonsterListWidget>(true))
+                list.Prefab.AddComponent<UICheckbox>();
+            MonsterListScene monsterList = prefabs.GetComponentsInChildren<MonsterListScene>(true)[0];
+            MonsterListWidget monsters = monsterList.ListWidget;
+            monsters.filter = monsterList.FilterWidget;
+            monsters.SelectOnCreate = true;
+            monsters.FunctionName = "OnSelectedItem";
+            monsters.MessageTarget = monsters.gameObject;
+            // The blacksmith's equipment slots are checkboxes.
+            foreach (CurrentEquipInfoWidget equips in prefabs.GetComponentsInChildren<CurrentEquipInfoWidget>(true))
+                foreach (ItemWidget slot in equips.EquipItemSlot) slot.gameObject.AddComponent<UICheckbox>();
             // The draw scene's three cards; the ten draws' slot shows its monsters in the scene's grid, and the last one's race
             // without a promotion badge.
             GotchaScene gotcha = prefabs.GetComponentsInChildren<GotchaScene>(true)[0];
@@ -361,7 +374,8 @@ namespace Player
             { "MailScene.menus", 3 }, { "MailScene.badges", 3 }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
             { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
             { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 }, { "RuneEquipWidget.slotsEquip", 3 },
-            { "MonsterStatGraph.GraphValues", 6 }, { "Gotcha10Scene.GridItemWidgets", 10 },
+            { "MonsterStatGraph.GraphValues", 6 }, { "Gotcha10Scene.GridItemWidgets", 10 }, { "PageControl.ItemList", 1 },
+            { "CurrentEquipInfoWidget.EquipItemSlot", 3 },
         };
 
         // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,

@@ -4664,7 +4664,7 @@ public class GameClient : MonoBehaviour
         
         now = now.AddTicks(_lastCheckEventImageDateShift * TimeSpan.TicksPerMillisecond);
         
-        if (_lastCheckEventImageDate.Hour != now.Hour)
+        if (_lastCheckEventImageDate.Ticks == 0 || _lastCheckEventImageDate.Hour != now.Hour)
         {
             _lastCheckEventImageDate = now;
             
