@@ -32,10 +32,11 @@ public class ChatTests : CampSession
         other.Work();
     }
 
-    // Frames until the condition holds (the sockets work in real time), at most 30 seconds of them.
+    // Frames until the condition holds (the sockets work in real time), at most 30 seconds of real time.
     void Until(System.Func<bool> condition)
     {
-        for (int i = 0; i < 30 && !condition(); i++) Pump();
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < 30 && !condition()) Pump();
     }
 
     bool Got(string type, string msg)

@@ -38,6 +38,7 @@ namespace GameServer
             new Pub(this);
             new Explorer(this);
             new Monsters(this);
+            new Bag(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

@@ -219,6 +219,20 @@ namespace Player
                 area.IsEventArea = type == WorldMapWidget.AreaType.Dungeon;     // opened by its schedule
                 return area;
             }).ToArray();
+            // The bag's category menus and pages: materials and equipment, soul stones, runes; an item tap selects it.
+            BagScene bag = prefabs.GetComponentsInChildren<BagScene>(true)[0];
+            Fill(bag, "menus", (int)BagScene.Category.Max);
+            BagListWidget materials = AddChild(bag, "Materials", typeof(BagListWidget)).GetComponent<BagListWidget>();
+            materials.itemKindTypeList = new[] { Core.ItemKindType.Weapon, Core.ItemKindType.Armor, Core.ItemKindType.Accessory, Core.ItemKindType.Material,
+                Core.ItemKindType.Treasure, Core.ItemKindType.Box, Core.ItemKindType.ExpPotion };
+            AddChild(bag, "SoulStones", typeof(SoulStoneListWidget));
+            AddChild(bag, "Runes", typeof(BagListWidget)).GetComponent<BagListWidget>().itemKindTypeList =
+                new[] { Core.ItemKindType.RuneA, Core.ItemKindType.RuneB, Core.ItemKindType.RuneC };
+            foreach (PageControl list in bag.GetComponentsInChildren<PageControl>(true))
+            {
+                list.FunctionName = "Select";
+                list.MessageTarget = list.gameObject;
+            }
             // The sweep's reward panel stands beside the level select, which hides while it shows.
             map.GetComponentsInChildren<LevelSelectWidget>(true)[0].useClearCardRewardWidget.transform.parent = map.transform;
             BattlePlayer battleUI = AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleUI", typeof(BattlePlayer)).GetComponent<BattlePlayer>();
@@ -564,10 +578,21 @@ namespace Player
         }
 
         // "@name" stands for the active GameObject of that name (a list item handed to its list's handler).
+        static IEnumerable<Transform> Ancestors(Transform t)
+        {
+            for (t = t.parent; t != null; t = t.parent) yield return t;
+        }
+
         static object Convert(string value, Type type)
         {
             if (type == typeof(string)) return value;
-            if (type == typeof(GameObject)) return UnityEngine.Object.FindObjectsOfType<GameObject>().First(g => g.name == value.Substring(1));
+            if (type == typeof(GameObject))
+            {
+                // "@name", or "@owner/name": the object of that name below an object named owner.
+                string[] path = value.Substring(1).Split('/');
+                return UnityEngine.Object.FindObjectsOfType<GameObject>().First(g => g.name == path[path.Length - 1]
+                    && (path.Length == 1 || Ancestors(g.transform).Any(t => t.name == path[0])));
+            }
             if (type.IsEnum) return Enum.Parse(type, value);
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
