@@ -20,6 +20,7 @@ namespace GameServer
             server.Handle(RequestType.GetMonsterInfoForBattle, GetMonsterInfoForBattle);
             server.Handle(RequestType.GetTeamInfoForBattle, GetTeamInfoForBattle);
             server.Handle(RequestType.RequestFriend, RequestFriend);
+            server.Handle(RequestType.FindFriendInfo, FindFriendInfo);
         }
 
         State state { get { return server.State; } }
@@ -86,6 +87,24 @@ namespace GameServer
                 mailUid = state.NewMailUid(), sender = team._id, mailType = (int)MailType.RequestFriend, title = team._id,
             });
             return new JsonData();
+        }
+
+        // friendInfo: the named team as a friend's card; an unknown team refused (BadRequest, as the callers read it).
+        JsonData FindFriendInfo(Call call)
+        {
+            state.Team(call);
+            MonsterTeamScheme found = state.teams.Find(t => t._id == call.Get("friendTeamName"));
+            if (found == null)
+                throw new ServerError("BadRequest", call.Get("friendTeamName"));
+            JsonData res = new JsonData();
+            res["friendInfo"] = Card(found).toJson();
+            return res;
+        }
+
+        // A team as a friend's card.
+        public static FriendSchema Card(MonsterTeamScheme team)
+        {
+            return new FriendSchema { name = team._id, level = team.level, exp = team.exp, avatar = team.avatar, isHandShake = true };
         }
 
         MonsterTeamScheme Target(Call call)

@@ -1,8 +1,10 @@
-// Stand-in for the game server's mail requests: the lobby's mail badge, the mailbox, and the coupons, whose mails
-// (Coupons.json beside the server) go to a team's mailbox once.
+// Stand-in for the game server's mail requests: the lobby's mail badge, the mailbox, the coupons, whose mails
+// (Coupons.json beside the server) go to a team's mailbox once, a mail accepted or refused (a gift's reward, a friend
+// or mentor invite answered) and a message to another team.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Core;
 using JsonFx.Json;
 using LitJson;
 
@@ -18,6 +20,86 @@ namespace GameServer
             server.Handle(RequestType.GetMailCount, GetMailCount);
             server.Handle(RequestType.GetMailList, GetMailList);
             server.Handle(RequestType.UseCoupon, UseCoupon);
+            server.Handle(RequestType.ConfirmMail, ConfirmMail);
+            server.Handle(RequestType.SendMessage, SendMessage);
+        }
+
+        // The mail leaves the mailbox. Accepted: a gift's reward (the new amounts, an item or a monster), a friend
+        // invite makes the two teams friends, a mentor invite makes its sender the team's mentee.
+        JsonData ConfirmMail(Call call)
+        {
+            State state = server.State;
+            MonsterTeamScheme team = state.Team(call);
+            MailSchema mail = team.mailList.Find(m => m.mailUid == call.Get("mailUid"));
+            if (mail == null)
+                throw new ServerError("NoSuchMail", call.Get("mailUid"));
+            team.mailList.Remove(mail);
+            JsonData res = new JsonData();
+            res["curTick"] = TimeUtil.GetCurrentTick();
+            if (!call.Body.OptBool("accept"))
+                return res;
+            MonsterTeamScheme sender = state.teams.Find(t => t._id == mail.sender);
+            switch ((MailType)mail.mailType)
+            {
+                case MailType.Gift:
+                    Teams.UpdateEnergy(team, TimeUtil.GetCurrentTick());
+                    team.gold += mail.gold;
+                    team.crystal += mail.crystal;
+                    team.honorPoint += mail.honorPoint;
+                    team.curEnergy += mail.energy;
+                    team.clearCard += mail.clearCard;
+                    team.coloCoin += mail.coloCoin;
+                    team.survCoin += mail.survCoin;
+                    team.guildCoin += mail.guildCoin;
+                    res["newGold"] = team.gold;
+                    res["newCrystal"] = team.crystal;
+                    res["newHonorPoint"] = team.honorPoint;
+                    res["newEnergy"] = team.curEnergy;
+                    res["newLastUseEnergyTime"] = team.lastUseEnergyTime;
+                    res["newClearCard"] = team.clearCard;
+                    res["newColoCoin"] = team.coloCoin;
+                    res["newSurvCoin"] = team.survCoin;
+                    res["newGuildCoin"] = team.guildCoin;
+                    server.Balance.Use();
+                    if (mail.itemType != -1)
+                        res["addedItem"] = Rewards.AddItem(state, team, mail.itemType, Math.Max(1, mail.itemNum), -1).toJson();
+                    else if (mail.monsterRaceType != -1)
+                    {
+                        MonsterInfo monster = Sandbox.generateMonster(new Random().Next(), mail.monsterRaceType, mail.monsterRoleType);
+                        monster._id = (++state.lastMonsterUid).ToString();
+                        team.addMonster(monster);
+                        res["addedMonster"] = monster.toJson();
+                    }
+                    break;
+                case MailType.RequestFriend:
+                    if (sender == null)
+                        throw new ServerError("NoSuchTeam", mail.sender);
+                    sender.addFriend(Friends.Card(team));
+                    FriendSchema friend = Friends.Card(sender);
+                    team.addFriend(friend);
+                    res["newFriend"] = JsonMapper.ToObject(Serialize.serializeToJson(friend));
+                    break;
+                case MailType.RequestMentor:
+                    team.addMentee(mail.sender);
+                    if (sender != null)
+                        sender.mentor = team._id;
+                    break;
+            }
+            return res;
+        }
+
+        // A message (MailType.Message) in the other team's mailbox; an unknown team refused (BadRequest, as the window reads it).
+        JsonData SendMessage(Call call)
+        {
+            MonsterTeamScheme team = server.State.Team(call);
+            MonsterTeamScheme target = server.State.teams.Find(t => t._id == call.Get("tarTeamName"));
+            if (target == null)
+                throw new ServerError("BadRequest", call.Get("tarTeamName"));
+            target.mailList.Add(new MailSchema
+            {
+                mailUid = server.State.NewMailUid(), sender = team._id, mailType = (int)MailType.Message, title = team._id, message = call.Get("msg"),
+            });
+            return new JsonData();
         }
 
         // mailCount: the mails waiting in the team's mailbox.

@@ -76,7 +76,7 @@ namespace GameServer
             ItemSchema stack = ItemTypeUtil.isStackable(itemType) ? team.inventory.Find(i => i.itemType == itemType) : null;
             if (stack == null)
             {
-                stack = new ItemSchema { itemUid = "i" + (++state.lastItemUid), itemType = itemType, randSeed = randSeed };
+                stack = new ItemSchema { itemUid = "i" + (++state.lastItemUid), itemType = itemType, randSeed = randSeed, numItems = 0 };
                 team.inventory.Add(stack);
             }
             stack.numItems += count;

@@ -328,6 +328,10 @@ namespace Player
             Fill(activities.signinItemPrefab.GetComponent<SigninItemWidget>(), "iconRewards", 9);
             Fill(activities.loginActivityPrefab.GetComponent<LoginActivityRewardWidget>().rewardItemPrefab.GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
             Fill(activities.limitTimeActivityPrefab.GetComponent<LimitTimeActivityWidget>().rewardItemPrefab.GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
+            // The message window's prefab, which its Show attaches without asking for the window; its message's font.
+            UIInput message = ((GameObject)Resources.Load("Ui/_Prefab/Mail/MessageWriteWindow_Prefab")).GetComponent<MessageWriteWindow>().InputMessage;
+            message.label = AddChild(message, "Label", typeof(UILabel)).GetComponent<UILabel>();
+            message.label.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
             // The chat window's log shows its lines in a label.
             UITextList chatLog = ((GameObject)Resources.Load("Ui/_Prefab/Chat/Chat_Window_Prefab")).GetComponent<ChatWindow>().TextList;
             chatLog.textLabel = AddChild(chatLog, "Label", typeof(UILabel)).GetComponent<UILabel>();
