@@ -39,6 +39,7 @@ namespace GameServer
             new Explorer(this);
             new Monsters(this);
             new Bag(this);
+            new Achievements(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

@@ -19,6 +19,7 @@ namespace GameServer
         public Dictionary<string, Dictionary<string, int>> battlePowers = new Dictionary<string, Dictionary<string, int>>();  // by team, tacticsUid
         public Dictionary<string, string> rouletteDays = new Dictionary<string, string>();   // by team: the day its chances came
         public Dictionary<string, Record> activities = new Dictionary<string, Record>();   // by team
+        public Dictionary<string, long> dailyQuestExpirations = new Dictionary<string, long>();   // by team: when its quests expire
         public Dictionary<string, long> battleCountResets = new Dictionary<string, long>();   // by team/stage: the next reset
         public Dictionary<string, GoldGotchaRecord> goldGotchas = new Dictionary<string, GoldGotchaRecord>();   // by team
         public Dictionary<string, string> loginGiftDays = new Dictionary<string, string>();   // by team/event: the last day sent
