@@ -21,7 +21,7 @@ namespace GameServer
         State state { get { return server.State; } }
 
         // The stack less count items (gone from the bag at zero), as removedItem answers it.
-        static JsonData Take(MonsterTeamScheme team, ItemSchema item, int count)
+        public static JsonData Take(MonsterTeamScheme team, ItemSchema item, int count)
         {
             item.numItems -= count;
             if (item.numItems == 0)

@@ -23,6 +23,7 @@ namespace GameServer
         public Dictionary<string, long> battleCountResets = new Dictionary<string, long>();   // by team/stage: the next reset
         public Dictionary<string, GoldGotchaRecord> goldGotchas = new Dictionary<string, GoldGotchaRecord>();   // by team
         public Dictionary<string, string> loginGiftDays = new Dictionary<string, string>();   // by team/event: the last day sent
+        public Dictionary<string, int> reshapeSeeds = new Dictionary<string, int>();   // by team/monster: the reshape not yet confirmed
 
         public static State Load(string file)
         {

@@ -233,6 +233,23 @@ namespace Player
                 list.FunctionName = "Select";
                 list.MessageTarget = list.gameObject;
             }
+            // The training center's menus in TrainingCenterMenuType's order (the old strengthen with monsters first), each
+            // with its checkbox, hidden until chosen.
+            TrainingCenterScene training = prefabs.GetComponentsInChildren<TrainingCenterScene>(true)[0];
+            training.MenuContext = new[] { typeof(MonsterStrengthenWidget2), typeof(MonsterStrengthenWidget), typeof(MonsterRemodelWidget),
+                typeof(MonsterEvolutionWidget), typeof(MonsterPromotionWidget), typeof(MonsterReshapeWidget), typeof(MonsterTranscendWidget),
+                typeof(MonsterRebornWidget), typeof(MonsterMixWidget) }.Select(t => (TrainingCenterMenuContextBase)AddChild(training, t.Name, t)
+                .GetComponent(t)).ToArray();
+            foreach (TrainingCenterMenuContextBase menu in training.MenuContext) menu.gameObject.SetActive(false);
+            // The strengthen menu lists the exp potions, a tap telling the menu.
+            MonsterStrengthenWidget strengthen = (MonsterStrengthenWidget)training.MenuContext[(int)TrainingCenterMenuType.Strengthen];
+            strengthen.ItemListWidget.itemKindTypeList = new[] { Core.ItemKindType.ExpPotion };
+            strengthen.ItemListWidget.itemNumPerPage = 8;
+            strengthen.ItemListWidget.onSelected = new ItemListWidget.OnSelectedEvent();
+            strengthen.ItemListWidget.onSelected.AddPersistentListener(strengthen.OnItemSelected);
+            // The evolution menu's list picks as many monsters as the evolution asks.
+            ((MonsterEvolutionWidget)training.MenuContext[(int)TrainingCenterMenuType.Evolution]).ListWidget.MultiSelect = true;
+            Fill(training, "Menu", training.MenuContext.Length);
             // The sweep's reward panel stands beside the level select, which hides while it shows.
             map.GetComponentsInChildren<LevelSelectWidget>(true)[0].useClearCardRewardWidget.transform.parent = map.transform;
             BattlePlayer battleUI = AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleUI", typeof(BattlePlayer)).GetComponent<BattlePlayer>();
@@ -393,7 +410,10 @@ namespace Player
             { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
             { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 }, { "RuneEquipWidget.slotsEquip", 3 },
             { "MonsterStatGraph.GraphValues", 6 }, { "Gotcha10Scene.GridItemWidgets", 10 }, { "PageControl.ItemList", 1 },
-            { "CurrentEquipInfoWidget.EquipItemSlot", 3 },
+            { "CurrentEquipInfoWidget.EquipItemSlot", 3 }, { "MonsterTranscendReqInfoWidget.LevelState", 2 },
+            { "MonsterRebornReqLevelInfoWidget.LevelState", 2 }, { "MonsterRebornReqLevelInfoWidget.StrengthenState", 2 },
+            { "MonsterMixReqLevelInfoWidget.LevelState", 2 }, { "MonsterMixReqLevelInfoWidget.StrengthenState", 2 },
+            { "MonsterRebornWidget.States", 5 }, { "IncMaxLevelWidget.attributGos", 6 }, { "IncMaxLevelWidget.attributValues", 6 },
         };
 
         // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,

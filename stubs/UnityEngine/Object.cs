@@ -148,6 +148,7 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Namespace == "UnityEngine") return true;
+            if (typeof(Delegate).IsAssignableFrom(t)) return t.Namespace == "UnityEngine.Events";     // a persistent call
             return t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t) && !t.IsAbstract;
         }
 
@@ -158,6 +159,12 @@ namespace UnityEngine
             if (o != null) { Object m; return map.TryGetValue(o, out m) ? m : o; }
             Type t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || depth > 7) return v;
+            Delegate call = v as Delegate;
+            if (call != null)
+            {
+                Object m;
+                return call.Target is Object && map.TryGetValue((Object)call.Target, out m) ? Delegate.CreateDelegate(t, m, call.Method) : v;
+            }
             Array a = v as Array;
             if (a != null)
             {

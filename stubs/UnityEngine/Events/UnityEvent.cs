@@ -18,8 +18,15 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0>
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        // The calls a scene or prefab file holds: copied with the event, their targets remapped into the clone.
+        [SerializeField] List<UnityAction<T0>> persistent = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
+        public void AddPersistentListener(UnityAction<T0> call) { persistent.Add(call); }
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> a in persistent.ToArray()) a(arg0);
+            foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0);
+        }
     }
 }
