@@ -51,6 +51,9 @@ namespace GameServer
             team.tactics = initialTeam.tactics;
             team.tactics.tacticsUid = TeamTacticsInfo.Main1Uid;
             team.tacticsList.Add(team.tactics);
+            TeamTacticsInfo second = (TeamTacticsInfo)team.tactics.Clone();     // the second main slot starts as the first
+            second.tacticsUid = TeamTacticsInfo.Main2Uid;
+            team.tacticsList.Add(second);
             team.mainTacticsUid = TeamTacticsInfo.Main1Uid;
 
             MonsterInfo leader = team.findMonster(team.tactics.personal[0].monsterUid);

@@ -89,6 +89,8 @@ namespace Player
                         return Call(words[1], words.Length > 2 ? words[2] : null);
                     case "set":
                         return Set(words[1], words.Length > 2 ? words[2] : "");
+                    case "drag":
+                        return Drag(words[1], words[2]);
                     case "key":
                         return Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                     case "load":
@@ -147,10 +149,33 @@ namespace Player
             return "pressed " + key;
         }
 
+        // What a finger does: it touches the object, slides to where the target object (by name) sits and lifts there.
+        string Drag(string what, string target)
+        {
+            Component c = Active(what);
+            if (c == null) throw new InvalidOperationException("no active " + what);
+            GameObject to = UnityEngine.Object.FindObjectsOfType<GameObject>().First(g => g.name == target);
+            Camera camera = UICamera.mainCamera;
+            Vector3 from = camera.WorldToScreenPoint(c.transform.position), at = camera.WorldToScreenPoint(to.transform.position);
+            EngineHost.SetPointer(new Vector3(from.x, from.y, 0f));
+            c.gameObject.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            Frame();
+            EngineHost.SetPointer(new Vector3(at.x, at.y, 0f));
+            Frame();
+            Frame();
+            c.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            Frame();
+            return "dragged " + what + " to " + target;
+        }
+
         void BuildScene(string name)
         {
             EngineHost.CreateBlank("Main Camera", typeof(Camera)).tag = "MainCamera";
-            EngineHost.CreateBlank("Camera", typeof(Camera), typeof(UICamera)).transform.parent = EngineHost.CreateBlank("UI Root").transform;
+            // The UI camera looks straight at a screen two units high, as NGUI's UI Root has it.
+            GameObject uiCamera = EngineHost.CreateBlank("Camera", typeof(Camera), typeof(UICamera));
+            uiCamera.transform.parent = EngineHost.CreateBlank("UI Root").transform;
+            uiCamera.GetComponent<Camera>().orthographic = true;
+            uiCamera.GetComponent<Camera>().orthographicSize = 1f;
             SceneType unified;
             if (name == "Company")
             {
@@ -248,10 +273,52 @@ namespace Player
                 helpers.HelperPrefab.GetComponent<BattleHelperWidget>().monsterInfoWidget.promotionGrade = null;
             foreach (BattleHelperWidget helper in prefabs.GetComponentsInChildren<BattleHelperWidget>(true))
                 helper.monsterInfoWidget.promotionGrade = null;
-            // The formation grid's cells: an anchor a position, named "{x,y}" (7 by 7).
+            // The formation grid's cells: an anchor a position, named "{x,y}" (7 by 7, a fifth of a unit apart), under the
+            // box a dropped icon lands in; the member list beside it; the main tactics' two slots, named after their uid.
             foreach (CombatantListWidget grid in prefabs.GetComponentsInChildren<CombatantListWidget>(true))
+            {
+                grid.transform.localPosition = new Vector3(0f, -0.6f, 0f);
+                BoxCollider box = grid.gameObject.AddComponent<BoxCollider>();
+                box.center = new Vector3(0.6f, 0.6f, 0f);
+                box.size = new Vector3(1.4f, 1.4f, 1f);
                 for (int x = 0; x < 7; x++)
-                    for (int y = 0; y < 7; y++) new GameObject("{" + x + "," + y + "}").transform.parent = grid.Anchors;
+                    for (int y = 0; y < 7; y++)
+                    {
+                        GameObject anchor = new GameObject("{" + x + "," + y + "}");
+                        anchor.transform.parent = grid.Anchors;
+                        anchor.transform.localPosition = new Vector3(x * 0.2f, y * 0.2f, 0f);
+                    }
+            }
+            TacticsScene tactics = prefabs.GetComponentsInChildren<TacticsScene>(true)[0];
+            tactics.formationGrid.MemberList.transform.localPosition = new Vector3(-1.5f, 0f, 0f);
+            Component slots = AddChild(tactics, "TacticsSlots", typeof(UIGrid)).GetComponent<UIGrid>();
+            tactics.tacticsSlotWidget = new[] { TacticsSlotWidget.TacticsUids.Main1Uid, TacticsSlotWidget.TacticsUids.Main2Uid }.Select(uid =>
+            {
+                TacticsSlotWidget slot = AddChild(slots, uid.ToString(), typeof(TacticsSlotWidget)).GetComponent<TacticsSlotWidget>();
+                slot.tacticsUid = uid;
+                slot.editModes = new[] { TacticsEditModeType.Main };
+                return slot;
+            }).ToArray();
+            // The team info scene's side menu: a checkbox a page (the overview, the team skills, the costumes) whose context
+            // shows that page; a list item's tap selects it; the team skills' order, each skill item with its five logos.
+            TeamInfoScene teamInfo = prefabs.GetComponentsInChildren<TeamInfoScene>(true)[0];
+            GameObject pages = EngineHost.CreateBlank("Pages");
+            pages.transform.parent = teamInfo.transform;
+            teamInfo.BasicInfoWidget.transform.parent = pages.transform;
+            TeamSkillListWidget skills = AddChild(pages.transform, "TeamSkills", typeof(TeamSkillListWidget)).GetComponent<TeamSkillListWidget>();
+            CostumeListWidget costumes = AddChild(pages.transform, "Costumes", typeof(CostumeListWidget)).GetComponent<CostumeListWidget>();
+            foreach (Component page in new Component[] { teamInfo.BasicInfoWidget, skills, costumes })
+            {
+                GameObject item = AddChild(teamInfo.menu, page == skills ? "Upgrade" : page == costumes ? "Costume" : "Overview", typeof(UICheckbox));
+                MenuContext context = item.AddComponent<MenuContext>();
+                context.target = page.gameObject;
+                context.root = pages;
+            }
+            skills.FunctionName = "SelectSkill";
+            costumes.FunctionName = "Select";
+            skills.Order = (Core.TeamSkillType[])Enum.GetValues(typeof(Core.TeamSkillType)).Cast<Core.TeamSkillType>()
+                .Where(t => t > Core.TeamSkillType.None).Distinct().ToArray();
+            Fill(skills.UpgradeItemPrefab.GetComponent<TeamSkillWidget>(), "logo", (int)TeamSkillWidget.LogoType.Max);
             foreach (KeyValuePair<string, int> a in SceneArrays)
             {
                 string[] parts = a.Key.Split('.');
@@ -393,7 +460,7 @@ namespace Player
             { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
             { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 }, { "RuneEquipWidget.slotsEquip", 3 },
             { "MonsterStatGraph.GraphValues", 6 }, { "Gotcha10Scene.GridItemWidgets", 10 }, { "PageControl.ItemList", 1 },
-            { "CurrentEquipInfoWidget.EquipItemSlot", 3 },
+            { "CurrentEquipInfoWidget.EquipItemSlot", 3 }, { "TeamSkillListWidget.Buttons", 4 },
         };
 
         // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,
@@ -592,10 +659,10 @@ namespace Player
             if (type == typeof(string)) return value;
             if (type == typeof(GameObject))
             {
-                // "@name", or "@owner/name": the object of that name below an object named owner.
-                string[] path = value.Substring(1).Split('/');
-                return UnityEngine.Object.FindObjectsOfType<GameObject>().First(g => g.name == path[path.Length - 1]
-                    && (path.Length == 1 || Ancestors(g.transform).Any(t => t.name == path[0])));
+                // "@name", or "@owner/name": the object of that name below an object named owner; "#n" after it: the n-th.
+                string[] path = value.Substring(1).Split('#')[0].Split('/');
+                return UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == path[path.Length - 1]
+                    && (path.Length == 1 || Ancestors(g.transform).Any(t => t.name == path[0]))).ElementAt(value.Contains("#") ? int.Parse(value.Split('#')[1]) : 0);
             }
             if (type.IsEnum) return Enum.Parse(type, value);
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);

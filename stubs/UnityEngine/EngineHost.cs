@@ -67,6 +67,9 @@ namespace UnityEngine
             else if (!pressed && Input.held.Remove(key)) Input.up.Add(key);
         }
 
+        // Puts the pointer (a finger on the screen) at that screen point: Input.mousePosition.
+        public static void SetPointer(Vector3 screenPoint) { Input.pointer = screenPoint; }
+
         internal static void Register(Object o)
         {
             if (o is GameObject) objects.Add((GameObject)o);
@@ -150,6 +153,7 @@ namespace UnityEngine
             Input.held.Clear();
             Input.down.Clear();
             Input.up.Clear();
+            Input.pointer = Vector3.zero;
             Application.loadedLevelName = "";
             Time.Reset();
             Random.seed = 0;

@@ -1,5 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine): Input (no touches or buttons; keys that the host presses), Screen, and
-// the other device and settings classes, holding their values.
+// Stand-in for Unity's engine (UnityEngine): Input (no touches or buttons; keys that the host presses, the pointer where
+// the host puts it), Screen, and the other device and settings classes, holding their values.
 using System;
 using System.Collections.Generic;
 
@@ -24,7 +24,9 @@ namespace UnityEngine
 
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        internal static Vector3 pointer;
+
+        public static Vector3 mousePosition { get { return pointer; } }
 
         public static Touch GetTouch(int index) { return touches[index]; }
         public static float GetAxis(string axisName) { return 0f; }

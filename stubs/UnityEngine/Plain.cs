@@ -62,13 +62,37 @@ namespace UnityEngine
     {
         public bool enabled = true;
 
-        // Nothing has a shape here: rays hit nothing.
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = default(RaycastHit); return false; }
+        // Only a box has a shape here: rays hit nothing else.
+        public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = default(RaycastHit); return false; }
     }
 
     public class BoxCollider : Collider
     {
         public Vector3 center, size = Vector3.one;
+
+        // The ray against the box (center, size) in the object's own space: where it enters, or its origin when inside.
+        public override bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+        {
+            hitInfo = default(RaycastHit);
+            Vector3 from = transform.InverseTransformPoint(ray.origin) - center;
+            Vector3 step = transform.InverseTransformPoint(ray.origin + ray.direction) - center - from;
+            float[] o = { from.x, from.y, from.z }, d = { step.x, step.y, step.z }, half = { size.x * 0.5f, size.y * 0.5f, size.z * 0.5f };
+            float near = 0f, far = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                if (d[i] == 0f)
+                {
+                    if (o[i] < -half[i] || o[i] > half[i]) return false;
+                    continue;
+                }
+                float t1 = (-half[i] - o[i]) / d[i], t2 = (half[i] - o[i]) / d[i];
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+            }
+            if (near > far || near > distance) return false;
+            hitInfo = new RaycastHit { collider = this, point = ray.origin + ray.direction * near, distance = near };
+            return true;
+        }
     }
 
     public struct Ray
