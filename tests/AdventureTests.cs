@@ -180,9 +180,11 @@ public class HelperTests : AdventureSession
 {
     public HelperTests(CampFixture fixture) : base(fixture, null) { }
 
+    internal delegate string Commands(params string[] commands);
+
     // A second account on this device's server: the cached account cleared at the login screen, then the first start's
-    // way to a new team, "Red Foxes" (the phone number asked on its first Camp declined).
-    void SecondTeam()
+    // way to a new team, "Red Foxes" (the phone number asked on its first Camp declined), through a test's Run.
+    internal static void SecondTeam(Commands Run)
     {
         Run("call OptionButton.ShowOptionWindow", "call OptionWindow.LogoutFacebook", "call MessageWindow.Yes", "until LoginScene", "wait 2",
             "call OptionWindow.Close", "call LoginScene.GuiClearAccountCache", "until LoginScene 10", "wait 2", "call LoginScene.GuiSdkLogin",
@@ -196,7 +198,7 @@ public class HelperTests : AdventureSession
     [Fact]
     public void AnotherTeamHelpsInTheBattleAndIsAskedToBeAFriend()
     {
-        SecondTeam();
+        SecondTeam(Run);
         Run(ToWorldMap);
         Run("call LevelSelectWidget.StartBattle", "until BattleScene 10", "wait 3", "call BattlePlayer.SelectHelper", "wait 2");
         Assert.Contains("labelName \"Iron Wolves\"", player.Run("dump"));

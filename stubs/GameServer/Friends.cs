@@ -63,13 +63,14 @@ namespace GameServer
             return res;
         }
 
-        // teamInfo: the target team with its main tactics.
+        // teamInfo: the target team with its main tactics (its defense tactics for a colosseum battle).
         JsonData GetTeamInfoForBattle(Call call)
         {
             state.Team(call);
             MonsterTeamScheme target = Target(call);
             JsonData res = new JsonData();
-            res["teamInfo"] = target.makeMainTeam(true).toJson();
+            bool colosseum = call.Body.OptInt("tacticsType") == (int)TeamInfoTacticsType.Colosseum;
+            res["teamInfo"] = (colosseum ? target.makeForBattle(TeamTacticsInfo.ColosseumDefUid, true) : target.makeMainTeam(true)).toJson();
             return res;
         }
 

@@ -40,6 +40,7 @@ namespace GameServer
             new Monsters(this);
             new Bag(this);
             new Achievements(this);
+            new Colosseum(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

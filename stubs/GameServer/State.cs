@@ -23,6 +23,7 @@ namespace GameServer
         public Dictionary<string, long> battleCountResets = new Dictionary<string, long>();   // by team/stage: the next reset
         public Dictionary<string, GoldGotchaRecord> goldGotchas = new Dictionary<string, GoldGotchaRecord>();   // by team
         public Dictionary<string, string> loginGiftDays = new Dictionary<string, string>();   // by team/event: the last day sent
+        public Dictionary<string, ColosseumRecord> colosseum = new Dictionary<string, ColosseumRecord>();   // by team
 
         public static State Load(string file)
         {

@@ -252,11 +252,19 @@ namespace Player
             foreach (CombatantListWidget grid in prefabs.GetComponentsInChildren<CombatantListWidget>(true))
                 for (int x = 0; x < 7; x++)
                     for (int y = 0; y < 7; y++) new GameObject("{" + x + "," + y + "}").transform.parent = grid.Anchors;
+            // The tactics minimap's cells, both teams' sides: a sprite a position, named "x,y" (14 by 7, from 1).
+            foreach (TacticsMinimap minimap in prefabs.GetComponentsInChildren<TacticsMinimap>(true))
+                for (int x = 1; x <= 14; x++)
+                    for (int y = 1; y <= 7; y++) EngineHost.CreateBlank(x + "," + y, typeof(UISprite)).transform.parent = minimap.anchor.transform;
             foreach (KeyValuePair<string, int> a in SceneArrays)
             {
                 string[] parts = a.Key.Split('.');
                 foreach (Component c in prefabs.GetComponentsInChildren(FindType(parts[0]), true)) Fill(c, parts[1], a.Value);
             }
+            // The colosseum's opponents stand in its opponents' panel, the next battle's time in the panel shown without them.
+            ColosseumScene colosseum = prefabs.GetComponentsInChildren<ColosseumScene>(true)[0];
+            foreach (ColosseumOpponentWidget opponent in colosseum.opponentsWidget) opponent.transform.parent = colosseum.opponentsRoot.transform;
+            colosseum.labelNextBattleTime.transform.parent = colosseum.noOpponentsRoot.transform;
             // The stat graph's six values, in the order of its hexagon's corners.
             string[] statNames = { "meleeatk", "defense", "intelligence", "perception", "agility", "stamina" };
             foreach (MonsterStatGraph graph in prefabs.GetComponentsInChildren<MonsterStatGraph>(true))
@@ -393,7 +401,7 @@ namespace Player
             { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
             { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 }, { "RuneEquipWidget.slotsEquip", 3 },
             { "MonsterStatGraph.GraphValues", 6 }, { "Gotcha10Scene.GridItemWidgets", 10 }, { "PageControl.ItemList", 1 },
-            { "CurrentEquipInfoWidget.EquipItemSlot", 3 },
+            { "CurrentEquipInfoWidget.EquipItemSlot", 3 }, { "ColosseumScene.opponentsWidget", 3 },
         };
 
         // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,

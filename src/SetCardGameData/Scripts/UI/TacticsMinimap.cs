@@ -26,7 +26,7 @@ public class TacticsMinimap : MonoBehaviour
     GameObject leaderMark;
     GameObject leaderIcon;   
 
-	GameObject[] icons = new GameObject[SizeX * SizeY * 2];
+	GameObject[] icons = new GameObject[SizeX * SizeY];
 
     bool[] occupationMap = new bool[SizeX * SizeY * 2];
 
