@@ -42,6 +42,7 @@ namespace GameServer
             new Achievements(this);
             new Training(this);
             new Tactics(this);
+            new Colosseum(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

@@ -24,6 +24,7 @@ namespace GameServer
         public Dictionary<string, GoldGotchaRecord> goldGotchas = new Dictionary<string, GoldGotchaRecord>();   // by team
         public Dictionary<string, string> loginGiftDays = new Dictionary<string, string>();   // by team/event: the last day sent
         public Dictionary<string, int> reshapeSeeds = new Dictionary<string, int>();   // by team/monster: the reshape not yet confirmed
+        public Dictionary<string, ColosseumRecord> colosseum = new Dictionary<string, ColosseumRecord>();   // by team
 
         public static State Load(string file)
         {
