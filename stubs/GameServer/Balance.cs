@@ -16,7 +16,7 @@ namespace GameServer
     {
         public readonly byte[] Zip;
         public readonly int Version;
-        readonly RawBalanceData tables = new RawBalanceData();
+        internal readonly RawBalanceData tables = new RawBalanceData();
 
         public Balance()
         {

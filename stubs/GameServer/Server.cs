@@ -23,6 +23,9 @@ namespace GameServer
         internal State State;
         internal Balance Balance;
 
+        // The balance tables in the game's binary form (BalanceDataSerializer), by type name.
+        public Core.RawBalanceData BalanceTables { get { return Balance.tables; } }
+
         public Server(int port)
         {
             this.port = port;

@@ -24,6 +24,7 @@ namespace Player
         GameServer.Server server;
         GameServer.ChatServer chat;
         string screen = "";
+        string workingFolder;
         readonly Stopwatch clock = Stopwatch.StartNew();
 
         // Where the Player's own lines go (scene changes); Debug.Log goes to standard output.
@@ -38,8 +39,11 @@ namespace Player
             Statics.Reset();
             EngineHost.NeverOnBlanks.Add(typeof(GlobalPrefab));     // the pool adds it to its own objects
             EngineHost.Reset();
-            DataPath = dataDir ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+            DataPath = Path.GetFullPath(dataDir ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N")));
             Directory.CreateDirectory(DataPath);
+            // The player's working folder, where the battle test scene keeps its teams' files.
+            workingFolder = workingFolder ?? Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(DataPath);
             EngineHost.PersistentDataPath = DataPath;
             EngineHost.TemporaryCachePath = Path.Combine(DataPath, "Cache");
             screen = "";
@@ -50,6 +54,9 @@ namespace Player
             server.Start();
             chat = new GameServer.ChatServer(entry.GetProperty("chatServerInfo")[0].GetProperty("serverPort").GetInt32());
             chat.Start();
+            // The balance tables that the game's project holds under Resources/Text/BalanceData, in the binary form that
+            // BalanceDataTool.loadAllLocalData reads: the server's, from the same JSON files.
+            foreach (KeyValuePair<string, byte[]> table in server.BalanceTables) EngineHost.Asset("Text/BalanceData/" + table.Key, table.Value);
 
             PreparePrefabs();
             EngineHost.LoadLevel = BuildScene;
@@ -65,6 +72,8 @@ namespace Player
             server = null;
             EngineHost.Reset();
             EngineHost.LoadLevel = null;
+            if (workingFolder != null) Directory.SetCurrentDirectory(workingFolder);
+            workingFolder = null;
         }
 
         // Runs one command; answers its result (null for a blank line or a comment).
@@ -161,10 +170,34 @@ namespace Player
                 EngineHost.CreateBlank("WorldBossScene", typeof(WorldBossScene));
             else if (name == "MonitoringTool")
                 EngineHost.CreateBlank("MonitoringTool", typeof(MonitoringTool));
+            else if (Enum.TryParse(name, out unified) && unified == SceneType.BattleTest)
+                BuildBattleTest();
+            else if (name == "SkillTest")
+                BuildSkillTest();
             else if (Enum.TryParse(name, out unified))
                 BuildUnified(unified);
             else
                 Out.WriteLine("no scene file " + name);
+        }
+
+        // The battle test scene: its BattleTestScene with the two teams' panels (TestTeamManager, named ATeam and BTeam as
+        // its code reads them) and the stage and level panel, each with its input fields and result area.
+        static void BuildBattleTest()
+        {
+            BattleTestScene scene = EngineHost.CreateBlank("BattleTest", typeof(BattleTestScene)).GetComponent<BattleTestScene>();
+            scene.m_aTeam.gameObject.name = "ATeam";
+            scene.m_bTeam.gameObject.name = "BTeam";
+        }
+
+        // The skill test scene: its SkillTestScene (a caster and a target whose races have data), the camera that looks
+        // at them and the root of the speech balloon.
+        static void BuildSkillTest()
+        {
+            Camera.main.transform.position = new Vector3(0f, 1f, -10f);
+            SkillTestScene scene = EngineHost.CreateBlank("SkillTest", typeof(SkillTestScene)).GetComponent<SkillTestScene>();
+            scene.m_raceType1 = Core.MonsterRaceType.RedImp;
+            scene.m_raceType2 = Core.MonsterRaceType.RedOgre;
+            AddChild(UICamera.mainCamera, "HUD", typeof(HUDRoot));
         }
 
         // The Login scene (and a scene of the unified scenes that SceneLoader loads as a Unity scene, the Camp on the way
@@ -242,6 +275,8 @@ namespace Player
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleEffectConfig", typeof(BattleEffectConfig));
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleCamera", typeof(BattleCamera));
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleReplayer", typeof(BattleReplayer));
+            // The battle report's record table lists the battle's personal records, not the team's monsters.
+            prefabs.GetComponentsInChildren<BattleDetailResultWidget>(true)[0].recordTable.tableType = MonsterTable.MonsterTableType.PersonalRecord;
             AddChild(UICamera.mainCamera, "HUD", typeof(HUDRoot));
             // A helper's item (the battle's helper list, the prepare menu) shows the helper's monster without a promotion badge.
             foreach (HelperCallWidget helpers in prefabs.GetComponentsInChildren<HelperCallWidget>(true))
@@ -563,6 +598,7 @@ namespace Player
             else if (held is UILabel) ((UILabel)held).text = value;
             else if (held is UICheckbox) ((UICheckbox)held).isChecked = bool.Parse(value);
             else if (held is UISlider) ((UISlider)held).sliderValue = Number(value);
+            else if (held is MyInput) ((MyInput)held).mStringToEdit = value;
             else Member(c, name, value);
             return "set " + target + " = " + value;
         }
@@ -628,11 +664,15 @@ namespace Player
             foreach (Transform child in go.transform) Dump(child.gameObject, depth + 1, children);
             List<string> types = go.GetComponents<MonoBehaviour>().Where(c => c.GetType().Assembly == Assemblies[0]).Select(c => c.GetType().Name).ToList();
             UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
-            bool text = label != null && label.text.Length > 0;
+            // The test scenes' input fields and text areas (drawn by OnGUI) show their text too.
+            MyInput input = go.GetComponents<MyInput>().FirstOrDefault();
+            MyTextArea area = go.GetComponents<MyTextArea>().FirstOrDefault();
+            string shown = label != null ? label.text : input != null ? input.mStringToEdit : area != null ? area.mStringToEdit : "";
+            bool text = shown.Length > 0;
             if (!text && children.Length == 0 && go.GetComponent<UnifiedSceneBase>() == null) return;
             sb.Append(' ', depth * 2).Append(go.name);
             if (types.Count > 0) sb.Append(" [").Append(string.Join(", ", types)).Append(']');
-            if (text) sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+            if (text) sb.Append(" \"").Append(shown.Replace("\n", "\\n")).Append('"');
             sb.Append('\n').Append(children);
         }
     }

@@ -12,7 +12,7 @@ namespace Player
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data") data = args[++i];
-                else script = args[i];
+                else script = Path.GetFullPath(args[i]);       // the Player works in the data folder
             }
             Player player = new Player();
             player.Start(data);

@@ -60,6 +60,12 @@ namespace UnityEngine
             return go;
         }
 
+        // Makes the TextAsset that Resources.Load(path) gives hold these bytes (a binary asset of the game's project).
+        public static void Asset(string path, byte[] bytes)
+        {
+            Resources.Put(path, new TextAsset(bytes));
+        }
+
         // Presses or releases a key: Input.GetKeyDown or GetKeyUp answers true during the next frame.
         public static void SetKey(KeyCode key, bool pressed)
         {

@@ -56,6 +56,12 @@ namespace UnityEngine
             loaded[typeof(GameObject).FullName + ":" + path] = loaded[typeof(Object).FullName + ":" + path] = prefab;
         }
 
+        internal static void Put(string path, TextAsset asset)
+        {
+            asset.name = path.Substring(path.LastIndexOf('/') + 1);
+            loaded[typeof(TextAsset).FullName + ":" + path] = loaded[typeof(Object).FullName + ":" + path] = asset;
+        }
+
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 

@@ -17,6 +17,11 @@ public class TestAdventureBattleWorldHandler : AdventureBattleWorldHandler
         BattleScene.Instance.world.addStageMob(COMBATANT_FLAG.B, param.StageId, param.LevelIdx, param.WaveIdx);
     }
 
+    public override void StartBattle()
+    {
+        BattleScene.Instance.world.Run(true);
+    }
+
     public override IEnumerator End(int winTeamFlag)
     {
         AdventureBattleSceneParam param = SceneParam.Instance<AdventureBattleSceneParam>();
