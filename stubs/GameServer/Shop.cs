@@ -1,6 +1,8 @@
 // Stand-in for the game server's store requests: the cash store's products (CashStore.json beside the server), the
 // events (ServiceEventScheduleSchema) that the store shows as banners and purchase bonuses, and energy and gold bought
-// with crystal from the info bar (the balance data's GoldAndEnergy and Vip tables: price by the day's count).
+// with crystal from the info bar (the balance data's GoldAndEnergy and Vip tables: price by the day's count); the
+// store's products bought: crystal and the month card with real money (an order the billing service found paid), gold
+// with crystal.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +24,94 @@ namespace GameServer
             server.Handle(RequestType.GetIapEventList, GetIapEventList);
             server.Handle(RequestType.RechargeEnergy, RechargeEnergy);
             server.Handle(RequestType.RechargeGold, RechargeGold);
+            server.Handle(RequestType.HasAlreadyPurchasedMonthCard, HasAlreadyPurchasedMonthCard);
+            server.Handle(RequestType.GenerateOrderNumber, GenerateOrderNumber);
+            server.Handle(RequestType.BuyCrystalWithUniCash, BuyWithUniCash);
+            server.Handle(RequestType.BuyMonthCardWithUniCash, BuyWithUniCash);
+            server.Handle(RequestType.BuyGoldWithCrystal, BuyGoldWithCrystal);
+        }
+
+        static CashStoreItemSchema Product(Call call)
+        {
+            List<CashStoreItemSchema> products = JsonReader.Deserialize<List<CashStoreItemSchema>>(File.ReadAllText(Server.DataFile("CashStore.json")));
+            CashStoreItemSchema product = products.Find(p => p.productId == call.Get("productId"));
+            if (product == null)
+                throw new ServerError("NoSuchProduct", call.Get("productId"));
+            return product;
+        }
+
+        // Status only: refused while the team's month card runs.
+        JsonData HasAlreadyPurchasedMonthCard(Call call)
+        {
+            MonsterTeamScheme team = server.State.Team(call);
+            long end;
+            if (server.State.monthCards.TryGetValue(team._id, out end) && end > TimeUtil.GetCurrentTick())
+                throw new ServerError("AlreadyPurchasedMonthCard", end.ToString());
+            return new JsonData();
+        }
+
+        // orderNumber: a new order of the team for the product, which the billing service is asked about.
+        JsonData GenerateOrderNumber(Call call)
+        {
+            MonsterTeamScheme team = server.State.Team(call);
+            Product(call);
+            Order order = new Order { orderNumber = (++server.State.lastOrderNo).ToString("D8"), teamName = team._id, productId = call.Get("productId") };
+            server.State.orders.Add(order);
+            JsonData res = new JsonData();
+            res["orderNumber"] = order.orderNumber;
+            return res;
+        }
+
+        // The team's order of the product, once, when the billing service found it paid (the SDK stand-in's record of paid
+        // orders): the product's crystal with its bonus, as much VIP exp as its crystal (the game's Reward.addVipExp); a
+        // month card's bonus is the crystal of each of its days, the first one's in a gift mail.
+        JsonData BuyWithUniCash(Call call)
+        {
+            MonsterTeamScheme team = server.State.Team(call);
+            CashStoreItemSchema product = Product(call);
+            Order order = server.State.orders.Find(o => o.orderNumber == call.Get("orderNumber") && o.teamName == team._id && o.productId == product.productId);
+            if (order == null || order.paid)
+                throw new ServerError("InvalidOrder", call.Get("orderNumber"));
+            if (!BrivoRix.Unity3d.SdkU3d.PaidOrdersForTests.Contains(order.orderNumber))
+                throw new ServerError("UnpaidOrder", order.orderNumber);
+            order.paid = true;
+            team.crystal += product.amount + (product.productType == "monthcard" ? 0 : product.bonus);
+            server.Balance.Use();
+            Core.Reward.VipExpInfo vip = Core.Reward.addVipExp(product.amount, team.vipLevel, team.vipExp);
+            team.vipLevel = vip.newVipLevel;
+            team.vipExp = vip.newVipExp;
+
+            List<MailSchema> mails = new List<MailSchema>();
+            if (product.productType == "monthcard")
+            {
+                server.State.monthCards[team._id] = TimeUtil.GetCurrentTick() + product.duration * 86400000L;
+                MailSchema mail = new MailSchema { mailUid = server.State.NewMailUid(), sender = "GM", mailType = (int)MailType.Gift,
+                    title = "$MonthCardReward", message = "0", crystal = product.bonus };
+                team.mailList.Add(mail);
+                mails.Add(mail);
+            }
+            JsonData res = new JsonData();
+            res["newVipLevel"] = team.vipLevel;
+            res["newVipExp"] = team.vipExp;
+            res["newCrystal"] = team.crystal;
+            res["giftMails"] = mails.toJson();
+            res["productId"] = product.productId;
+            return res;
+        }
+
+        // The product's gold with its bonus for its crystal.
+        JsonData BuyGoldWithCrystal(Call call)
+        {
+            MonsterTeamScheme team = server.State.Team(call);
+            CashStoreItemSchema product = Product(call);
+            if (team.crystal < product.priceCrystal)
+                throw new ServerError("NotEnoughCrystal", product.priceCrystal.ToString());
+            team.crystal -= product.priceCrystal;
+            team.gold += product.amount + product.bonus;
+            JsonData res = new JsonData();
+            res["newGold"] = team.gold;
+            res["newCrystal"] = team.crystal;
+            return res;
         }
 
         // The answer is the list of CashStoreItemSchema.
@@ -142,6 +232,14 @@ namespace GameServer
         public int energyBuyTimes;
         public int goldBuyTimes;
         public VipReward vipRewardList;
+    }
+
+    class Order
+    {
+        public string orderNumber;
+        public string teamName;
+        public string productId;
+        public bool paid;
     }
 
     class VipReward

@@ -12,6 +12,7 @@ namespace GameServer
         public int lastMonsterUid;
         public int lastMailNo;
         public int lastItemUid;
+        public int lastOrderNo;
         public List<Account> accounts = new List<Account>();
         public List<MonsterTeamScheme> teams = new List<MonsterTeamScheme>();
         public List<ServiceEventScheduleSchema> notices = new List<ServiceEventScheduleSchema>();
@@ -25,6 +26,8 @@ namespace GameServer
         public Dictionary<string, string> loginGiftDays = new Dictionary<string, string>();   // by team/event: the last day sent
         public Dictionary<string, int> reshapeSeeds = new Dictionary<string, int>();   // by team/monster: the reshape not yet confirmed
         public Dictionary<string, ColosseumRecord> colosseum = new Dictionary<string, ColosseumRecord>();   // by team
+        public List<Order> orders = new List<Order>();   // the cash store's orders
+        public Dictionary<string, long> monthCards = new Dictionary<string, long>();   // by team: when its month card ends
 
         public static State Load(string file)
         {

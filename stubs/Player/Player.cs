@@ -420,6 +420,19 @@ namespace Player
             Fill(activities.signinItemPrefab.GetComponent<SigninItemWidget>(), "iconRewards", 9);
             Fill(activities.loginActivityPrefab.GetComponent<LoginActivityRewardWidget>().rewardItemPrefab.GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
             Fill(activities.limitTimeActivityPrefab.GetComponent<LimitTimeActivityWidget>().rewardItemPrefab.GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
+            // The cash store's product: a panel of a label a product type (in ProductType's order) and a price a currency.
+            CashStoreItemWidget product = ((GameObject)Resources.Load("Ui/_Prefab/Shop/GoldCrystalShop_Prefab")).GetComponent<CashStoreWindow>().itemPrefab
+                .GetComponent<CashStoreItemWidget>();
+            Fill(product, "productDescs", (int)CashStoreItemWidget.ProductType.monthcard + 1);
+            Fill(product, "costDescs", 2);
+            for (int i = 0; i < product.productDescs.Length; i++) product.productDescs[i].type = (CashStoreItemWidget.ProductType)i;
+            product.costDescs[0].type = "cash";
+            product.costDescs[1].type = "crystal";
+            foreach (Transform desc in product.transform.Cast<Transform>().Where(t => t.name.Contains("Descs")).ToList())
+                desc.parent = product.panel.transform;
+            GameObject panels = EngineHost.CreateBlank("Panels");
+            panels.transform.parent = product.transform;
+            product.panel.transform.parent = panels.transform;
             // The message window's prefab, which its Show attaches without asking for the window; its message's font.
             UIInput message = ((GameObject)Resources.Load("Ui/_Prefab/Mail/MessageWriteWindow_Prefab")).GetComponent<MessageWriteWindow>().InputMessage;
             message.label = AddChild(message, "Label", typeof(UILabel)).GetComponent<UILabel>();

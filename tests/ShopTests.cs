@@ -1,0 +1,88 @@
+// The shops through the Player in-process, on a copy of the shared first start: the cash store's products, an order the
+// billing service finds unpaid (nothing given) and orders a test marks paid (crystal, VIP exp, the month card's gift
+// mail), gold bought with crystal.
+using System.Text.Json;
+using BrivoRix.Unity3d;
+using Xunit;
+
+[Collection("Camp")]
+public class ShopTests : CampSession
+{
+    public ShopTests(CampFixture fixture) : base(fixture) { }
+
+    static readonly string[] ToCashStore = { "call CashStoreWindowShow.OnClick", "until CashStoreWindow 10", "wait 1" };
+
+    JsonElement Team(string state)
+    {
+        foreach (JsonElement team in JsonDocument.Parse(state).RootElement.GetProperty("teams").EnumerateArray())
+            if (team.GetProperty("_id").GetString() == "Iron Wolves") return team;
+        return default(JsonElement);
+    }
+
+    [Fact]
+    public void TheCashStoreListsItsProductsAndAnUnpaidOrderGivesNothing()
+    {
+        Run(ToCashStore);
+        string screen = player.Run("dump");
+        Assert.Contains("labelAmount \"60 crystals\"", screen);
+        Assert.Contains("labelPrice \"6\"", screen);
+        Assert.True(NtOrderInfo.hasProduct("crystal_001"));
+        // The second product: crystal_001.
+        Run("call CashStoreItemWidget#2.BuyCashStoreItem", "wait 1");
+        screen = player.Run("dump");
+        Assert.Contains("Notice_Label \"The payment was not completed.\"", screen);
+        Assert.Contains("labelCrystal \"100\"", screen);
+        Run("call NoticeWindow.Close", "wait 7");
+        Assert.DoesNotContain("Notice_Label", player.Run("dump"));     // no check again
+        string state = ServerAccount();
+        Assert.Equal(100, Team(state).GetProperty("crystal").GetInt32());
+        Assert.Contains("\"orders\":[{\"orderNumber\":\"00000001\",\"teamName\":\"Iron Wolves\",\"productId\":\"crystal_001\",\"paid\":false}]", state);
+    }
+
+    [Fact]
+    public void PaidOrdersGiveCrystalVipExpAndTheMonthCardsGiftMailOnce()
+    {
+        SdkU3d.PaidOrdersForTests.Add("00000001");
+        SdkU3d.PaidOrdersForTests.Add("00000002");
+        try
+        {
+            Run(ToCashStore);
+            // crystal_002: 300 crystals and a bonus of 30.
+            Run("call CashStoreItemWidget#3.BuyCashStoreItem", "wait 1");
+            string screen = player.Run("dump");
+            Assert.Contains("Notice_Label \"You got 330 crystals.\"", screen);
+            Assert.Contains("labelVipLevel \"VIP 1\"", screen);
+            Run("call NoticeWindow.Close", "call CashStoreItemWidget#1.BuyCashStoreItem", "wait 1");
+            Assert.Contains("Notice_Label \"You got 10 crystals. A gift was sent to your mailbox.\"", player.Run("dump"));
+            Run("call NoticeWindow.Close", "call CashStoreItemWidget#1.BuyCashStoreItem", "wait 1");
+            Assert.Contains("Notice_Label \"Your month card is still running.\"", player.Run("dump"));
+        }
+        finally
+        {
+            SdkU3d.PaidOrdersForTests.Clear();
+        }
+        JsonElement team = Team(ServerAccount());
+        Assert.Equal(440, team.GetProperty("crystal").GetInt32());
+        Assert.Equal(310, team.GetProperty("vipExp").GetInt32());
+        Assert.Contains(team.GetProperty("mailList").EnumerateArray(), m => m.GetProperty("title").GetString() == "$MonthCardReward"
+            && m.GetProperty("crystal").GetInt32() == 10);
+    }
+
+    [Fact]
+    public void GoldIsBoughtWithCrystalUntilTheCrystalIsShort()
+    {
+        Run(ToCashStore);
+        Run("call CashStoreWindow.ChangeToGoldView", "wait 1", "call CashStoreItemWidget#1.BuyCashStoreItem", "wait 1");
+        Assert.Contains("Label_Content \"Buy 10,000 gold for 10 crystals?\"", player.Run("dump"));
+        Run("call MessageWindow.Yes", "wait 1");
+        string screen = player.Run("dump");
+        Assert.Contains("Notice_Label \"You got 10,000 gold.\"", screen);
+        Assert.Contains("labelCrystal \"90\"", screen);
+        Run("call NoticeWindow.Close", "call CashStoreItemWidget#2.BuyCashStoreItem", "call MessageWindow.Yes", "wait 1");
+        Run("call NoticeWindow.Close", "call CashStoreItemWidget#2.BuyCashStoreItem", "call MessageWindow.Yes", "wait 3");
+        Assert.Contains("LabelTalkText \"Not enough crystal. Buy some in the store?\"", player.Run("dump"));
+        JsonElement team = Team(ServerAccount());
+        Assert.Equal(40, team.GetProperty("crystal").GetInt32());
+        Assert.Equal(5000 + 10000 + 55000, team.GetProperty("gold").GetInt32());
+    }
+}
