@@ -1,7 +1,8 @@
 // The shops through the Player in-process, on a copy of the shared first start: the cash store's products, an order the
 // billing service finds unpaid (nothing given) and orders a test marks paid (crystal, VIP exp, the month card's gift
-// mail), gold bought with crystal.
+// mail), gold bought with crystal; the special store's slots (bought once, refreshed for crystal) and the colosseum's.
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using BrivoRix.Unity3d;
 using Xunit;
 
@@ -84,5 +85,57 @@ public class ShopTests : CampSession
         JsonElement team = Team(ServerAccount());
         Assert.Equal(40, team.GetProperty("crystal").GetInt32());
         Assert.Equal(5000 + 10000 + 55000, team.GetProperty("gold").GetInt32());
+    }
+
+    [Fact]
+    public void ASpecialStoreSlotIsBoughtOnceUntilTheStoreIsRefreshedForCrystal()
+    {
+        Run("call SpecialStoreWindowShow@SpecialStore.OnClick", "until SpecialStoreWindow 10", "wait 1");
+        Assert.Contains("labelName \"[FFFFFF]Iron Ore[-]\"", player.Run("dump"));
+        Run("call SpecialStoreItemWidget#1.BuySpecialStoreItem", "call MessageWindow.Yes", "wait 1");
+        string screen = player.Run("dump");
+        Assert.Contains("Notice_Label \"Bought.\"", screen);
+        Assert.Contains("labelGold \"4,500\"", screen);
+        Run("call NoticeWindow.Close", "call SpecialStoreItemWidget#1.BuySpecialStoreItem", "wait 1");
+        Assert.Contains("Notice_Label \"This product is sold out.\"", player.Run("dump"));
+        // What a second tap would send, were the slot not shown sold out.
+        SpecialStoreWindow store = SpecialStoreWindow.ActiveWindow;
+        GameClient.Instance.BuyStoreProduct((int)store.CurrentMode, store.StoreState.revisionId, 0, (type, data) => type == ResponseType.OK);
+        Run("call NoticeWindow.Close", "wait 2");
+        Assert.Contains("Notice_Label \"This product is sold out.\"", player.Run("dump"));
+        Run("call NoticeWindow.Close", "call SpecialStoreWindow.RefreshStore", "call MessageWindow.Yes", "wait 1");
+        Assert.Contains("labelCrystal \"80\"", player.Run("dump"));
+        Run("call NoticeWindow.Close", "call SpecialStoreItemWidget#1.BuySpecialStoreItem", "call MessageWindow.Yes", "wait 1");
+        Assert.Contains("Notice_Label \"Bought.\"", player.Run("dump"));
+        JsonElement team = Team(ServerAccount());
+        Assert.Equal(4000, team.GetProperty("gold").GetInt32());
+        Assert.Contains(team.GetProperty("inventory").EnumerateArray(), i => i.GetProperty("itemType").GetInt32() == 26000
+            && i.GetProperty("numItems").GetInt32() == 10);
+    }
+}
+
+// The colosseum's store, with the team's colosseum coins (60).
+[Collection("Camp")]
+public class ColosseumStoreTests : CampSession
+{
+    public ColosseumStoreTests(CampFixture fixture) : base(fixture, null, state =>
+    {
+        JsonNode node = JsonNode.Parse(state);
+        foreach (JsonNode team in node["teams"].AsArray()) team["coloCoin"] = 60;
+        return node.ToJsonString();
+    }) { }
+
+    [Fact]
+    public void TheColosseumStoreSellsForColosseumCoinsUntilTheyAreShort()
+    {
+        Run("call MainScene.ShowBattleMode", "call MoveScene@Colosseum.OnClick", "until ColosseumScene 10", "wait 3", "call NoticeWindow.Close",
+            "until TacticsScene 10", "wait 2", "call FormationGrid.ShowPresetPanel", "call FormationGrid.PresetOffensive", "wait 1",
+            "call FormationGrid.SaveTactics", "until ColosseumScene 10", "wait 3");
+        Run("call SpecialStoreWindowShow@ColosseumStore.OnClick", "until SpecialStoreWindow 10", "wait 1");
+        Assert.Contains("labelColosseumCoin \"60\"", player.Run("dump"));
+        Run("call SpecialStoreItemWidget#1.BuySpecialStoreItem", "call MessageWindow.Yes", "wait 1");
+        Run("call NoticeWindow.Close", "call SpecialStoreItemWidget#2.BuySpecialStoreItem", "call MessageWindow.Yes", "wait 1");
+        Assert.Contains("Notice_Label \"Not enough colosseum coins.\"", player.Run("dump"));
+        Assert.Contains("\"coloCoin\":10,", ServerAccount());
     }
 }

@@ -27,6 +27,7 @@ namespace GameServer
         public Dictionary<string, int> reshapeSeeds = new Dictionary<string, int>();   // by team/monster: the reshape not yet confirmed
         public Dictionary<string, ColosseumRecord> colosseum = new Dictionary<string, ColosseumRecord>();   // by team
         public List<Order> orders = new List<Order>();   // the cash store's orders
+        public Dictionary<string, StoreStateSchema> stores = new Dictionary<string, StoreStateSchema>();   // by team/storeType
         public Dictionary<string, long> monthCards = new Dictionary<string, long>();   // by team: when its month card ends
 
         public static State Load(string file)

@@ -232,6 +232,7 @@ namespace Player
                 SceneType.BlackSmith, SceneType.MonsterCombination);
             camp.combatSelectMenu.gameObject.SetActive(false);
             camp.combatSelectMenu.closeButton.SetActive(false);
+            AddChild(camp, "SpecialStore", typeof(SpecialStoreWindowShow)).GetComponent<SpecialStoreWindowShow>().mode = SpecialStoreWindow.Mode.Special;
             AddMoveScenes(camp, SceneType.MonsterList, SceneType.MonsterCollection, SceneType.Pub, SceneType.TreasureBox, SceneType.Bag,
                 SceneType.Friend, SceneType.Mail, SceneType.Achievement, SceneType.DailyQuest, SceneType.Guild);
             // The world map's areas (AreaId, type), whose prefabs Scene/_Areas/Area_{id} hold the points of their stages.
@@ -345,10 +346,13 @@ namespace Player
                 string[] parts = a.Key.Split('.');
                 foreach (Component c in prefabs.GetComponentsInChildren(FindType(parts[0]), true)) Fill(c, parts[1], a.Value);
             }
-            // The colosseum's opponents stand in its opponents' panel, the next battle's time in the panel shown without them.
+            // The colosseum's opponents stand in its opponents' panel, the next battle's time in the panel shown without them;
+            // its info bar and its store's button.
             ColosseumScene colosseum = prefabs.GetComponentsInChildren<ColosseumScene>(true)[0];
             foreach (ColosseumOpponentWidget opponent in colosseum.opponentsWidget) opponent.transform.parent = colosseum.opponentsRoot.transform;
             colosseum.labelNextBattleTime.transform.parent = colosseum.noOpponentsRoot.transform;
+            AddChild(colosseum, "InfoBar", typeof(InfoBar));
+            AddChild(colosseum, "ColosseumStore", typeof(SpecialStoreWindowShow)).GetComponent<SpecialStoreWindowShow>().mode = SpecialStoreWindow.Mode.Colosseum;
             // The stat graph's six values, in the order of its hexagon's corners.
             string[] statNames = { "meleeatk", "defense", "intelligence", "perception", "agility", "stamina" };
             foreach (MonsterStatGraph graph in prefabs.GetComponentsInChildren<MonsterStatGraph>(true))
@@ -433,6 +437,18 @@ namespace Player
             GameObject panels = EngineHost.CreateBlank("Panels");
             panels.transform.parent = product.transform;
             product.panel.transform.parent = panels.transform;
+            // The special and colosseum stores' slot: a part a content (gold, energy, item, monster, the honor pub) and a price
+            // sign a currency, a panel a store mode.
+            foreach (string store in new[] { "Ui/_Prefab/Shop/Shop_Prefab", "Ui/_Prefab/Shop/ColosseumShop_Prefab" })
+            {
+                SpecialStoreItemWidget slot = ((GameObject)Resources.Load(store)).GetComponent<SpecialStoreWindow>().itemPrefab.GetComponent<SpecialStoreItemWidget>();
+                string[] contents = { "gold", "energy", "item", "monster", "honorGotcha" }, prices = { "gold", "crystal", "honorPoint", "coloCoin", "survCoin", "guildCoin" };
+                Fill(slot, "contentDescs", contents.Length);
+                Fill(slot, "priceDescs", prices.Length);
+                Fill(slot, "panelDescs", 4);
+                for (int i = 0; i < contents.Length; i++) slot.contentDescs[i].contentType = contents[i];
+                for (int i = 0; i < prices.Length; i++) slot.priceDescs[i].priceType = prices[i];
+            }
             // The message window's prefab, which its Show attaches without asking for the window; its message's font.
             UIInput message = ((GameObject)Resources.Load("Ui/_Prefab/Mail/MessageWriteWindow_Prefab")).GetComponent<MessageWriteWindow>().InputMessage;
             message.label = AddChild(message, "Label", typeof(UILabel)).GetComponent<UILabel>();
