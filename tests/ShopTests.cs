@@ -1,6 +1,7 @@
 // The shops through the Player in-process, on a copy of the shared first start: the cash store's products, an order the
 // billing service finds unpaid (nothing given) and orders a test marks paid (crystal, VIP exp, the month card's gift
-// mail), gold bought with crystal; the special store's slots (bought once, refreshed for crystal) and the colosseum's.
+// mail), gold bought with crystal; the special store's slots (bought once, refreshed for crystal) and the colosseum's;
+// the limited store's sales.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using BrivoRix.Unity3d;
@@ -111,6 +112,27 @@ public class ShopTests : CampSession
         Assert.Equal(4000, team.GetProperty("gold").GetInt32());
         Assert.Contains(team.GetProperty("inventory").EnumerateArray(), i => i.GetProperty("itemType").GetInt32() == 26000
             && i.GetProperty("numItems").GetInt32() == 10);
+    }
+
+    [Fact]
+    public void TheLimitedStoresSalesGiveTheirSetOrOneMonsterForCrystal()
+    {
+        Run("call SpecialStoreWindowShow@SpecialStore.OnClick", "until SpecialStoreWindow 10", "call SpecialStoreWindow.ShowEventShop",
+            "until LimitedStoreWindow 10", "wait 1");
+        string screen = player.Run("dump");
+        Assert.Contains("labelName \"Ore crate\"", screen);
+        Assert.Contains("labelType \"The whole set\"", screen);
+        Run("call LimitedStoreItemWidget#1.Buy", "call MessageWindow.Yes", "wait 2");
+        Assert.Contains("labelName \"[FFFFFF]Iron Ore[-]\"", player.Run("dump"));
+        Run("call RewardWindow.Close", "wait 1");
+        Assert.Contains("labelName \"[FFFFFF]Magic Crystal[-]\"", player.Run("dump"));
+        Run("call RewardWindow.Close", "call LimitedStoreItemWidget#1.Buy", "call MessageWindow.Yes", "wait 2");
+        Assert.Contains("Notice_Label \"You have bought this sale as often as it allows.\"", player.Run("dump"));
+        Run("call NoticeWindow.Close", "call LimitedStoreItemWidget#0.Buy", "call MessageWindow.Yes", "wait 2");
+        Assert.Contains("labelCrystal \"20\"", player.Run("dump"));
+        JsonElement team = Team(ServerAccount());
+        Assert.Equal(5, team.GetProperty("monsters").GetArrayLength());
+        Assert.Contains(team.GetProperty("inventory").EnumerateArray(), i => i.GetProperty("itemType").GetInt32() == 26200);
     }
 }
 

@@ -1,10 +1,13 @@
 // Stand-in for the game server's special and colosseum stores (SpecialStoreWindow.Mode as storeType): each store's
 // balance and products in Stores.json beside the server. A store shows slotNum of its products picked at random (the
 // revision's seed), again at each hour of its refreshTimeTable or when the team pays its refresh price; a slot is bought
-// once a revision.
+// once a revision. The limited store's sales are the running monster and item gotcha events (ServiceEvents.json): a
+// draw for the event's crystal price gives one unit of its roulette picked by chance, or (gotchaEventType 1) all of
+// them, as often as its gotchaLimitPerTeam allows.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Core;
 using JsonFx.Json;
 using LitJson;
@@ -21,6 +24,9 @@ namespace GameServer
             server.Handle(RequestType.GetStoreInfos, GetStoreInfos);
             server.Handle(RequestType.RefreshStore, RefreshStore);
             server.Handle(RequestType.BuyStoreProduct, BuyStoreProduct);
+            server.Handle(RequestType.GetSpecialSalesList, GetSpecialSalesList);
+            server.Handle(RequestType.GotchaEventMonster, GotchaEventMonster);
+            server.Handle(RequestType.GotchaEventItem, GotchaEventItem);
         }
 
         static StoreData Data(Call call)
@@ -138,6 +144,66 @@ namespace GameServer
             JsonData res = Balances(team);
             if (added != null)
                 res["addedItem"] = added.toJson();     // the stack as it now stands
+            return res;
+        }
+
+        // curTick: the server's time (ms); events: the events not yet over (the client picks the gotcha events).
+        JsonData GetSpecialSalesList(Call call)
+        {
+            server.State.Account(call);
+            JsonData res = new JsonData();
+            res["curTick"] = TimeUtil.GetCurrentTick();
+            res["events"] = Events.Running().toJson();
+            return res;
+        }
+
+        // The event's units the team draws, its price paid and the draw counted.
+        List<UnitInfo> Draw(MonsterTeamScheme team, Call call, ServiceEventType type)
+        {
+            ServiceEventScheduleSchema sale = Events.Running().Find(e => e._id == call.Get("eventId") && e.eventType == (int)type);
+            if (sale == null)
+                throw new ServerError("EventIsOver", call.Get("eventId"));
+            string key = team._id + "/" + sale._id;
+            int drawn;
+            server.State.eventGotchas.TryGetValue(key, out drawn);
+            if (sale.data.gotchaLimitPerTeam > 0 && drawn >= sale.data.gotchaLimitPerTeam)
+                throw new ServerError("OverGotchaEventLimit", drawn.ToString());
+            Pay(team, "crystal", sale.data.gotchaRouletteInfo.price);
+            server.State.eventGotchas[key] = drawn + 1;
+            List<UnitInfo> units = sale.data.gotchaRouletteInfo.units;
+            if (sale.data.gotchaEventType == 1)
+                return units;
+            int roll = new Random().Next(units.ConvertAll(u => u.chance).Sum());
+            return new List<UnitInfo> { units.Find(u => (roll -= u.chance) < 0) };
+        }
+
+        // newCrystal; monsters: the drawn monsters, made by the game's MonsterGenerator.
+        JsonData GotchaEventMonster(Call call)
+        {
+            MonsterTeamScheme team = server.State.Team(call);
+            server.Balance.Use();
+            JsonData monsters = new JsonData(JsonType.Array);
+            foreach (UnitInfo unit in Draw(team, call, ServiceEventType.MonsterGotchaEvent))
+            {
+                MonsterInfo monster = new MonsterGenerator(new Random().Next()).generateMonster(unit.raceType, unit.grade, unit.roleType);
+                monster._id = (++server.State.lastMonsterUid).ToString();
+                team.addMonster(monster);
+                monsters.Add(monster.toJson());
+            }
+            JsonData res = new JsonData();
+            res["newCrystal"] = team.crystal;
+            res["monsters"] = monsters;
+            return res;
+        }
+
+        // newCrystal; addedItems: the stacks the drawn items went to.
+        JsonData GotchaEventItem(Call call)
+        {
+            MonsterTeamScheme team = server.State.Team(call);
+            List<ItemSchema> added = Draw(team, call, ServiceEventType.ItemGotchaEvent).ConvertAll(u => Rewards.AddItem(server.State, team, u.itemType, 1, -1));
+            JsonData res = new JsonData();
+            res["newCrystal"] = team.crystal;
+            res["addedItems"] = added.toJson();
             return res;
         }
 
