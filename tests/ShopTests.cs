@@ -1,6 +1,6 @@
 // The shops through the Player in-process, on a copy of the shared first start: the cash store's products, an order the
-// billing service finds unpaid (nothing given) and orders a test marks paid (crystal, VIP exp, the month card's gift
-// mail), gold bought with crystal; the special store's slots (bought once, refreshed for crystal) and the colosseum's;
+// billing service finds unpaid (nothing given) and orders a test marks paid (crystal, VIP exp, the gift mails of the
+// month card and of a purchase event), gold bought with crystal; the special store's slots (bought once, refreshed for crystal) and the colosseum's;
 // the limited store's sales.
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -49,15 +49,22 @@ public class ShopTests : CampSession
         try
         {
             Run(ToCashStore);
-            // crystal_002: 300 crystals and a bonus of 30.
+            // crystal_002: 300 crystals and a bonus of 30, with the purchase event's gift of 50 (once).
             Run("call CashStoreItemWidget#3.BuyCashStoreItem", "wait 1");
+            Assert.Contains("labelWarning \"Once for 1 purchase(s) a team.\"", player.Run("dump"));
+            Run("call CashStoreEventInfoWindow.Close", "wait 1");
             string screen = player.Run("dump");
-            Assert.Contains("Notice_Label \"You got 330 crystals.\"", screen);
+            Assert.Contains("Notice_Label \"You got 330 crystals. A gift was sent to your mailbox.\"", screen);
             Assert.Contains("labelVipLevel \"VIP 1\"", screen);
             Run("call NoticeWindow.Close", "call CashStoreItemWidget#1.BuyCashStoreItem", "wait 1");
             Assert.Contains("Notice_Label \"You got 10 crystals. A gift was sent to your mailbox.\"", player.Run("dump"));
             Run("call NoticeWindow.Close", "call CashStoreItemWidget#1.BuyCashStoreItem", "wait 1");
             Assert.Contains("Notice_Label \"Your month card is still running.\"", player.Run("dump"));
+            // The store opened again: the event's gift taken.
+            Run("call NoticeWindow.Close", "call CashStoreWindow.Close", "wait 1");
+            Run(ToCashStore);
+            Run("call CashStoreItemWidget#3.BuyCashStoreItem", "wait 1");
+            Assert.Contains("Label_Content \"You have had this event's gift. Buy without it?\"", player.Run("dump"));
         }
         finally
         {
@@ -68,6 +75,8 @@ public class ShopTests : CampSession
         Assert.Equal(310, team.GetProperty("vipExp").GetInt32());
         Assert.Contains(team.GetProperty("mailList").EnumerateArray(), m => m.GetProperty("title").GetString() == "$MonthCardReward"
             && m.GetProperty("crystal").GetInt32() == 10);
+        Assert.Contains(team.GetProperty("mailList").EnumerateArray(), m => m.GetProperty("title").GetString() == "Purchase bonus"
+            && m.GetProperty("crystal").GetInt32() == 50);
     }
 
     [Fact]

@@ -87,6 +87,20 @@ namespace GameServer
             return res;
         }
 
+        // The event's gift as a mail.
+        internal static MailSchema GiftMail(State state, ServiceEventScheduleSchema gift)
+        {
+            ServiceEventDataSchema data = gift.data;
+            return new MailSchema
+            {
+                mailUid = state.NewMailUid(), sender = "GM", mailType = (int)MailType.Gift, eventType = gift.eventType,
+                title = data.eventTitle, message = data.eventMessage, gold = data.giftGold, crystal = data.giftCrystal,
+                honorPoint = data.giftHonorPoint, energy = data.giftEnergy, clearCard = data.giftClearCard, fastPlay = data.giftFastPlay,
+                itemType = data.giftItemType, itemNum = data.giftItemNum, monsterGrade = data.giftMonsterGrade,
+                monsterRaceType = data.giftMonsterRaceType, monsterRoleType = data.giftMonsterRoleType,
+            };
+        }
+
         // Each running login gift event sends its gift as a mail, once a day a team: sentMails; noEvent when none runs.
         JsonData ParticipateLoginGiftEvent(Call call)
         {
@@ -108,15 +122,7 @@ namespace GameServer
                 if (server.State.loginGiftDays.TryGetValue(key, out last) && last == today)
                     continue;
                 server.State.loginGiftDays[key] = today;
-                ServiceEventDataSchema data = gift.data;
-                MailSchema mail = new MailSchema
-                {
-                    mailUid = server.State.NewMailUid(), sender = "GM", mailType = (int)MailType.Gift, eventType = gift.eventType,
-                    title = data.eventTitle, message = data.eventMessage, gold = data.giftGold, crystal = data.giftCrystal,
-                    honorPoint = data.giftHonorPoint, energy = data.giftEnergy, clearCard = data.giftClearCard, fastPlay = data.giftFastPlay,
-                    itemType = data.giftItemType, itemNum = data.giftItemNum, monsterGrade = data.giftMonsterGrade,
-                    monsterRaceType = data.giftMonsterRaceType, monsterRoleType = data.giftMonsterRoleType,
-                };
+                MailSchema mail = GiftMail(server.State, gift);
                 team.mailList.Add(mail);
                 sent.Add(mail);
             }

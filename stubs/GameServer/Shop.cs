@@ -2,7 +2,7 @@
 // events (ServiceEventScheduleSchema) that the store shows as banners and purchase bonuses, and energy and gold bought
 // with crystal from the info bar (the balance data's GoldAndEnergy and Vip tables: price by the day's count); the
 // store's products bought: crystal and the month card with real money (an order the billing service found paid), gold
-// with crystal.
+// with crystal; a purchase event's gift (an IAP event of ServiceEvents.json for the product), as often as it allows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +29,25 @@ namespace GameServer
             server.Handle(RequestType.BuyCrystalWithUniCash, BuyWithUniCash);
             server.Handle(RequestType.BuyMonthCardWithUniCash, BuyWithUniCash);
             server.Handle(RequestType.BuyGoldWithCrystal, BuyGoldWithCrystal);
+            server.Handle(RequestType.CheckIapEventLimit, CheckIapEventLimit);
+        }
+
+        // How often the team has taken the event's gift.
+        int Participated(MonsterTeamScheme team, ServiceEventScheduleSchema e)
+        {
+            int count;
+            server.State.eventCounts.TryGetValue(team._id + "/" + e._id, out count);
+            return count;
+        }
+
+        // Status only: refused when the team has taken the purchase event's gift as often as it allows.
+        JsonData CheckIapEventLimit(Call call)
+        {
+            MonsterTeamScheme team = server.State.Team(call);
+            ServiceEventScheduleSchema e = Events.Running().Find(x => x._id == call.Get("eventId") && x.data.iapEventProductId == call.Get("productId"));
+            if (e == null || Participated(team, e) >= e.data.iapEventLimitPerTeam)
+                throw new ServerError("OverIapEventLimit", call.Get("eventId"));
+            return new JsonData();
         }
 
         static CashStoreItemSchema Product(Call call)
@@ -64,7 +83,8 @@ namespace GameServer
 
         // The team's order of the product, once, when the billing service found it paid (the SDK stand-in's record of paid
         // orders): the product's crystal with its bonus, as much VIP exp as its crystal (the game's Reward.addVipExp); a
-        // month card's bonus is the crystal of each of its days, the first one's in a gift mail.
+        // month card's bonus is the crystal of each of its days, the first one's in a gift mail; a purchase event's gift in
+        // another.
         JsonData BuyWithUniCash(Call call)
         {
             MonsterTeamScheme team = server.State.Team(call);
@@ -82,14 +102,19 @@ namespace GameServer
             team.vipExp = vip.newVipExp;
 
             List<MailSchema> mails = new List<MailSchema>();
+            ServiceEventScheduleSchema bonus = Events.Running().Find(e => e.eventType == (int)ServiceEventType.IapEvent && e.data.iapEventProductId == product.productId);
+            if (bonus != null && Participated(team, bonus) < bonus.data.iapEventLimitPerTeam)
+            {
+                server.State.eventCounts[team._id + "/" + bonus._id] = Participated(team, bonus) + 1;
+                mails.Add(Events.GiftMail(server.State, bonus));
+            }
             if (product.productType == "monthcard")
             {
                 server.State.monthCards[team._id] = TimeUtil.GetCurrentTick() + product.duration * 86400000L;
-                MailSchema mail = new MailSchema { mailUid = server.State.NewMailUid(), sender = "GM", mailType = (int)MailType.Gift,
-                    title = "$MonthCardReward", message = "0", crystal = product.bonus };
-                team.mailList.Add(mail);
-                mails.Add(mail);
+                mails.Add(new MailSchema { mailUid = server.State.NewMailUid(), sender = "GM", mailType = (int)MailType.Gift,
+                    title = "$MonthCardReward", message = "0", crystal = product.bonus });
             }
+            team.mailList.AddRange(mails);
             JsonData res = new JsonData();
             res["newVipLevel"] = team.vipLevel;
             res["newVipExp"] = team.vipExp;
@@ -135,13 +160,17 @@ namespace GameServer
             return events.toJson();
         }
 
-        // curTick: the server's time (ms); events: the events not yet over (the client picks the purchase events).
+        // curTick: the server's time (ms); events: the events not yet over (the client picks the purchase events), with
+        // how often the team has taken each.
         JsonData GetIapEventList(Call call)
         {
-            server.State.Team(call);
+            MonsterTeamScheme team = server.State.Team(call);
+            List<ServiceEventScheduleSchema> events = Events.Running();
+            foreach (ServiceEventScheduleSchema e in events)
+                e.data.iapEventParticipatedNum = Participated(team, e);
             JsonData res = new JsonData();
             res["curTick"] = TimeUtil.GetCurrentTick();
-            res["events"] = Events.Running().toJson();
+            res["events"] = events.toJson();
             return res;
         }
 

@@ -28,7 +28,7 @@ namespace GameServer
         public Dictionary<string, ColosseumRecord> colosseum = new Dictionary<string, ColosseumRecord>();   // by team
         public List<Order> orders = new List<Order>();   // the cash store's orders
         public Dictionary<string, StoreStateSchema> stores = new Dictionary<string, StoreStateSchema>();   // by team/storeType
-        public Dictionary<string, int> eventGotchas = new Dictionary<string, int>();   // by team/event: the draws
+        public Dictionary<string, int> eventCounts = new Dictionary<string, int>();   // by team/event: the draws or purchases
         public Dictionary<string, long> monthCards = new Dictionary<string, long>();   // by team: when its month card ends
 
         public static State Load(string file)

@@ -165,11 +165,11 @@ namespace GameServer
                 throw new ServerError("EventIsOver", call.Get("eventId"));
             string key = team._id + "/" + sale._id;
             int drawn;
-            server.State.eventGotchas.TryGetValue(key, out drawn);
+            server.State.eventCounts.TryGetValue(key, out drawn);
             if (sale.data.gotchaLimitPerTeam > 0 && drawn >= sale.data.gotchaLimitPerTeam)
                 throw new ServerError("OverGotchaEventLimit", drawn.ToString());
             Pay(team, "crystal", sale.data.gotchaRouletteInfo.price);
-            server.State.eventGotchas[key] = drawn + 1;
+            server.State.eventCounts[key] = drawn + 1;
             List<UnitInfo> units = sale.data.gotchaRouletteInfo.units;
             if (sale.data.gotchaEventType == 1)
                 return units;
