@@ -68,8 +68,9 @@ namespace GameServer
             return new JsonData();
         }
 
-        // A new account; without an id and password the server makes them (idPrefix + number, a random password of 32
-        // characters, which the client asks the player to replace: SetupAccountWindow.ShouldSetupAccount).
+        // A new account; without an id and password the server makes them (idPrefix + a number of 16 digits, which is
+        // the team's recommender code: RecommendListWidget.accountcodeLength; a random password of 32 characters, which
+        // the client asks the player to replace: SetupAccountWindow.ShouldSetupAccount).
         JsonData CreateAccount(Call call)
         {
             CheckCreateAccountLimit(call);
@@ -78,7 +79,7 @@ namespace GameServer
                 throw new ServerError("DuplicatedId", id);
             Account account = new Account
             {
-                userId = id ?? call.Get("idPrefix") + (++state.lastAccountNo),
+                userId = id ?? call.Get("idPrefix") + (++state.lastAccountNo).ToString("D16"),
                 password = call.Get("password") ?? Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant(),
                 deviceId = call.Get("deviceId"),
             };

@@ -340,6 +340,14 @@ namespace Player
             foreach (TacticsMinimap minimap in prefabs.GetComponentsInChildren<TacticsMinimap>(true))
                 for (int x = 1; x <= 14; x++)
                     for (int y = 1; y <= 7; y++) EngineHost.CreateBlank(x + "," + y, typeof(UISprite)).transform.parent = minimap.anchor.transform;
+            // The friend scene's pages in FriendSceneMenuType's order: the friend list (with the mentoring panel below it),
+            // adding a friend, inviting one, the recommender code (whose window's prefab holds its script), closed until chosen.
+            FriendScene friends = prefabs.GetComponentsInChildren<FriendScene>(true)[0];
+            AddChild(friends.friendList, "MentorSystem", typeof(MentorSystemWidget));
+            friends.menuContext = new[] { friends.friendList.gameObject, AddChild(friends, "AddFriend", typeof(AddFriendWidget)),
+                AddChild(friends, "InviteFriend", typeof(InviteFriendWidget)), AddChild(friends, "Recommend", typeof(RecommendListWidget)) };
+            foreach (GameObject page in friends.menuContext.Skip(1)) page.SetActive(false);
+            friends.GetComponentsInChildren<RecommendListWidget>(true)[0].recommendWindowPrefab.AddComponent<RecommendWindow>();
             foreach (KeyValuePair<string, int> a in SceneArrays)
             {
                 string[] parts = a.Key.Split('.');
@@ -424,6 +432,12 @@ namespace Player
             UIInput message = ((GameObject)Resources.Load("Ui/_Prefab/Mail/MessageWriteWindow_Prefab")).GetComponent<MessageWriteWindow>().InputMessage;
             message.label = AddChild(message, "Label", typeof(UILabel)).GetComponent<UILabel>();
             message.label.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
+            // The find-friend window's prefab, which its Show attaches without asking for the window; the mentoring window's
+            // introduction in the dialog font.
+            ((GameObject)Resources.Load("Ui/_Prefab/Friend/FindFriendWindow_Prefab")).GetComponent<FindFriendWindow>();
+            UIInput introduction = ((GameObject)Resources.Load("Ui/_Prefab/Friend/MentoringInfoWindow_Prefab")).GetComponent<MentoringInfoWindow>().InputIntroduceMsg;
+            introduction.label = AddChild(introduction, "Label", typeof(UILabel)).GetComponent<UILabel>();
+            introduction.label.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
             // The chat window's log shows its lines in a label.
             UITextList chatLog = ((GameObject)Resources.Load("Ui/_Prefab/Chat/Chat_Window_Prefab")).GetComponent<ChatWindow>().TextList;
             chatLog.textLabel = AddChild(chatLog, "Label", typeof(UILabel)).GetComponent<UILabel>();
@@ -474,6 +488,7 @@ namespace Player
             { "Scene/_Areas/Area_1", new[] { "10:WorldMapPointWidget", "20:WorldMapPointWidget" } },
             { "Scene/_Areas/Area_2", new[] { "10010:WorldMapPointWidget" } },
             { "Scene/_Areas/Area_3", new[] { "100010:WorldMapPointWidget" } },
+            { "Ui/_Prefab/PopUpWindow/Facebook_Login_Prefab", new[] { "FaceBook:BoxCollider", "Button:BoxCollider" } },
             { "Camp/Camp_001", new[] { "1:CampSpawnMarker", "2:CampSpawnMarker", "3:CampSpawnMarker", "4:CampSpawnMarker",
                 "5:CampSpawnMarker", "6:CampSpawnMarker", "7:CampSpawnMarker", "8:CampSpawnMarker" } },
         };
@@ -491,6 +506,7 @@ namespace Player
             { "MonsterRebornWidget.States", 5 }, { "IncMaxLevelWidget.attributGos", 6 }, { "IncMaxLevelWidget.attributValues", 6 },
             { "TeamSkillListWidget.Buttons", 4 },
             { "ColosseumScene.opponentsWidget", 3 },
+            { "MentorInfoWidget.States", (int)MentorInfoWidget.StateType.Max },
         };
 
         // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,
