@@ -36,9 +36,14 @@ namespace GameServer
             team.mailList.Remove(mail);
             JsonData res = new JsonData();
             res["curTick"] = TimeUtil.GetCurrentTick();
-            if (!call.Body.OptBool("accept"))
-                return res;
             MonsterTeamScheme sender = state.teams.Find(t => t._id == mail.sender);
+            if (!call.Body.OptBool("accept"))
+            {
+                // A refused mentor invite frees its sender, whose mentor RequestMentoring had set to this team.
+                if (mail.mailType == (int)MailType.RequestMentor && sender != null && sender.mentor == team._id)
+                    sender.mentor = null;
+                return res;
+            }
             switch ((MailType)mail.mailType)
             {
                 case MailType.Gift:

@@ -47,6 +47,7 @@ namespace GameServer
             new Tactics(this);
             new Colosseum(this);
             new Stores(this);
+            new Mentoring(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).
