@@ -36,7 +36,7 @@ namespace GameServer
             return JsonReader.Deserialize<ColosseumData>(File.ReadAllText(Server.DataFile("Colosseum.json")));
         }
 
-        static DateTime Monday(long now)
+        internal static DateTime Monday(long now)
         {
             DateTime day = TimeUtil.ConvertToDateTime(now).Date;
             return day.AddDays(-(((int)day.DayOfWeek + 6) % 7));

@@ -1,6 +1,6 @@
 // Stand-in for the game server's mail requests: the lobby's mail badge, the mailbox, the coupons, whose mails
 // (Coupons.json beside the server) go to a team's mailbox once, a mail accepted or refused (a gift's reward, a friend
-// or mentor invite answered) and a message to another team.
+// or mentor invite answered, a guild invite joins its guild) and a message to another team.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,7 +25,7 @@ namespace GameServer
         }
 
         // The mail leaves the mailbox. Accepted: a gift's reward (the new amounts, an item or a monster), a friend
-        // invite makes the two teams friends, a mentor invite makes its sender the team's mentee.
+        // invite makes the two teams friends, a mentor invite makes its sender the team's mentee, a guild invite joins its guild.
         JsonData ConfirmMail(Call call)
         {
             State state = server.State;
@@ -83,6 +83,13 @@ namespace GameServer
                     team.addMentee(mail.sender);
                     if (sender != null)
                         sender.mentor = team._id;
+                    break;
+                case MailType.InviteToGuild:
+                    GuildRecord guild = state.guilds.Find(g => g.info._id == mail.guildName);
+                    if (guild == null)
+                        throw new ServerError("NotExistGuild", mail.guildName);
+                    server.Balance.Use();
+                    Guilds.Join(state, guild, team, GuildRoleType.Normal);
                     break;
             }
             return res;

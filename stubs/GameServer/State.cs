@@ -1,4 +1,4 @@
-// Stand-in for the game server's storage: accounts, teams (as the client's MonsterTeamScheme), notices and what
+// Stand-in for the game server's storage: accounts, teams (as the client's MonsterTeamScheme), guilds, notices and what
 // teams have taken (coupons, login gifts), kept in memory and written to one JSON file when the server stops.
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +25,7 @@ namespace GameServer
         public Dictionary<string, string> loginGiftDays = new Dictionary<string, string>();   // by team/event: the last day sent
         public Dictionary<string, int> reshapeSeeds = new Dictionary<string, int>();   // by team/monster: the reshape not yet confirmed
         public Dictionary<string, ColosseumRecord> colosseum = new Dictionary<string, ColosseumRecord>();   // by team
+        public List<GuildRecord> guilds = new List<GuildRecord>();
 
         public static State Load(string file)
         {

@@ -340,6 +340,49 @@ namespace Player
             foreach (TacticsMinimap minimap in prefabs.GetComponentsInChildren<TacticsMinimap>(true))
                 for (int x = 1; x <= 14; x++)
                     for (int y = 1; y <= 7; y++) EngineHost.CreateBlank(x + "," + y, typeof(UISprite)).transform.parent = minimap.anchor.transform;
+            // The guild scene's menu: a checkbox a page (info, members, requesters, gold box, skills), the first the initial
+            // one, the requesters' badge on its own; the master sees all, a member all but the requesters, a visitor the info
+            // and the members. The info page's mark button opens the mark page; the guild list's lines hold their labels.
+            GuildScene guild = prefabs.GetComponentsInChildren<GuildScene>(true)[0];
+            Dictionary<string, GameObject> guildMenus = new[] { typeof(GuildInfoWidget), typeof(GuildMemberListWidget),
+                typeof(GuildMemberRequesterListWidget), typeof(GuildGoldBoxWidget), typeof(GuildSkillListWidget) }.ToDictionary(t => t.Name, t =>
+            {
+                GameObject item = AddChild(guild.guildMenu, t.Name.Replace("Guild", "").Replace("Widget", ""), typeof(UICheckbox));
+                item.GetComponent<UICheckbox>().radioButtonRoot = guild.guildMenu.transform;
+                item.GetComponent<UICheckbox>().eventReceiver = item;
+                MenuContext context = item.AddComponent<MenuContext>();
+                context.target = AddChild(guild.guildMenuContext.transform, t.Name, t);
+                context.root = guild.guildMenuContext;
+                context.target.SetActive(t == typeof(GuildInfoWidget));
+                return item;
+            });
+            guild.guildListWidget.gameObject.SetActive(false);
+            guild.chkInitialMenu = guildMenus["GuildInfoWidget"].GetComponent<UICheckbox>();
+            guild.masterMenuItems = guildMenus.Values.ToArray();
+            guild.memberMenuItems = guildMenus.Values.Where(m => m.name != "MemberRequesterList").ToArray();
+            guild.observerMenuItems = new[] { guildMenus["GuildInfoWidget"], guildMenus["GuildMemberListWidget"] };
+            guild.memberRequesterBadge.transform.parent = guildMenus["GuildMemberRequesterListWidget"].transform;
+            GuildInfoWidget guildInfo = guildMenus["GuildInfoWidget"].GetComponent<MenuContext>().target.GetComponent<GuildInfoWidget>();
+            GameObject marks = EngineHost.CreateBlank("Marks");
+            marks.transform.parent = guild.transform;
+            GuildChangeMarkWidget changeMark = AddChild(marks.transform, "ChangeMark", typeof(GuildChangeMarkWidget)).GetComponent<GuildChangeMarkWidget>();
+            changeMark.gameObject.SetActive(false);
+            changeMark.menu = guild.guildMenu.gameObject;
+            changeMark.menuContext = guild.guildMenuContext;
+            changeMark.FunctionName = "Select";
+            changeMark.MessageTarget = changeMark.gameObject;
+            guildInfo.changeMarkWidget = changeMark.gameObject;
+            MenuContext markButton = AddChild(guildInfo, "Mark", typeof(MenuContext)).GetComponent<MenuContext>();
+            markButton.target = changeMark.gameObject;
+            markButton.root = marks;
+            AddNamedChildren(guild.guildListWidget.keyPrefab, new[] { "Label_Score:UILabel" });
+            AddNamedChildren(guild.guildListWidget.contentPrefab, new[] { "Label_GuildName:UILabel", "Label_JoinReqLevel:UILabel",
+                "Label_NumMembers:UILabel", "Mark:GuildMarkWidget" });
+            GuildGoldBoxRecordTable goldRecords = guildMenus["GuildGoldBoxWidget"].GetComponent<MenuContext>().target.GetComponent<GuildGoldBoxWidget>().recordTable;
+            AddNamedChildren(goldRecords.keyPrefab, new[] { "Label_Time:UILabel" });
+            AddNamedChildren(goldRecords.contentPrefab, new[] { "Label_Change:UILabel", "Label_TeamName:UILabel" });
+            Fill(guildMenus["GuildSkillListWidget"].GetComponent<MenuContext>().target.GetComponent<GuildSkillListWidget>().skillItemPrefab
+                .GetComponent<GuildSkillWidget>(), "logo", (int)GuildSkillWidget.LogoType.Max);
             foreach (KeyValuePair<string, int> a in SceneArrays)
             {
                 string[] parts = a.Key.Split('.');
@@ -420,13 +463,30 @@ namespace Player
             Fill(activities.signinItemPrefab.GetComponent<SigninItemWidget>(), "iconRewards", 9);
             Fill(activities.loginActivityPrefab.GetComponent<LoginActivityRewardWidget>().rewardItemPrefab.GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
             Fill(activities.limitTimeActivityPrefab.GetComponent<LimitTimeActivityWidget>().rewardItemPrefab.GetComponent<ActivityRewardWidget>(), "iconRewards", 11);
-            // The message window's prefab, which its Show attaches without asking for the window; its message's font.
-            UIInput message = ((GameObject)Resources.Load("Ui/_Prefab/Mail/MessageWriteWindow_Prefab")).GetComponent<MessageWriteWindow>().InputMessage;
-            message.label = AddChild(message, "Label", typeof(UILabel)).GetComponent<UILabel>();
-            message.label.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
+            // The message window's prefab, which its Show attaches without asking for the window; its message's font (and the
+            // guild notice's).
+            foreach (UIInput message in new[] { ((GameObject)Resources.Load("Ui/_Prefab/Mail/MessageWriteWindow_Prefab")).GetComponent<MessageWriteWindow>().InputMessage,
+                ((GameObject)Resources.Load("Ui/_Prefab/_Guild/ChangeGuildNoticeWindow")).GetComponent<ChangeGuildNoticeWindow>().inputNotice })
+            {
+                message.label = AddChild(message, "Label", typeof(UILabel)).GetComponent<UILabel>();
+                message.label.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
+            }
             // The chat window's log shows its lines in a label.
             UITextList chatLog = ((GameObject)Resources.Load("Ui/_Prefab/Chat/Chat_Window_Prefab")).GetComponent<ChatWindow>().TextList;
             chatLog.textLabel = AddChild(chatLog, "Label", typeof(UILabel)).GetComponent<UILabel>();
+            // The guild ranking's lists scroll in a panel with its scroll bar.
+            UIDraggablePanel rankPanel = AddChild(((GameObject)Resources.Load("Ui/_Prefab/_Guild/GuildRankWindow_Prefab")).transform, "Panel",
+                typeof(UIDraggablePanel)).GetComponent<UIDraggablePanel>();
+            rankPanel.verticalScrollBar = AddChild(rankPanel, "ScrollBar", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
+            // The guild store's items, one a product of the server's list, without the cash store's event badge.
+            GuildStoreWindow guildStore = ((GameObject)Resources.Load("Ui/_Prefab/_Guild/GuildShop_Prefab")).GetComponent<GuildStoreWindow>();
+            foreach (GuildStoreItemWidget.ProductType type in new[] { GuildStoreItemWidget.ProductType.gold, GuildStoreItemWidget.ProductType.energy })
+            {
+                GuildStoreItemWidget item = AddChild(guildStore, "gs_" + type + "_001", typeof(GuildStoreItemWidget)).GetComponent<GuildStoreItemWidget>();
+                item.productId = item.name;
+                item.productType = type;
+                item.eventRoot = null;
+            }
             // The battle's projectiles (arrows, bullets, bolts): a ProjectileEffect and nothing more, which returns itself
             // to the pool when it lands.
             foreach (BattleResource.KeyType key in Enum.GetValues(typeof(BattleResource.KeyType)).Cast<BattleResource.KeyType>().Where(k =>
@@ -474,6 +534,8 @@ namespace Player
             { "Scene/_Areas/Area_1", new[] { "10:WorldMapPointWidget", "20:WorldMapPointWidget" } },
             { "Scene/_Areas/Area_2", new[] { "10010:WorldMapPointWidget" } },
             { "Scene/_Areas/Area_3", new[] { "100010:WorldMapPointWidget" } },
+            { "BackGround/Guild/GuildRoom_001", new[] { "GuildMaster:CampSpawnMarker", "1:CampSpawnMarker", "2:CampSpawnMarker",
+                "3:CampSpawnMarker", "Camera:GuildCampCamera" } },
             { "Camp/Camp_001", new[] { "1:CampSpawnMarker", "2:CampSpawnMarker", "3:CampSpawnMarker", "4:CampSpawnMarker",
                 "5:CampSpawnMarker", "6:CampSpawnMarker", "7:CampSpawnMarker", "8:CampSpawnMarker" } },
         };
@@ -491,6 +553,10 @@ namespace Player
             { "MonsterRebornWidget.States", 5 }, { "IncMaxLevelWidget.attributGos", 6 }, { "IncMaxLevelWidget.attributValues", 6 },
             { "TeamSkillListWidget.Buttons", 4 },
             { "ColosseumScene.opponentsWidget", 3 },
+            { "GuildChangeMarkWidget.buttonUnlock", 2 }, { "GuildChangeMarkWidget.buttonChange", 2 }, { "GuildMemberListWidget.buttonChangeRole", 2 },
+            { "GuildMemberListWidget.buttonDelete", 2 }, { "GuildMemberListWidget.buttonVisit", 2 }, { "GuildMemberListWidget.buttonMessage", 2 },
+            { "GuildMemberRequesterListWidget.buttonAccept", 2 }, { "GuildMemberRequesterListWidget.buttonRefuse", 2 },
+            { "GuildMemberRequesterListWidget.buttonVisit", 2 }, { "GuildMemberRequesterListWidget.buttonMessage", 2 },
         };
 
         // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,
@@ -498,7 +564,7 @@ namespace Player
         static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int>
         {
             { "GlobalPrefabPool/LevelWidget:LevelWidget.stars", 3 }, { "Ui/_Prefab/Shop/WishShop_Prefab:DailyRouletteWindow.itemsPosition", 6 },
-            { "Ui/_Prefab/Activity/ActivityPanel:ActivityPanel.activityBtns", 5 },
+            { "Ui/_Prefab/Activity/ActivityPanel:ActivityPanel.activityBtns", 5 }, { "Ui/_Prefab/_Guild/GuildShop_Prefab:GuildStoreWindow.tabViews", 2 },
         };
 
         // The values that the scenes' files set (Type.field: value).
