@@ -251,6 +251,8 @@ public class GuildVisitorTests : GuildSession
         Assert.Contains("labelName \"Owls\"", screen);
         Assert.Contains("labelNotice \"Only the guild's members can read its notice.\"", screen);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<GuildCampMember>(), m => m.Info.teamName == "Iron Wolves");
+        Run("call GuildCampCamera.SelectMember @Iron Wolves", "wait 1");
+        Assert.Contains("LabelTeamName \"Iron Wolves\"", player.Run("dump"));
         Assert.Equal("Red Foxes", Guild("Owls").GetProperty("requesters")[0].GetProperty("teamName").GetString());
         player.Start(data);
         Run(LogIn);

@@ -340,9 +340,10 @@ namespace Player
             foreach (TacticsMinimap minimap in prefabs.GetComponentsInChildren<TacticsMinimap>(true))
                 for (int x = 1; x <= 14; x++)
                     for (int y = 1; y <= 7; y++) EngineHost.CreateBlank(x + "," + y, typeof(UISprite)).transform.parent = minimap.anchor.transform;
-            // The guild scene's menu: a checkbox a page (info, members, requesters, gold box, skills), the first the initial
-            // one, the requesters' badge on its own; the master sees all, a member all but the requesters, a visitor the info
-            // and the members. The info page's mark button opens the mark page; the guild list's lines hold their labels.
+            // The guild scene's menu: a checkbox a page (info, members, requesters, gold box, skills), the info first and the
+            // only one shown, the requesters' badge on their checkbox; the master sees all, a member all but the requesters, a
+            // visitor the info and the members; the guild list hidden. The info page's mark button opens the mark page; the
+            // guild list's and the gold box's lines hold their labels, a skill item its four logos.
             GuildScene guild = prefabs.GetComponentsInChildren<GuildScene>(true)[0];
             Dictionary<string, GameObject> guildMenus = new[] { typeof(GuildInfoWidget), typeof(GuildMemberListWidget),
                 typeof(GuildMemberRequesterListWidget), typeof(GuildGoldBoxWidget), typeof(GuildSkillListWidget) }.ToDictionary(t => t.Name, t =>
@@ -474,6 +475,12 @@ namespace Player
             // The chat window's log shows its lines in a label.
             UITextList chatLog = ((GameObject)Resources.Load("Ui/_Prefab/Chat/Chat_Window_Prefab")).GetComponent<ChatWindow>().TextList;
             chatLog.textLabel = AddChild(chatLog, "Label", typeof(UILabel)).GetComponent<UILabel>();
+            // The guild room: the master's place and three others in front of the main camera, and the camp's camera.
+            GameObject room = (GameObject)Resources.Load("BackGround/Guild/GuildRoom_001");
+            string[] places = { "GuildMaster", "1", "2", "3" };
+            for (int i = 0; i < places.Length; i++)
+                AddChild(room.transform, places[i], typeof(CampSpawnMarker)).transform.localPosition = new Vector3(i - 1.5f, 0f, 5f);
+            AddChild(room.transform, "Camera", typeof(GuildCampCamera));
             // The guild ranking's lists scroll in a panel with its scroll bar.
             UIDraggablePanel rankPanel = AddChild(((GameObject)Resources.Load("Ui/_Prefab/_Guild/GuildRankWindow_Prefab")).transform, "Panel",
                 typeof(UIDraggablePanel)).GetComponent<UIDraggablePanel>();
@@ -534,8 +541,6 @@ namespace Player
             { "Scene/_Areas/Area_1", new[] { "10:WorldMapPointWidget", "20:WorldMapPointWidget" } },
             { "Scene/_Areas/Area_2", new[] { "10010:WorldMapPointWidget" } },
             { "Scene/_Areas/Area_3", new[] { "100010:WorldMapPointWidget" } },
-            { "BackGround/Guild/GuildRoom_001", new[] { "GuildMaster:CampSpawnMarker", "1:CampSpawnMarker", "2:CampSpawnMarker",
-                "3:CampSpawnMarker", "Camera:GuildCampCamera" } },
             { "Camp/Camp_001", new[] { "1:CampSpawnMarker", "2:CampSpawnMarker", "3:CampSpawnMarker", "4:CampSpawnMarker",
                 "5:CampSpawnMarker", "6:CampSpawnMarker", "7:CampSpawnMarker", "8:CampSpawnMarker" } },
         };
@@ -695,10 +700,14 @@ namespace Player
             Component c = Target(target, out name);
             string[] values = args == null ? new string[0] : args.Split(' ');
             MethodInfo m = null;
-            for (Type t = c.GetType(); m == null && t != null; t = t.BaseType)
-                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => x.Name == name && (x.GetParameters().Length == values.Length
-                        || (values.Length == 0 && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(GameObject))));
+            for (int pass = 0; pass < 2 && m == null; pass++)
+            {
+                if (pass == 1 && values.Length > 1) values = new[] { args };     // one argument with spaces ("@Iron Wolves")
+                for (Type t = c.GetType(); m == null && t != null; t = t.BaseType)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(x => x.Name == name && (x.GetParameters().Length == values.Length
+                            || (values.Length == 0 && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(GameObject))));
+            }
             if (m == null) throw new MissingMethodException(c.GetType().Name + "." + name);
             ParameterInfo[] ps = m.GetParameters();
             object[] a = new object[ps.Length];
@@ -755,11 +764,13 @@ namespace Player
             if (type == typeof(string)) return value;
             if (type == typeof(GameObject))
             {
-                // "@name", or "@owner/name": the object of that name below an object named owner; "#n" after it: the n-th.
+                // "@name", or "@owner/name": the object of that name below an object named owner; "#n" after it: the n-th; for a
+                // component, the one on that object.
                 string[] path = value.Substring(1).Split('#')[0].Split('/');
                 return UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == path[path.Length - 1]
                     && (path.Length == 1 || Ancestors(g.transform).Any(t => t.name == path[0]))).ElementAt(value.Contains("#") ? int.Parse(value.Split('#')[1]) : 0);
             }
+            if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)Convert(value, typeof(GameObject))).GetComponent(type);
             if (type.IsEnum) return Enum.Parse(type, value);
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
