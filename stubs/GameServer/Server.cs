@@ -48,6 +48,7 @@ namespace GameServer
             new Colosseum(this);
             new Stores(this);
             new Mentoring(this);
+            new Guilds(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

@@ -1,4 +1,4 @@
-// Stand-in for the game server's storage: accounts, teams (as the client's MonsterTeamScheme), notices and what
+// Stand-in for the game server's storage: accounts, teams (as the client's MonsterTeamScheme), guilds, notices and what
 // teams have taken (coupons, login gifts), kept in memory and written to one JSON file when the server stops.
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +30,7 @@ namespace GameServer
         public Dictionary<string, StoreStateSchema> stores = new Dictionary<string, StoreStateSchema>();   // by team/storeType
         public Dictionary<string, int> eventCounts = new Dictionary<string, int>();   // by team/event: the draws or purchases
         public Dictionary<string, long> monthCards = new Dictionary<string, long>();   // by team: when its month card ends
+        public List<GuildRecord> guilds = new List<GuildRecord>();
 
         public static State Load(string file)
         {

@@ -384,6 +384,50 @@ namespace Player
                 AddChild(friends, "InviteFriend", typeof(InviteFriendWidget)), AddChild(friends, "Recommend", typeof(RecommendListWidget)) };
             foreach (GameObject page in friends.menuContext.Skip(1)) page.SetActive(false);
             friends.GetComponentsInChildren<RecommendListWidget>(true)[0].recommendWindowPrefab.AddComponent<RecommendWindow>();
+            // The guild scene's menu: a checkbox a page (info, members, requesters, gold box, skills), the info first and the
+            // only one shown, the requesters' badge on their checkbox; the master sees all, a member all but the requesters, a
+            // visitor the info and the members; the guild list hidden. The info page's mark button opens the mark page; the
+            // guild list's and the gold box's lines hold their labels, a skill item its four logos.
+            GuildScene guild = prefabs.GetComponentsInChildren<GuildScene>(true)[0];
+            Dictionary<string, GameObject> guildMenus = new[] { typeof(GuildInfoWidget), typeof(GuildMemberListWidget),
+                typeof(GuildMemberRequesterListWidget), typeof(GuildGoldBoxWidget), typeof(GuildSkillListWidget) }.ToDictionary(t => t.Name, t =>
+            {
+                GameObject item = AddChild(guild.guildMenu, t.Name.Replace("Guild", "").Replace("Widget", ""), typeof(UICheckbox));
+                item.GetComponent<UICheckbox>().radioButtonRoot = guild.guildMenu.transform;
+                item.GetComponent<UICheckbox>().eventReceiver = item;
+                MenuContext context = item.AddComponent<MenuContext>();
+                context.target = AddChild(guild.guildMenuContext.transform, t.Name, t);
+                context.root = guild.guildMenuContext;
+                context.target.SetActive(t == typeof(GuildInfoWidget));
+                return item;
+            });
+            guild.guildListWidget.gameObject.SetActive(false);
+            guild.chkInitialMenu = guildMenus["GuildInfoWidget"].GetComponent<UICheckbox>();
+            guild.masterMenuItems = guildMenus.Values.ToArray();
+            guild.memberMenuItems = guildMenus.Values.Where(m => m.name != "MemberRequesterList").ToArray();
+            guild.observerMenuItems = new[] { guildMenus["GuildInfoWidget"], guildMenus["GuildMemberListWidget"] };
+            guild.memberRequesterBadge.transform.parent = guildMenus["GuildMemberRequesterListWidget"].transform;
+            GuildInfoWidget guildInfo = guildMenus["GuildInfoWidget"].GetComponent<MenuContext>().target.GetComponent<GuildInfoWidget>();
+            GameObject marks = EngineHost.CreateBlank("Marks");
+            marks.transform.parent = guild.transform;
+            GuildChangeMarkWidget changeMark = AddChild(marks.transform, "ChangeMark", typeof(GuildChangeMarkWidget)).GetComponent<GuildChangeMarkWidget>();
+            changeMark.gameObject.SetActive(false);
+            changeMark.menu = guild.guildMenu.gameObject;
+            changeMark.menuContext = guild.guildMenuContext;
+            changeMark.FunctionName = "Select";
+            changeMark.MessageTarget = changeMark.gameObject;
+            guildInfo.changeMarkWidget = changeMark.gameObject;
+            MenuContext markButton = AddChild(guildInfo, "Mark", typeof(MenuContext)).GetComponent<MenuContext>();
+            markButton.target = changeMark.gameObject;
+            markButton.root = marks;
+            AddNamedChildren(guild.guildListWidget.keyPrefab, new[] { "Label_Score:UILabel" });
+            AddNamedChildren(guild.guildListWidget.contentPrefab, new[] { "Label_GuildName:UILabel", "Label_JoinReqLevel:UILabel",
+                "Label_NumMembers:UILabel", "Mark:GuildMarkWidget" });
+            GuildGoldBoxRecordTable goldRecords = guildMenus["GuildGoldBoxWidget"].GetComponent<MenuContext>().target.GetComponent<GuildGoldBoxWidget>().recordTable;
+            AddNamedChildren(goldRecords.keyPrefab, new[] { "Label_Time:UILabel" });
+            AddNamedChildren(goldRecords.contentPrefab, new[] { "Label_Change:UILabel", "Label_TeamName:UILabel" });
+            Fill(guildMenus["GuildSkillListWidget"].GetComponent<MenuContext>().target.GetComponent<GuildSkillListWidget>().skillItemPrefab
+                .GetComponent<GuildSkillWidget>(), "logo", (int)GuildSkillWidget.LogoType.Max);
             foreach (KeyValuePair<string, int> a in SceneArrays)
             {
                 string[] parts = a.Key.Split('.');
@@ -492,10 +536,14 @@ namespace Player
                 for (int i = 0; i < contents.Length; i++) slot.contentDescs[i].contentType = contents[i];
                 for (int i = 0; i < prices.Length; i++) slot.priceDescs[i].priceType = prices[i];
             }
-            // The message window's prefab, which its Show attaches without asking for the window; its message's font.
-            UIInput message = ((GameObject)Resources.Load("Ui/_Prefab/Mail/MessageWriteWindow_Prefab")).GetComponent<MessageWriteWindow>().InputMessage;
-            message.label = AddChild(message, "Label", typeof(UILabel)).GetComponent<UILabel>();
-            message.label.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
+            // The message window's prefab, which its Show attaches without asking for the window; its message's font (and the
+            // guild notice's).
+            foreach (UIInput message in new[] { ((GameObject)Resources.Load("Ui/_Prefab/Mail/MessageWriteWindow_Prefab")).GetComponent<MessageWriteWindow>().InputMessage,
+                ((GameObject)Resources.Load("Ui/_Prefab/_Guild/ChangeGuildNoticeWindow")).GetComponent<ChangeGuildNoticeWindow>().inputNotice })
+            {
+                message.label = AddChild(message, "Label", typeof(UILabel)).GetComponent<UILabel>();
+                message.label.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
+            }
             // The find-friend window's prefab, which its Show attaches without asking for the window; the mentoring window's
             // introduction in the dialog font.
             ((GameObject)Resources.Load("Ui/_Prefab/Friend/FindFriendWindow_Prefab")).GetComponent<FindFriendWindow>();
@@ -505,6 +553,25 @@ namespace Player
             // The chat window's log shows its lines in a label.
             UITextList chatLog = ((GameObject)Resources.Load("Ui/_Prefab/Chat/Chat_Window_Prefab")).GetComponent<ChatWindow>().TextList;
             chatLog.textLabel = AddChild(chatLog, "Label", typeof(UILabel)).GetComponent<UILabel>();
+            // The guild room: the master's place and three others in front of the main camera, and the camp's camera.
+            GameObject room = (GameObject)Resources.Load("BackGround/Guild/GuildRoom_001");
+            string[] places = { "GuildMaster", "1", "2", "3" };
+            for (int i = 0; i < places.Length; i++)
+                AddChild(room.transform, places[i], typeof(CampSpawnMarker)).transform.localPosition = new Vector3(i - 1.5f, 0f, 5f);
+            AddChild(room.transform, "Camera", typeof(GuildCampCamera));
+            // The guild ranking's lists scroll in a panel with its scroll bar.
+            UIDraggablePanel rankPanel = AddChild(((GameObject)Resources.Load("Ui/_Prefab/_Guild/GuildRankWindow_Prefab")).transform, "Panel",
+                typeof(UIDraggablePanel)).GetComponent<UIDraggablePanel>();
+            rankPanel.verticalScrollBar = AddChild(rankPanel, "ScrollBar", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
+            // The guild store's items, one a product of the server's list, without the cash store's event badge.
+            GuildStoreWindow guildStore = ((GameObject)Resources.Load("Ui/_Prefab/_Guild/GuildShop_Prefab")).GetComponent<GuildStoreWindow>();
+            foreach (GuildStoreItemWidget.ProductType type in new[] { GuildStoreItemWidget.ProductType.gold, GuildStoreItemWidget.ProductType.energy })
+            {
+                GuildStoreItemWidget item = AddChild(guildStore, "gs_" + type + "_001", typeof(GuildStoreItemWidget)).GetComponent<GuildStoreItemWidget>();
+                item.productId = item.name;
+                item.productType = type;
+                item.eventRoot = null;
+            }
             // The battle's projectiles (arrows, bullets, bolts): a ProjectileEffect and nothing more, which returns itself
             // to the pool when it lands.
             foreach (BattleResource.KeyType key in Enum.GetValues(typeof(BattleResource.KeyType)).Cast<BattleResource.KeyType>().Where(k =>
@@ -571,6 +638,10 @@ namespace Player
             { "TeamSkillListWidget.Buttons", 4 },
             { "ColosseumScene.opponentsWidget", 3 },
             { "MentorInfoWidget.States", (int)MentorInfoWidget.StateType.Max },
+            { "GuildChangeMarkWidget.buttonUnlock", 2 }, { "GuildChangeMarkWidget.buttonChange", 2 }, { "GuildMemberListWidget.buttonChangeRole", 2 },
+            { "GuildMemberListWidget.buttonDelete", 2 }, { "GuildMemberListWidget.buttonVisit", 2 }, { "GuildMemberListWidget.buttonMessage", 2 },
+            { "GuildMemberRequesterListWidget.buttonAccept", 2 }, { "GuildMemberRequesterListWidget.buttonRefuse", 2 },
+            { "GuildMemberRequesterListWidget.buttonVisit", 2 }, { "GuildMemberRequesterListWidget.buttonMessage", 2 },
         };
 
         // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,
@@ -578,7 +649,7 @@ namespace Player
         static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int>
         {
             { "GlobalPrefabPool/LevelWidget:LevelWidget.stars", 3 }, { "Ui/_Prefab/Shop/WishShop_Prefab:DailyRouletteWindow.itemsPosition", 6 },
-            { "Ui/_Prefab/Activity/ActivityPanel:ActivityPanel.activityBtns", 5 },
+            { "Ui/_Prefab/Activity/ActivityPanel:ActivityPanel.activityBtns", 5 }, { "Ui/_Prefab/_Guild/GuildShop_Prefab:GuildStoreWindow.tabViews", 2 },
         };
 
         // The values that the scenes' files set (Type.field: value).
@@ -709,10 +780,14 @@ namespace Player
             Component c = Target(target, out name);
             string[] values = args == null ? new string[0] : args.Split(' ');
             MethodInfo m = null;
-            for (Type t = c.GetType(); m == null && t != null; t = t.BaseType)
-                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => x.Name == name && (x.GetParameters().Length == values.Length
-                        || (values.Length == 0 && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(GameObject))));
+            for (int pass = 0; pass < 2 && m == null; pass++)
+            {
+                if (pass == 1 && values.Length > 1) values = new[] { args };     // one argument with spaces ("@Iron Wolves")
+                for (Type t = c.GetType(); m == null && t != null; t = t.BaseType)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(x => x.Name == name && (x.GetParameters().Length == values.Length
+                            || (values.Length == 0 && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(GameObject))));
+            }
             if (m == null) throw new MissingMethodException(c.GetType().Name + "." + name);
             ParameterInfo[] ps = m.GetParameters();
             object[] a = new object[ps.Length];
@@ -770,11 +845,13 @@ namespace Player
             if (type == typeof(string)) return value;
             if (type == typeof(GameObject))
             {
-                // "@name", or "@owner/name": the object of that name below an object named owner; "#n" after it: the n-th.
+                // "@name", or "@owner/name": the object of that name below an object named owner; "#n" after it: the n-th; for a
+                // component, the one on that object.
                 string[] path = value.Substring(1).Split('#')[0].Split('/');
                 return UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == path[path.Length - 1]
                     && (path.Length == 1 || Ancestors(g.transform).Any(t => t.name == path[0]))).ElementAt(value.Contains("#") ? int.Parse(value.Split('#')[1]) : 0);
             }
+            if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)Convert(value, typeof(GameObject))).GetComponent(type);
             if (type.IsEnum) return Enum.Parse(type, value);
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
