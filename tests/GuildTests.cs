@@ -98,6 +98,8 @@ public class GuildTests : GuildSession
         Assert.Contains("labelGuildNum \"Guilds: 1\"", screen);
         Run("call UICheckbox@MemberList.OnClick", "wait 2");
         Assert.Contains("labelCapacity \"1/30\"", player.Run("dump"));
+        Run("call GuildScene.OpenGuildStore", "wait 1");     // the guild store is closed: its button says so
+        Assert.Contains("Notice_Label \"The guild store is not open yet.\"", player.Run("dump"));
         JsonElement guild = Guild("Owls");
         Assert.Equal("Iron Wolves", guild.GetProperty("members")[0].GetProperty("teamName").GetString());
         Assert.Equal(1, guild.GetProperty("members")[0].GetProperty("roleType").GetInt32());
@@ -202,30 +204,6 @@ public class GuildTests : GuildSession
             && s.GetProperty("level").GetInt32() == 2);
         JsonElement team = JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "GameServer.json"))).RootElement.GetProperty("teams")[0];
         Assert.Equal(150000, team.GetProperty("gold").GetInt32());
-    }
-
-    [Fact]
-    public void TheGuildStoreSellsForTheGuildsCoinAndRefusesWithoutEnough()
-    {
-        Run(ToGuild);
-        Run(CreateOwls);
-        Run("call GuildScene.OpenGuildStore", "until GuildStoreWindow 5", "call GuildStoreItemWidget@gs_gold_001.Buy", "call MessageWindow.Yes", "wait 1");
-        Assert.Contains("Notice_Label \"Not enough guild coin.\"", player.Run("dump"));
-        player.Stop();
-        string state = Path.Combine(data, "GameServer.json");
-        JsonNode root = JsonNode.Parse(File.ReadAllText(state));
-        root["guilds"][0]["info"]["guildCoin"] = 150;       // what the guild raid pays
-        File.WriteAllText(state, root.ToJsonString());
-        player.Start(data);
-        Run(LogIn);
-        Run(ToGuild);
-        Run("call GuildScene.OpenGuildStore", "until GuildStoreWindow 5", "call GuildStoreItemWidget@gs_gold_001.Buy", "call MessageWindow.Yes", "wait 1");
-        string screen = player.Run("dump");
-        Assert.Contains("Notice_Label \"Bought: it waits in your mailbox.\"", screen);
-        Assert.Contains("labelGuildCoin \"50\"", screen);
-        Assert.Equal(50, Guild("Owls").GetProperty("info").GetProperty("guildCoin").GetInt32());
-        JsonElement team = JsonDocument.Parse(File.ReadAllText(state)).RootElement.GetProperty("teams")[0];
-        Assert.Contains(team.GetProperty("mailList").EnumerateArray(), m => m.GetProperty("gold").GetInt32() == 16000);
     }
 }
 

@@ -3,14 +3,11 @@
 // master (a private guild takes none), an invite goes as a guild invite mail; the master alone changes the notice, the
 // join option, the mark (unlocked at guildInfo.markInfos' crystal) and roles and upgrades the skills (guildSkillMap's
 // gold, from the gold box), the master or a deputy accepts, refuses, invites and expels; members deposit gold in the
-// gold box; the rankings by weekly and total score (the week from Monday); the store's products (GuildStore.json beside
-// the server), paid with the guild's coin and sent to the buyer as a gift mail.
+// gold box; the rankings by weekly and total score (the week from Monday).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Core;
-using JsonFx.Json;
 using LitJson;
 
 namespace GameServer
@@ -48,8 +45,6 @@ namespace GameServer
             server.Handle(RequestType.GuildUpgradeSkill, GuildUpgradeSkill);
             server.Handle(RequestType.GetMyGuildRankList, GetMyGuildRankList);
             server.Handle(RequestType.GetTopGuildRankList, GetTopGuildRankList);
-            server.Handle(RequestType.GetGuildStoreItemList, GetGuildStoreItemList);
-            server.Handle(RequestType.BuyProductWithGuildCoin, BuyProductWithGuildCoin);
         }
 
         State state { get { return server.State; } }
@@ -489,40 +484,6 @@ namespace GameServer
             res["rankList"] = RankList(ranking.Skip((Math.Max(1, call.Body.OptInt("pageNo", 1)) - 1) * limit).Take(limit), type);
             res["totalCount"] = ranking.Count;
             res["remainedWeeklyScoreResetTime"] = WeeklyResetRemained();
-            return res;
-        }
-
-        static List<CashStoreItemSchema> Products()
-        {
-            return JsonReader.Deserialize<List<CashStoreItemSchema>>(File.ReadAllText(Server.DataFile("GuildStore.json")));
-        }
-
-        // The answer is the list of CashStoreItemSchema (the request names no team: the account's entered one asks).
-        JsonData GetGuildStoreItemList(Call call)
-        {
-            Mine(state.teams.Find(t => t._id == state.Account(call).enteredTeam));
-            return Products().toJson();
-        }
-
-        // The guild's coin pays; the product (its amount and bonus of gold or energy) comes to the buyer as a gift mail.
-        JsonData BuyProductWithGuildCoin(Call call)
-        {
-            MonsterTeamScheme team = state.Team(call);
-            GuildRecord guild = Mine(team);
-            CashStoreItemSchema product = Products().Find(p => p.productId == call.Get("productId"));
-            if (product == null)
-                throw new ServerError("BadRequest", call.Get("productId"));
-            if (guild.info.guildCoin < product.priceGuildCoin)
-                throw new ServerError("NotEnoughGuildCoin", product.priceGuildCoin.ToString());
-            guild.info.guildCoin -= product.priceGuildCoin;
-            MailSchema mail = new MailSchema { mailUid = state.NewMailUid(), sender = guild.info._id, mailType = (int)MailType.Gift, title = guild.info._id };
-            if (product.productType == "gold")
-                mail.gold = product.amount + product.bonus;
-            else if (product.productType == "energy")
-                mail.energy = product.amount + product.bonus;
-            team.mailList.Add(mail);
-            JsonData res = new JsonData();
-            res["newGuildCoin"] = guild.info.guildCoin;
             return res;
         }
     }

@@ -563,15 +563,6 @@ namespace Player
             UIDraggablePanel rankPanel = AddChild(((GameObject)Resources.Load("Ui/_Prefab/_Guild/GuildRankWindow_Prefab")).transform, "Panel",
                 typeof(UIDraggablePanel)).GetComponent<UIDraggablePanel>();
             rankPanel.verticalScrollBar = AddChild(rankPanel, "ScrollBar", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
-            // The guild store's items, one a product of the server's list, without the cash store's event badge.
-            GuildStoreWindow guildStore = ((GameObject)Resources.Load("Ui/_Prefab/_Guild/GuildShop_Prefab")).GetComponent<GuildStoreWindow>();
-            foreach (GuildStoreItemWidget.ProductType type in new[] { GuildStoreItemWidget.ProductType.gold, GuildStoreItemWidget.ProductType.energy })
-            {
-                GuildStoreItemWidget item = AddChild(guildStore, "gs_" + type + "_001", typeof(GuildStoreItemWidget)).GetComponent<GuildStoreItemWidget>();
-                item.productId = item.name;
-                item.productType = type;
-                item.eventRoot = null;
-            }
             // The battle's projectiles (arrows, bullets, bolts): a ProjectileEffect and nothing more, which returns itself
             // to the pool when it lands.
             foreach (BattleResource.KeyType key in Enum.GetValues(typeof(BattleResource.KeyType)).Cast<BattleResource.KeyType>().Where(k =>
@@ -649,7 +640,7 @@ namespace Player
         static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int>
         {
             { "GlobalPrefabPool/LevelWidget:LevelWidget.stars", 3 }, { "Ui/_Prefab/Shop/WishShop_Prefab:DailyRouletteWindow.itemsPosition", 6 },
-            { "Ui/_Prefab/Activity/ActivityPanel:ActivityPanel.activityBtns", 5 }, { "Ui/_Prefab/_Guild/GuildShop_Prefab:GuildStoreWindow.tabViews", 2 },
+            { "Ui/_Prefab/Activity/ActivityPanel:ActivityPanel.activityBtns", 5 },
         };
 
         // The values that the scenes' files set (Type.field: value).

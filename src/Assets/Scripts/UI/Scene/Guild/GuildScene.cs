@@ -344,7 +344,7 @@ public class GuildScene : UnifiedSceneBase
 
     private void OpenGuildStore()
     {
-        GuildStoreWindow.Show();
+        NoticeWindow.Show(Localizer.LT("code.guildscene.cs.1"), NoticeWindow.NoticeType.Error);
     }
     
     public void BackToPrev()
