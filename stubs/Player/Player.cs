@@ -275,6 +275,37 @@ namespace Player
             // The evolution menu's list picks as many monsters as the evolution asks.
             ((MonsterEvolutionWidget)training.MenuContext[(int)TrainingCenterMenuType.Evolution]).ListWidget.MultiSelect = true;
             Fill(training, "Menu", training.MenuContext.Length);
+            // The combination scene's recipes and a recipe's materials tell their lists of a tap.
+            MonsterCombinationScene combination = prefabs.GetComponentsInChildren<MonsterCombinationScene>(true)[0];
+            foreach (PageControl list in new PageControl[] { combination.List, combination.MaterialList })
+            {
+                list.FunctionName = "Select";
+                list.MessageTarget = list.gameObject;
+            }
+            // The rune page: the equip and combine checkboxes telling the page, the combination's three shapes of five slots
+            // (named by their index) for the three rune kinds.
+            RuneSystemWidget runes = training.RuneSystemWidget;
+            Core.ItemKindType[] runeKinds = { Core.ItemKindType.RuneA, Core.ItemKindType.RuneB, Core.ItemKindType.RuneC };
+            runes.chkEquip.startsChecked = true;
+            foreach (UICheckbox check in new[] { runes.chkEquip, runes.chkCombine })
+            {
+                check.radioButtonRoot = runes.transform;
+                check.eventReceiver = runes.gameObject;
+                check.functionName = check == runes.chkEquip ? "OnSelectEquipContext" : "OnSelectCombineContext";
+            }
+            string[] shapes = { "slotsCombineRect", "slotsCombineTri", "slotsCombineCircle" };
+            GameObject[] shapeRoots = { runes.rootCombineRect, runes.rootCombineTri, runes.rootCombineCircle };
+            for (int i = 0; i < 3; i++)
+            {
+                Fill(runes, shapes[i], 5);
+                RuneSlotWidget[] shape = (RuneSlotWidget[])typeof(RuneSystemWidget).GetField(shapes[i]).GetValue(runes);
+                for (int j = 0; j < 5; j++)
+                {
+                    shape[j].name = j.ToString();
+                    shape[j].kindType = runeKinds[i];
+                    shape[j].transform.parent = shapeRoots[i].transform;
+                }
+            }
             // The sweep's reward panel stands beside the level select, which hides while it shows.
             map.GetComponentsInChildren<LevelSelectWidget>(true)[0].useClearCardRewardWidget.transform.parent = map.transform;
             BattlePlayer battleUI = AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleUI", typeof(BattlePlayer)).GetComponent<BattlePlayer>();
@@ -345,6 +376,9 @@ namespace Player
                 string[] parts = a.Key.Split('.');
                 foreach (Component c in prefabs.GetComponentsInChildren(FindType(parts[0]), true)) Fill(c, parts[1], a.Value);
             }
+            // A rune equipment's slots hold the three rune kinds.
+            foreach (RuneEquipWidget equip in prefabs.GetComponentsInChildren<RuneEquipWidget>(true))
+                for (int i = 0; i < 3; i++) equip.slotsEquip[i].kindType = runeKinds[i];
             // The colosseum's opponents stand in its opponents' panel, the next battle's time in the panel shown without them.
             ColosseumScene colosseum = prefabs.GetComponentsInChildren<ColosseumScene>(true)[0];
             foreach (ColosseumOpponentWidget opponent in colosseum.opponentsWidget) opponent.transform.parent = colosseum.opponentsRoot.transform;
@@ -366,6 +400,20 @@ namespace Player
             // The blacksmith's equipment slots are checkboxes.
             foreach (CurrentEquipInfoWidget equips in prefabs.GetComponentsInChildren<CurrentEquipInfoWidget>(true))
                 foreach (ItemWidget slot in equips.EquipItemSlot) slot.gameObject.AddComponent<UICheckbox>();
+            // The skill learn page's slots select their first skill when shown, its list the next level of the skill selected.
+            foreach (SkillLearnMainWidget learn in prefabs.GetComponentsInChildren<SkillLearnMainWidget>(true))
+            {
+                learn.FunctionName = "Select";
+                learn.MessageTarget = learn.gameObject;
+                learn.SelectOnCreate = true;
+                learn.SkillList.FunctionName = "SelectListItem";
+                learn.SkillList.MessageTarget = learn.gameObject;
+                learn.SkillList.SelectOnCreate = true;
+            }
+            // A skill's or a craft's description scrolls.
+            foreach (Component desc in prefabs.GetComponentsInChildren<SkillDescWidget>(true).Cast<Component>()
+                .Concat(prefabs.GetComponentsInChildren<CraftItemDescWidget>(true)))
+                desc.gameObject.AddComponent<UIDraggablePanel>().verticalScrollBar = AddChild(desc, "ScrollBar", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
             // The draw scene's three cards; the ten draws' slot shows its monsters in the scene's grid, and the last one's race
             // without a promotion badge.
             GotchaScene gotcha = prefabs.GetComponentsInChildren<GotchaScene>(true)[0];
@@ -424,6 +472,8 @@ namespace Player
             UIInput message = ((GameObject)Resources.Load("Ui/_Prefab/Mail/MessageWriteWindow_Prefab")).GetComponent<MessageWriteWindow>().InputMessage;
             message.label = AddChild(message, "Label", typeof(UILabel)).GetComponent<UILabel>();
             message.label.font = (UIFont)Resources.Load("Ui/Font/Dialog", typeof(UIFont));
+            // A skill's item (the skill learn page's slots and list) is a checkbox.
+            ((GameObject)Resources.Load("GlobalPrefabPool/SkillItemWidget")).AddComponent<UICheckbox>();
             // The chat window's log shows its lines in a label.
             UITextList chatLog = ((GameObject)Resources.Load("Ui/_Prefab/Chat/Chat_Window_Prefab")).GetComponent<ChatWindow>().TextList;
             chatLog.textLabel = AddChild(chatLog, "Label", typeof(UILabel)).GetComponent<UILabel>();
