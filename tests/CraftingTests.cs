@@ -171,7 +171,8 @@ public class CraftingTests : CraftingSession
             "call RuneEquipWidget.OnSelectEquipSlot @slotsEquip0", "wait 1", "call RuneSystemWidget.EquipRune", "wait 2");
         Assert.Contains("labelTotalAbility", player.Run("dump"));
         Assert.Equal("r1", Session.Instance.teamInfo.findMonster("92").runeA.itemUid);
-        Run("call RuneSystemWidget.UnequipRune", "wait 2", "call UICheckbox@chkCombine.OnClick", "call RuneSystemWidget.OnSelectRectangleCombine", "wait 1");
+        Run("call RuneSystemWidget.UnequipRune", "wait 2", "call UICheckbox@chkCombine.OnClick",
+            "call RuneSystemWidget.OnSelectCombineContext", "call RuneSystemWidget.OnSelectRectangleCombine", "wait 1");
         for (int i = 0; i < 5; i++) Run("call RuneSystemWidget.EquipRune");
         Run("call RuneSystemWidget.CraftRune", "wait 3");
         Assert.Contains("labelName \"[4B9BFF]Greater Rune of Might[-]\"", player.Run("dump"));

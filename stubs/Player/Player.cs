@@ -282,17 +282,12 @@ namespace Player
                 list.FunctionName = "Select";
                 list.MessageTarget = list.gameObject;
             }
-            // The rune page: the equip and combine checkboxes telling the page, the combination's three shapes of five slots
+            // The rune page: its equip and combine checkboxes (equip first), the combination's three shapes of five slots
             // (named by their index) for the three rune kinds.
             RuneSystemWidget runes = training.RuneSystemWidget;
             Core.ItemKindType[] runeKinds = { Core.ItemKindType.RuneA, Core.ItemKindType.RuneB, Core.ItemKindType.RuneC };
             runes.chkEquip.startsChecked = true;
-            foreach (UICheckbox check in new[] { runes.chkEquip, runes.chkCombine })
-            {
-                check.radioButtonRoot = runes.transform;
-                check.eventReceiver = runes.gameObject;
-                check.functionName = check == runes.chkEquip ? "OnSelectEquipContext" : "OnSelectCombineContext";
-            }
+            runes.chkEquip.radioButtonRoot = runes.chkCombine.radioButtonRoot = runes.transform;
             string[] shapes = { "slotsCombineRect", "slotsCombineTri", "slotsCombineCircle" };
             GameObject[] shapeRoots = { runes.rootCombineRect, runes.rootCombineTri, runes.rootCombineCircle };
             for (int i = 0; i < 3; i++)
