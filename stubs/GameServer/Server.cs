@@ -49,6 +49,7 @@ namespace GameServer
             new Stores(this);
             new Mentoring(this);
             new Guilds(this);
+            new Crafting(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).
