@@ -68,8 +68,10 @@ public class SweepTests : SweepSession
     {
         Run(ToStage10);
         Run(Fight);
-        Run("call BattleReportScene.Replay", "until BattleReplayer 10", "wait 30");
+        Run("call BattleReportScene.Replay", "until BattleReplayer 10");
         BattleSceneParam param = BattleScene.Instance.param;
+        for (int i = 0; i < 120 && BattleScene.Instance.world.accumTick < param.getCurrentReplayLength(); i++) Run("wait 1");
+        Run("wait 1");
         Assert.True(param.replayMode);
         Assert.Equal(0, param.worldProxy.getWinTeamFlag());
         string screen = player.Run("dump");

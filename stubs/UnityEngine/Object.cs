@@ -129,10 +129,10 @@ namespace UnityEngine
             for (; type != null && type != typeof(MonoBehaviour) && type != typeof(Behaviour)
                 && type != typeof(Component) && type != typeof(Object); type = type.BaseType)
             {
-                bool own = type.Namespace == "UnityEngine";
+                bool own = type.Namespace == "UnityEngine" || type.Namespace == "UnityEngine.Events";
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (own || (Serialized(f) && !f.IsInitOnly && Serializable(f.FieldType)))
+                    if ((own && !f.IsDefined(typeof(NonSerializedAttribute), false)) || (Serialized(f) && !f.IsInitOnly && Serializable(f.FieldType)))
                         f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
                 }
             }
@@ -148,7 +148,6 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Namespace == "UnityEngine") return true;
-            if (typeof(Delegate).IsAssignableFrom(t)) return t.Namespace == "UnityEngine.Events";     // a persistent call
             return t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t) && !t.IsAbstract;
         }
 

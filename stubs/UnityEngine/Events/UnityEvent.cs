@@ -9,7 +9,7 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
+        [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
@@ -17,9 +17,9 @@ namespace UnityEngine.Events
 
     public abstract class UnityEvent<T0>
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        [NonSerialized] readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         // The calls a scene or prefab file holds: copied with the event, their targets remapped into the clone.
-        [SerializeField] List<UnityAction<T0>> persistent = new List<UnityAction<T0>>();
+        List<UnityAction<T0>> persistent = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void AddPersistentListener(UnityAction<T0> call) { persistent.Add(call); }
