@@ -86,7 +86,7 @@ namespace GameServer
         }
 
         // A new week (from Monday) starts the weekly score from nothing.
-        static void Week(GuildRecord guild)
+        internal static void Week(GuildRecord guild)
         {
             string week = Colosseum.Monday(TimeUtil.GetCurrentTick()).ToString("yyyyMMdd");
             if (guild.week != week)

@@ -50,6 +50,7 @@ namespace GameServer
             new Mentoring(this);
             new Guilds(this);
             new Crafting(this);
+            new Raid(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

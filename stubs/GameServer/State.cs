@@ -31,6 +31,7 @@ namespace GameServer
         public Dictionary<string, int> eventCounts = new Dictionary<string, int>();   // by team/event: the draws or purchases
         public Dictionary<string, long> monthCards = new Dictionary<string, long>();   // by team: when its month card ends
         public List<GuildRecord> guilds = new List<GuildRecord>();
+        public RaidRecord raid;   // the running guild raid
 
         public static State Load(string file)
         {

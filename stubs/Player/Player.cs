@@ -469,6 +469,11 @@ namespace Player
             colosseum.labelNextBattleTime.transform.parent = colosseum.noOpponentsRoot.transform;
             AddChild(colosseum, "InfoBar", typeof(InfoBar));
             AddChild(colosseum, "ColosseumStore", typeof(SpecialStoreWindowShow)).GetComponent<SpecialStoreWindowShow>().mode = SpecialStoreWindow.Mode.Colosseum;
+            // The raid's rankings (of the guild's members, of the guilds) scroll in a panel with its scroll bar.
+            RaidMainWidget raid = prefabs.GetComponentsInChildren<RaidMainWidget>(true)[0];
+            foreach (Component list in new Component[] { raid.memberRankListWidget, raid.guildRankListWidget })
+                AddChild(list, "Panel", typeof(UIDraggablePanel)).GetComponent<UIDraggablePanel>().verticalScrollBar =
+                    AddChild(list, "ScrollBar", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
             // The stat graph's six values, in the order of its hexagon's corners.
             string[] statNames = { "meleeatk", "defense", "intelligence", "perception", "agility", "stamina" };
             foreach (MonsterStatGraph graph in prefabs.GetComponentsInChildren<MonsterStatGraph>(true))
@@ -678,6 +683,7 @@ namespace Player
             { "GuildMemberListWidget.buttonDelete", 2 }, { "GuildMemberListWidget.buttonVisit", 2 }, { "GuildMemberListWidget.buttonMessage", 2 },
             { "GuildMemberRequesterListWidget.buttonAccept", 2 }, { "GuildMemberRequesterListWidget.buttonRefuse", 2 },
             { "GuildMemberRequesterListWidget.buttonVisit", 2 }, { "GuildMemberRequesterListWidget.buttonMessage", 2 },
+            { "RaidBossStateWidget.shieldWidgets", 5 }, { "RaidStateWidget.shields", 5 },
         };
 
         // The arrays that prefab files fill (path:Type.field: elements): a level's three stars, the roulette's six places,

@@ -320,7 +320,7 @@ namespace Core
 
 	            var teamInfo = BalanceManager.getStageTable().createRaidMobTeamInfo(raidInfo.raidType, 99999999, shields);
 
-                var ret = _world.createNewTeam((int)TeamFlag.red, teamInfo);
+                var ret = _world.createNewTeam(teamFlag, teamInfo);
                 if (ret == null) return null;
                 return new TeamProxy(ret);
             }
