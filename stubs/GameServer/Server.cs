@@ -43,6 +43,8 @@ namespace GameServer
             new Training(this);
             new Tactics(this);
             new Colosseum(this);
+            new Survival(this);
+            new WorldBoss(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

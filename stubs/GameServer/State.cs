@@ -25,6 +25,8 @@ namespace GameServer
         public Dictionary<string, string> loginGiftDays = new Dictionary<string, string>();   // by team/event: the last day sent
         public Dictionary<string, int> reshapeSeeds = new Dictionary<string, int>();   // by team/monster: the reshape not yet confirmed
         public Dictionary<string, ColosseumRecord> colosseum = new Dictionary<string, ColosseumRecord>();   // by team
+        public SurvivalSeason survival;     // the running survival season
+        public WorldBossRound worldBoss;    // the running world boss
 
         public static State Load(string file)
         {

@@ -183,7 +183,13 @@ namespace Player
                 new GameObject("SdkU3dCallback").AddComponent<SdkU3dCallbackMessage>();
             }
             else if (name == "WorldBoss")
-                EngineHost.CreateBlank("WorldBossScene", typeof(WorldBossScene));
+            {
+                // The world boss's ranking: a key (the rank) and a content (team, score, battles) a row.
+                WorldBossRankListWidget ranks = EngineHost.CreateBlank("WorldBossScene", typeof(WorldBossScene)).GetComponent<WorldBossScene>()
+                    .mainWidget.rankListWidget;
+                AddNamedChildren(ranks.keyPrefab, new[] { "Label_Rank:UILabel" });
+                AddNamedChildren(ranks.contentPrefab, new[] { "Label_TeamName:UILabel", "Label_Score:UILabel", "Label_BattleCount:UILabel", "MyRecord:UISprite" });
+            }
             else if (name == "MonitoringTool")
                 EngineHost.CreateBlank("MonitoringTool", typeof(MonitoringTool));
             else if (Enum.TryParse(name, out unified))
@@ -282,7 +288,9 @@ namespace Player
             battleUI.NewTypeController.gameObject.SetActive(false);
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleInfoRenderer", typeof(BattleInfoRenderer));
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleEffectConfig", typeof(BattleEffectConfig));
-            AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleCamera", typeof(BattleCamera));
+            // The battle camera's close view starts at an angle a team (by its flag).
+            AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleCamera", typeof(BattleCamera)).GetComponent<BattleCamera>()
+                .CloseViewConfig.InitialAngle = new Vector2[2];
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleReplayer", typeof(BattleReplayer));
             AddChild(UICamera.mainCamera, "HUD", typeof(HUDRoot));
             // A helper's item (the battle's helper list, the prepare menu) shows the helper's monster without a promotion badge.

@@ -63,6 +63,7 @@ namespace UnityEngine
         // any other asset type a new blank asset of that type. The same path gives the same object again.
         public static Object Load(string path, Type systemTypeInstance)
         {
+            if (path == null) return null;      // a key without an asset (a battle effect's KeyType.None)
             string key = systemTypeInstance.FullName + ":" + path;
             Object found;
             if (loaded.TryGetValue(key, out found) && found) return found;
