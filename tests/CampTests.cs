@@ -75,7 +75,8 @@ public abstract class CampSession : IDisposable
         if (edit != null) File.WriteAllText(state, edit(File.ReadAllText(state)));
         player.Out = output;
         player.Start(data);
-        Run(LogIn);
+        try { Run(LogIn); }
+        catch { player.Stop(); throw; }     // xUnit disposes no test whose constructor failed: the servers stop here
     }
 
     // From the login screen (the SDK signed in) to the Camp.

@@ -51,6 +51,8 @@ namespace GameServer
             new Guilds(this);
             new Crafting(this);
             new Raid(this);
+            new Survival(this);
+            new WorldBoss(this);
         }
 
         // What GET /EventImage/... answers: the event banners' images, a blank 1x1 PNG (the art is not in the project).

@@ -32,6 +32,8 @@ namespace GameServer
         public Dictionary<string, long> monthCards = new Dictionary<string, long>();   // by team: when its month card ends
         public List<GuildRecord> guilds = new List<GuildRecord>();
         public RaidRecord raid;   // the running guild raid
+        public SurvivalSeason survival;     // the running survival season
+        public WorldBossRound worldBoss;    // the running world boss
 
         public static State Load(string file)
         {
