@@ -94,6 +94,9 @@ public abstract class CampSession : IDisposable
         Directory.Delete(data, true);
     }
 
+    // The uid of the server's n-th monster (the first start's team holds 1 to 4).
+    protected static string Uid(int n) { return n.ToString("x24"); }
+
     // The account as the server kept it (written when the server stops).
     protected string ServerAccount()
     {

@@ -19,7 +19,7 @@ public abstract class CraftingSession : CampSession
         team["gameEventList"].AsArray().Add(JsonNode.Parse("{\"gameEventId\":101,\"completed\":true}"));
         team["gold"] = 100000;
         JsonArray monsters = team["monsters"].AsArray();
-        foreach (string[] copy in new[] { new[] { "90", "2" }, new[] { "91", "3" }, new[] { "92", "1" }, new[] { "93", "1" } })
+        foreach (string[] copy in new[] { new[] { "90", Uid(2) }, new[] { "91", Uid(3) }, new[] { "92", Uid(1) }, new[] { "93", Uid(1) } })
         {
             JsonNode monster = monsters.First(m => (string)m["_id"] == copy[1]).DeepClone();
             monster["_id"] = copy[0];
@@ -31,7 +31,7 @@ public abstract class CraftingSession : CampSession
             monster["grade"] = 4;
         }
         monsters.First(m => (string)m["_id"] == "93")["exSkills"] = JsonNode.Parse("[{\"skillType\":1005,\"level\":5}]");
-        monsters.First(m => (string)m["_id"] == "2")["runeA"] = JsonNode.Parse("{\"itemUid\":\"r0\",\"itemType\":40000,\"numItems\":1,\"randSeed\":100,\"itemLevel\":1}");
+        monsters.First(m => (string)m["_id"] == Uid(2))["runeA"] = JsonNode.Parse("{\"itemUid\":\"r0\",\"itemType\":40000,\"numItems\":1,\"randSeed\":100,\"itemLevel\":1}");
         team["avatar"] = JsonNode.Parse("{\"monsterUid\":\"92\",\"raceType\":700,\"roleType\":2,\"grade\":4}");
         JsonArray inventory = team["inventory"].AsArray();
         inventory.Add(JsonNode.Parse("{\"itemUid\":\"i90\",\"itemType\":28200,\"numItems\":2,\"randSeed\":-1,\"itemLevel\":1}"));
@@ -84,9 +84,9 @@ public class CraftingTests : CraftingSession
         Choose(1, "91");
         Run("call MonsterCombineMaterialListWidget.OnClickCombineBtn", "wait 3");
         Run("call MonsterCombineMaterialListWidget.Select @MaterialList/ItemPrefab(Clone)#0", "wait 1");
-        Assert.Equal("2", UnityEngine.Object.FindObjectsOfType<SelectMonsterItem>().Single().MonsterInfo._id);
+        Assert.Equal(Uid(2), UnityEngine.Object.FindObjectsOfType<SelectMonsterItem>().Single().MonsterInfo._id);
         JsonElement team = Team();
-        Assert.Equal(400, Monster(team, "94").GetProperty("raceType").GetInt32());
+        Assert.Equal(400, Monster(team, Uid(94)).GetProperty("raceType").GetInt32());
         Assert.Equal(JsonValueKind.Undefined, Monster(team, "90").ValueKind);
         Assert.Equal(JsonValueKind.Undefined, Monster(team, "91").ValueKind);
         Assert.Equal(98500, team.GetProperty("gold").GetInt32());
@@ -190,7 +190,7 @@ public class CraftingTests : CraftingSession
         Run("wait 2");
         Assert.Contains("Notice_Label \"You do not have that many.\"", player.Run("dump"));
         JsonElement team = Team();
-        Assert.Equal("r0", Monster(team, "2").GetProperty("runeA").GetProperty("itemUid").GetString());
+        Assert.Equal("r0", Monster(team, Uid(2)).GetProperty("runeA").GetProperty("itemUid").GetString());
         Assert.Equal(JsonValueKind.Null, Monster(team, "92").GetProperty("runeA").ValueKind);
     }
 }

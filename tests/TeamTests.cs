@@ -47,18 +47,18 @@ public class TeamTests : CampSession
     public void AFormationEditedOnTheGridIsSavedAndShownAtTheNextEnterTeam()
     {
         Run(ToTactics);
-        Run("drag " + Icon("2") + " {6,6}", "drag " + Icon("3") + " MemberList", "wait 1");
+        Run("drag " + Icon(Uid(2)) + " {6,6}", "drag " + Icon(Uid(3)) + " MemberList", "wait 1");
         Assert.Contains("LabelCombatantNo \"3/4\"", player.Run("dump"));
         Run("key Escape", "until EditTacticsConfirmWindow 5", "call EditTacticsConfirmWindow.Save", "until MainScene 10", "wait 1");
         JsonElement[] personal = Tactics(Team(), 1).GetProperty("personal").EnumerateArray().ToArray();
         Assert.Equal(3, personal.Length);
-        JsonElement moved = personal.Single(p => p.GetProperty("monsterUid").GetString() == "2");
+        JsonElement moved = personal.Single(p => p.GetProperty("monsterUid").GetString() == Uid(2));
         Assert.Equal((6, 0), (moved.GetProperty("posx").GetInt32(), moved.GetProperty("posy").GetInt32()));
         player.Start(data);
         Run(LogIn);
         Run(ToTactics);
         Assert.Contains("LabelCombatantNo \"3/4\"", player.Run("dump"));
-        Assert.Null(Session.Instance.teamInfo.getTactics(1).find("3"));
+        Assert.Null(Session.Instance.teamInfo.getTactics(1).find(Uid(3)));
     }
 
     [Fact]
@@ -94,7 +94,7 @@ public class TeamTests : CampSession
         Run(ToTeamInfo);
         Run("call TeamBasicInfoWidget.ChangeAvatarNext");
         Core.MonsterInfo chosen = TeamInfoScene.Instance.BasicInfoWidget.LastSelectAvatar;
-        Assert.NotEqual("1", chosen._id);
+        Assert.NotEqual(Uid(1), chosen._id);
         Assert.Contains("LabelAvatarName \"" + MonsterDescTool.getName(chosen) + "\"", player.Run("dump"));
         Run("key Escape", "until MainScene 10", "wait 1");
         Assert.Equal(chosen._id, Session.Instance.teamInfo.avatar.monsterUid);

@@ -17,7 +17,7 @@ public abstract class TrainingSession : CampSession
         JsonNode root = JsonNode.Parse(state);
         JsonNode team = root["teams"][0];
         JsonArray monsters = team["monsters"].AsArray();
-        JsonNode knight = monsters.First(m => (string)m["_id"] == "2");
+        JsonNode knight = monsters.First(m => (string)m["_id"] == Uid(2));
         int[][] copies = { new[] { 90, 2, 1, 30, 0 }, new[] { 91, 2, 1, 30, 0 }, new[] { 92, 2, 30, 30, 0 }, new[] { 93, 2, 10, 30, 0 },
             new[] { 94, 3, 1, 40, 1 }, new[] { 95, 4, 40, 40, 0 } };
         foreach (int[] c in copies)
@@ -84,18 +84,18 @@ public class TrainingTests : TrainingSession
     [Fact]
     public void AnExpPotionStrengthensTheMonsterAndIsUsedUp()
     {
-        Train("1", "Strengthen");
+        Train(Uid(1), "Strengthen");
         Run("call ItemListWidget.Select @ItemListWidget/itemPrefab(Clone)", "call MonsterStrengthenWidget.OnStrengthenPressed", "wait 5");
         Assert.Contains("LabelExpAmount \"EXP +100\"", player.Run("dump"));
         JsonElement team = Team();
-        Assert.Equal(2, Monster(team, "1").GetProperty("level").GetInt32());
+        Assert.Equal(2, Monster(team, Uid(1)).GetProperty("level").GetInt32());
         Assert.Equal(2, team.GetProperty("inventory").EnumerateArray().First(i => i.GetProperty("itemType").GetInt32() == 50000).GetProperty("numItems").GetInt32());
     }
 
     [Fact]
     public void OfferedMonstersStrengthenTheMonsterForGoldAndAreGone()
     {
-        Train("1", "OldStrengthen");
+        Train(Uid(1), "OldStrengthen");
         Run("call MonsterStrengthenWidget2.SelectOfferingMonster", "until MercSelectScene 10", "wait 1");
         Offer("90");
         Offer("91");
@@ -104,7 +104,7 @@ public class TrainingTests : TrainingSession
         Assert.Contains("labelPrice \"-800\"", screen);
         Run("call MercSelectListWidget.DoIt", "wait 1", "call MessageWindow.Yes", "until TrainingCenterScene 10", "wait 5");
         JsonElement team = Team();
-        Assert.Equal(4, Monster(team, "1").GetProperty("level").GetInt32());
+        Assert.Equal(4, Monster(team, Uid(1)).GetProperty("level").GetInt32());
         Assert.Equal(99200, team.GetProperty("gold").GetInt32());
         Assert.Equal(JsonValueKind.Undefined, Monster(team, "90").ValueKind);
     }
@@ -114,15 +114,15 @@ public class TrainingTests : TrainingSession
     {
         Train("92", "Evolution");
         Pick("90");
-        Pick("3");
+        Pick(Uid(3));
         Assert.Contains("in a tactics", player.Run("dump"));
         Run("call MessageWindow.Yes", "wait 2", "call MonsterEvolutionWidget.OnEvolutionPressed", "wait 5");
         JsonElement team = Team();
         Assert.Equal(3, Monster(team, "92").GetProperty("grade").GetInt32());
         Assert.Equal(40, Monster(team, "92").GetProperty("maxLevel").GetInt32());
         Assert.Equal(90000, team.GetProperty("gold").GetInt32());
-        Assert.Equal(JsonValueKind.Undefined, Monster(team, "3").ValueKind);
-        Assert.DoesNotContain(team.GetProperty("tacticsList")[0].GetProperty("personal").EnumerateArray(), p => p.GetProperty("monsterUid").GetString() == "3");
+        Assert.Equal(JsonValueKind.Undefined, Monster(team, Uid(3)).ValueKind);
+        Assert.DoesNotContain(team.GetProperty("tacticsList")[0].GetProperty("personal").EnumerateArray(), p => p.GetProperty("monsterUid").GetString() == Uid(3));
     }
 
     [Fact]
@@ -134,7 +134,7 @@ public class TrainingTests : TrainingSession
         Run("call SelectTraingMonsterScene.SelectMonster", "until TrainingCenterScene 10", "wait 1", "call MonsterMixWidget.StartMix", "wait 1",
             "call MessageWindow.Yes", "wait 5");
         JsonElement team = Team();
-        Assert.Equal(3, Monster(team, "96").GetProperty("grade").GetInt32());
+        Assert.Equal(3, Monster(team, Uid(96)).GetProperty("grade").GetInt32());
         Assert.Equal(JsonValueKind.Undefined, Monster(team, "92").ValueKind);
         Assert.Equal(JsonValueKind.Undefined, Monster(team, "93").ValueKind);
         Assert.Equal(98500, team.GetProperty("gold").GetInt32());
@@ -158,7 +158,7 @@ public class TrainingTests : TrainingSession
         Run("call MonsterRebornWidget.StartReborn", "wait 1", "call MessageWindow.Yes", "wait 5");
         JsonElement team = Team();
         Assert.Equal(JsonValueKind.Undefined, Monster(team, "94").ValueKind);
-        Assert.Equal(3, Monster(team, "96").GetProperty("grade").GetInt32());
+        Assert.Equal(3, Monster(team, Uid(96)).GetProperty("grade").GetInt32());
         Assert.Equal(950, team.GetProperty("crystal").GetInt32());
     }
 
@@ -175,28 +175,28 @@ public class TrainingTests : TrainingSession
     [Fact]
     public void AReshapeKeepsItsSeedOnlyWhenConfirmedAndCostsAPoint()
     {
-        Train("1", "Reshape");
-        int seed = Session.Instance.teamInfo.findMonster("1").randSeed;
+        Train(Uid(1), "Reshape");
+        int seed = Session.Instance.teamInfo.findMonster(Uid(1)).randSeed;
         Run("call MonsterReshapeWidget.DoReshape", "wait 1", "call MessageWindow.Yes", "wait 2", "call MonsterReshapeWidget.DoCancel", "wait 2");
-        Assert.Equal(seed, Session.Instance.teamInfo.findMonster("1").randSeed);
+        Assert.Equal(seed, Session.Instance.teamInfo.findMonster(Uid(1)).randSeed);
         Run("call MonsterReshapeWidget.DoReshape", "wait 1", "call MessageWindow.Yes", "wait 2", "call MonsterReshapeWidget.DoConfirm", "wait 1",
             "call MessageWindow.Yes", "wait 2");
-        int reshaped = Session.Instance.teamInfo.findMonster("1").randSeed;
+        int reshaped = Session.Instance.teamInfo.findMonster(Uid(1)).randSeed;
         JsonElement team = Team();
         Assert.NotEqual(seed, reshaped);
-        Assert.Equal(reshaped, Monster(team, "1").GetProperty("randSeed").GetInt32());
+        Assert.Equal(reshaped, Monster(team, Uid(1)).GetProperty("randSeed").GetInt32());
         Assert.Equal(3, team.GetProperty("reshapePoint").GetInt32());
     }
 
     [Fact]
     public void PromotingUsesAMonsterOfTheRaceAndGold()
     {
-        Train("2", "Promotion");
+        Train(Uid(2), "Promotion");
         Run("call MonsterPromotionWidget.DoPromote", "until MercSelectScene 10", "wait 1");
         Offer("90");
         Run("call MercSelectListWidget.DoIt", "wait 1", "call MessageWindow.Yes", "until TrainingCenterScene 10", "wait 5");
         JsonElement team = Team();
-        Assert.Equal(1, Monster(team, "2").GetProperty("promotionGrade").GetInt32());
+        Assert.Equal(1, Monster(team, Uid(2)).GetProperty("promotionGrade").GetInt32());
         Assert.Equal(JsonValueKind.Undefined, Monster(team, "90").ValueKind);
         Assert.Equal(95000, team.GetProperty("gold").GetInt32());
     }

@@ -58,7 +58,7 @@ namespace GameServer
             if (item.numItems < info.soulStoneNum)
                 throw new ServerError("NotEnoughSoulStone", info.soulStoneNum.ToString());
             MonsterInfo monster = Sandbox.generateMonster(random.Next(), raceType, -1);
-            monster._id = (++state.lastMonsterUid).ToString();
+            monster._id = state.NewMonsterUid();
             team.addMonster(monster);
             JsonData res = new JsonData();
             res["removedItem"] = Take(team, item, info.soulStoneNum);

@@ -71,7 +71,7 @@ namespace GameServer
                     else if (mail.monsterRaceType != -1)
                     {
                         MonsterInfo monster = Sandbox.generateMonster(new Random().Next(), mail.monsterRaceType, mail.monsterRoleType);
-                        monster._id = (++state.lastMonsterUid).ToString();
+                        monster._id = state.NewMonsterUid();
                         team.addMonster(monster);
                         res["addedMonster"] = monster.toJson();
                     }

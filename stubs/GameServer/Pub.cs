@@ -63,7 +63,7 @@ namespace GameServer
 
         MonsterInfo AddMonster(MonsterTeamScheme team, MonsterInfo monster)
         {
-            monster._id = (++state.lastMonsterUid).ToString();
+            monster._id = state.NewMonsterUid();
             team.addMonster(monster);
             return monster;
         }

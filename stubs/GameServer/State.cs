@@ -54,6 +54,13 @@ namespace GameServer
             return account;
         }
 
+        // A new monster's uid: 24 hex digits, as the real server's ObjectIds (MonsterInfo's comment), so that it is never one
+        // of the numbers the game's Core.Uid.gen() gives the monsters of a battle.
+        public string NewMonsterUid()
+        {
+            return (++lastMonsterUid).ToString("x24");
+        }
+
         // The request's team ("teamName"), which must be one of the account's.
         public MonsterTeamScheme Team(Call call)
         {

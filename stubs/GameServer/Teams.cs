@@ -42,7 +42,7 @@ namespace GameServer
 
             // Monster uids are the server's, unique over all its teams.
             foreach (MonsterTacticsInfo personal in initialTeam.tactics.personal)
-                initialTeam.findMonster(personal.monsterUid)._id = personal.monsterUid = (++state.lastMonsterUid).ToString();
+                initialTeam.findMonster(personal.monsterUid)._id = personal.monsterUid = state.NewMonsterUid();
 
             MonsterTeamScheme team = new MonsterTeamScheme();
             team._id = teamName;

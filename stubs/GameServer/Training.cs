@@ -183,7 +183,7 @@ namespace GameServer
 
         MonsterInfo Added(MonsterTeamScheme team, MonsterInfo monster)
         {
-            monster._id = (++state.lastMonsterUid).ToString();
+            monster._id = state.NewMonsterUid();
             team.addMonster(monster);
             return monster;
         }
