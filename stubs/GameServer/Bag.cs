@@ -58,8 +58,7 @@ namespace GameServer
             if (item.numItems < info.soulStoneNum)
                 throw new ServerError("NotEnoughSoulStone", info.soulStoneNum.ToString());
             MonsterInfo monster = Sandbox.generateMonster(random.Next(), raceType, -1);
-            monster._id = state.NewMonsterUid();
-            team.addMonster(monster);
+            state.AddMonster(team, monster);
             JsonData res = new JsonData();
             res["removedItem"] = Take(team, item, info.soulStoneNum);
             res["addedMonster"] = monster.toJson();

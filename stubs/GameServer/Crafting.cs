@@ -110,8 +110,7 @@ namespace GameServer
             foreach (MonsterInfo material in materials)
                 team.removeMonster(material._id);
             MonsterInfo made = Sandbox.generateMonster(random.Next(), id, -1);
-            made._id = state.NewMonsterUid();
-            team.addMonster(made);
+            state.AddMonster(team, made);
             AchievementHelper.CombineWithNewAchievement(team, team.level);
             List<AchievementSchema> updated = new List<AchievementSchema>();
             new AchievementUpdater_Monster("MixedMonster", team).Update(team.achievement, ref updated);

@@ -71,8 +71,7 @@ namespace GameServer
                     else if (mail.monsterRaceType != -1)
                     {
                         MonsterInfo monster = Sandbox.generateMonster(new Random().Next(), mail.monsterRaceType, mail.monsterRoleType);
-                        monster._id = state.NewMonsterUid();
-                        team.addMonster(monster);
+                        state.AddMonster(team, monster);
                         res["addedMonster"] = monster.toJson();
                     }
                     break;

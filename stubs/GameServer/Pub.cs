@@ -53,19 +53,12 @@ namespace GameServer
             team.crystal -= last.price;
             JsonData monsters = new JsonData(JsonType.Array);
             for (int i = 0; i < 10; i++)
-                monsters.Add(AddMonster(team, new MonsterGenerator(random.Next())
+                monsters.Add(state.AddMonster(team, new MonsterGenerator(random.Next())
                     .gotchaMonster(i < 9 ? BalanceManager.getMonsterParameter().crystalRangeRouletteInfo : last, 0)).toJson());
             JsonData res = new JsonData();
             res["newCrystal"] = team.crystal;
             res["monsters"] = monsters;
             return res;
-        }
-
-        MonsterInfo AddMonster(MonsterTeamScheme team, MonsterInfo monster)
-        {
-            monster._id = state.NewMonsterUid();
-            team.addMonster(monster);
-            return monster;
         }
 
         // gotchaType: GotchaType. A free draw waits its roulette's price (ms) after the last one; the others cost it.
@@ -106,7 +99,7 @@ namespace GameServer
                     team.crystal -= roulette.price;
                     break;
             }
-            MonsterInfo monster = AddMonster(team, new MonsterGenerator(random.Next()).gotchaMonster(roulette, 0));
+            MonsterInfo monster = state.AddMonster(team, new MonsterGenerator(random.Next()).gotchaMonster(roulette, 0));
 
             JsonData res = new JsonData();
             res["newCrystal"] = team.crystal;
@@ -202,7 +195,7 @@ namespace GameServer
                 int roll = random.Next(total);
                 GoldPrize prize = data.prizes.Find(p => (roll -= p.chance) < 0);
                 if (prize.type == "monster")
-                    monsters.Add(AddMonster(team, Sandbox.generateMonster(random.Next(), prize.value, -1)).toJson());
+                    monsters.Add(state.AddMonster(team, Sandbox.generateMonster(random.Next(), prize.value, -1)).toJson());
                 else
                     items.Add(Rewards.AddItem(state, team, prize.value, prize.count, random.Next()).toJson());
                 JsonData reward = new JsonData();

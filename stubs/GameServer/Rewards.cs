@@ -52,8 +52,7 @@ namespace GameServer
             foreach (int raceType in reward.monsters)
             {
                 MonsterInfo monster = Sandbox.generateMonster(seed, raceType, -1);
-                monster._id = state.NewMonsterUid();
-                team.addMonster(monster);
+                state.AddMonster(team, monster);
                 JsonData drop = new JsonData();
                 drop["raceType"] = raceType;
                 drop["uid"] = monster._id;

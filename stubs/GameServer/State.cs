@@ -61,6 +61,14 @@ namespace GameServer
             return (++lastMonsterUid).ToString("x24");
         }
 
+        // The monster, given a new uid, joins the team.
+        public Core.MonsterInfo AddMonster(MonsterTeamScheme team, Core.MonsterInfo monster)
+        {
+            monster._id = NewMonsterUid();
+            team.addMonster(monster);
+            return monster;
+        }
+
         // The request's team ("teamName"), which must be one of the account's.
         public MonsterTeamScheme Team(Call call)
         {

@@ -186,8 +186,7 @@ namespace GameServer
             foreach (UnitInfo unit in Draw(team, call, ServiceEventType.MonsterGotchaEvent))
             {
                 MonsterInfo monster = new MonsterGenerator(new Random().Next()).generateMonster(unit.raceType, unit.grade, unit.roleType);
-                monster._id = server.State.NewMonsterUid();
-                team.addMonster(monster);
+                server.State.AddMonster(team, monster);
                 monsters.Add(monster.toJson());
             }
             JsonData res = new JsonData();

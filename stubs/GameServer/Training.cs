@@ -181,13 +181,6 @@ namespace GameServer
             return res;
         }
 
-        MonsterInfo Added(MonsterTeamScheme team, MonsterInfo monster)
-        {
-            monster._id = state.NewMonsterUid();
-            team.addMonster(monster);
-            return monster;
-        }
-
         // Two monsters of one grade, each at mixInfo's level, make a monster of the next grade (MonsterGenerator.mixMonster).
         JsonData MixMonster(Call call)
         {
@@ -207,7 +200,7 @@ namespace GameServer
             team.removeMonster(second._id);
             JsonData res = new JsonData();
             res["newGold"] = team.gold;
-            res["newMonster"] = Added(team, new MonsterGenerator(random.Next()).mixMonster(first.grade + 1)).toJson();
+            res["newMonster"] = state.AddMonster(team, new MonsterGenerator(random.Next()).mixMonster(first.grade + 1)).toJson();
             return res;
         }
 
@@ -225,7 +218,7 @@ namespace GameServer
             team.removeMonster(monster._id);
             JsonData res = new JsonData();
             res["newCrystal"] = team.crystal;
-            res["newMonster"] = Added(team, new MonsterGenerator(random.Next()).rebornMonster(monster.raceType, monster.grade)).toJson();
+            res["newMonster"] = state.AddMonster(team, new MonsterGenerator(random.Next()).rebornMonster(monster.raceType, monster.grade)).toJson();
             return res;
         }
 
