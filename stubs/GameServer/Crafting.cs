@@ -44,13 +44,6 @@ namespace GameServer
             return monster;
         }
 
-        static void Pay(MonsterTeamScheme team, int gold)
-        {
-            if (team.gold < gold)
-                throw new ServerError("NotEnoughGold", gold.ToString());
-            team.gold -= gold;
-        }
-
         static void Need(MonsterTeamScheme team, List<Tuple2> items)
         {
             foreach (Tuple2 item in items)
@@ -106,7 +99,7 @@ namespace GameServer
             server.Balance.Use();
             int gold;
             BalanceManager.getMonsterParameter().mixInfo.goldPricePerGrade.TryGetValue(materials[0].grade, out gold);
-            Pay(team, gold);
+            Pub.PayGold(team, gold);
             foreach (MonsterInfo material in materials)
                 team.removeMonster(material._id);
             MonsterInfo made = Sandbox.generateMonster(random.Next(), id, -1);
@@ -147,7 +140,7 @@ namespace GameServer
                 throw new ServerError("NotEnoughGold", gold.ToString());
             JsonData res = new JsonData();
             res["removedItems"] = TakeItems(team, items);
-            Pay(team, gold);
+            Pub.PayGold(team, gold);
             bool success = random.Next(100) < table.getLearnSkillSuccessChance(skillType, level);
             if (success)
             {
@@ -192,7 +185,7 @@ namespace GameServer
                 throw new ServerError("NotEnoughGold", craft.costGold.ToString());
             JsonData res = new JsonData();
             res["removedItems"] = TakeItems(team, craft.costItems);
-            Pay(team, craft.costGold);
+            Pub.PayGold(team, craft.costGold);
             equip.itemUid = "i" + (++state.lastItemUid);
             equip.itemType = itemType;
             equip.itemLevel = itemLevel;

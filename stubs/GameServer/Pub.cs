@@ -175,7 +175,7 @@ namespace GameServer
             return GoldPrizes(team, data, record, 10);
         }
 
-        static void PayGold(MonsterTeamScheme team, int price)
+        public static void PayGold(MonsterTeamScheme team, int price)
         {
             if (team.gold < price)
                 throw new ServerError("NotEnoughGold", price.ToString());
