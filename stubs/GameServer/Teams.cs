@@ -72,6 +72,7 @@ namespace GameServer
             team.curRemodelPoint = parameter.maxRemodelPoint;
             team.lastUseRemodelPointTime = now;
             team.matShopSlotNum = parameter.matShopInitSlotNum;
+            team.joinGuildName = string.Empty;     // no guild (a null one makes ChatClient leave the guild channel every second)
             BalanceManager.getUnlockTable().FindUnlockByTeamLevel(team.level, team.unlock);
             foreach (AreaReward reward in AreaReward.All())
                 team.stageRewardInfo.Add(reward.ToSchema());
