@@ -30,12 +30,13 @@ namespace GameServer
 
         State state { get { return server.State; } }
 
-        // The seed of the team's next battle, which its start answers again.
+        // The seed of the team's last started battle (BattleReportScene.Replay plays it again with it), or a first one.
         JsonData GetBattleRandSeed(Call call)
         {
             state.Team(call);
             Account account = state.Account(call);
-            account.battleSeed = random.Next(1, int.MaxValue);
+            if (account.battleSeed == 0)
+                state.NewBattleSeed(call);
             JsonData res = new JsonData();
             res["randSeed"] = account.battleSeed;
             return res;
@@ -66,7 +67,7 @@ namespace GameServer
             JsonData res = new JsonData();
             if (call.Body.OptBool("isEventArea"))
                 res["eventArea"] = CountEventAreaBattle(team, call.Body.OptInt("areaId"), now).toJson();
-            res["randSeed"] = state.Account(call).battleSeed;
+            res["randSeed"] = state.NewBattleSeed(call);
             res["curEnergy"] = team.curEnergy;
             res["lastUseEnergyTime"] = team.lastUseEnergyTime;
             res["canUseFastPlay"] = true;

@@ -151,7 +151,7 @@ namespace GameServer
                 throw new ServerError("NoSuchTeam", opponent);
             record.remainBattleCount--;
             JsonData res = new JsonData();
-            res["randSeed"] = state.Account(call).battleSeed;
+            res["randSeed"] = state.NewBattleSeed(call);
             res["curTick"] = now;
             return res;
         }

@@ -70,6 +70,7 @@ namespace GameServer
                 throw new ServerError("Adventure_OverMaxBattleCount", nodeId.ToString());
             team.explorerMode.battleCount--;
             JsonData res = new JsonData();
+            res["randSeed"] = state.NewBattleSeed(call);
             res["curTick"] = TimeUtil.GetCurrentTick();
             res["canUseFastPlay"] = true;
             return res;

@@ -251,6 +251,7 @@ namespace GameServer
                 throw new ServerError("Raid_NoBattleCount", nextReset.ToString());
             member.battleUsed++;
             JsonData res = new JsonData();
+            res["randSeed"] = state.NewBattleSeed(call);
             res["curTick"] = now;
             res["canUseFastPlay"] = true;
             return res;

@@ -34,6 +34,7 @@ namespace GameServer
         public RaidRecord raid;   // the running guild raid
         public SurvivalSeason survival;     // the running survival season
         public WorldBossRound worldBoss;    // the running world boss
+        static readonly System.Random seeds = new System.Random();
 
         public static State Load(string file)
         {
@@ -56,6 +57,12 @@ namespace GameServer
 
         // A new monster's uid: 24 hex digits, as the real server's ObjectIds (MonsterInfo's comment), so that it is never one
         // of the numbers the game's Core.Uid.gen() gives the monsters of a battle.
+        // A battle's start: a new seed for it, kept so that GetBattleRandSeed answers it again for its replay.
+        public int NewBattleSeed(Call call)
+        {
+            return Account(call).battleSeed = seeds.Next(1, int.MaxValue);
+        }
+
         public string NewMonsterUid()
         {
             return (++lastMonsterUid).ToString("x24");
@@ -97,6 +104,6 @@ namespace GameServer
         public string scene;
         public bool pushActive;
         public string pushRegId;
-        public int battleSeed;          // the seed of the team's next battle
+        public int battleSeed;          // the seed of the team's last started battle, its replay's
     }
 }

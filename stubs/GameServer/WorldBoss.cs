@@ -155,7 +155,7 @@ namespace GameServer
             team.curEnergy -= info.decEnergyAmount;
             record.battleCount++;
             JsonData res = new JsonData();
-            res["randSeed"] = state.Account(call).battleSeed;
+            res["randSeed"] = state.NewBattleSeed(call);
             res["curEnergy"] = team.curEnergy;
             res["lastUseEnergyTime"] = team.lastUseEnergyTime;
             return res;

@@ -59,6 +59,8 @@ namespace Core.Replay
             foreach (var team in data.teams) {
                 world.createNewTeam(team.teamFlag, team.teamInfo.Clone() as MonsterTeamInfo);
             }
+            // 기록된 입력을 그 tick 에 다시 적용한다 (화면의 리플레이는 같은 일을 하는 콜백으로 바꾼다).
+            world.update_callback = w => data.cmds.FindAll(cmd => cmd.tick == w.accumTick).ForEach(cmd => cmd.Apply(w));
             world.start();
             return world;
         }
