@@ -4,6 +4,7 @@
 using System;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // What the tests share: a session on the first start, changed by a test's own seed.
@@ -27,8 +28,8 @@ public class SurvivalBattleTests : SurvivalAndWorldBossSession
 {
     public SurvivalBattleTests(CampFixture fixture) : base(fixture, null) { }
 
-    // A round's start and end as the survival's battle handler sends them (the battle's waves themselves run on the
-    // client: their seeds make some runs of the Player's battle stall, so the test leaves them out).
+    // A round played as the player plays it: its team set up from the battle's question, each wave started from the
+    // prepare menu, up to the round's report.
     [Fact]
     public void ASurvivalRoundsScoreRanksTheTeam()
     {
@@ -36,16 +37,28 @@ public class SurvivalBattleTests : SurvivalAndWorldBossSession
         string screen = player.Run("dump");
         Assert.Contains("LabelScore \"0\"", screen);
         Assert.Contains("LabelTotalCount \"0 teams competing\"", screen);
-        string uid = SurvivalScene.Instance.Info.survivalUid;
-        GameClient.Instance.StartSurvivalBattle(uid, null, (type, response) => true);
-        GameClient.Instance.EndSurvivalBattle(uid, 1, 30f, 150, null, "{}", (type, response) => type == ResponseType.OK);
-        Run("wait 2", "key Escape", "until MainScene 10", "wait 2");
-        Run(ToSurvival);
+        Run("call SurvivalOpenStateWidget.StartBattle", "until BattleScene 10", "wait 3", "call BattleScene.StartBattle", "until MessageWindow 5",
+            "call MessageWindow.Yes", "until TacticsScene 10", "wait 2", "call FormationGrid.ShowPresetPanel", "call FormationGrid.PresetOffensive",
+            "wait 1", "call FormationGrid.SaveTactics", "until BattleScene 10", "wait 3");
+        for (int wave = 0; wave < 3 && UnityEngine.Object.FindObjectOfType<BattleReportScene>() == null; wave++)
+        {
+            Run("call BattleScene.StartBattle", "wait 2");
+            for (int i = 0; i < 120 && UnityEngine.Object.FindObjectOfType<BattlePrepareMenuWidget>() == null
+                && UnityEngine.Object.FindObjectOfType<BattleReportScene>() == null; i++)
+                Run("wait 1");
+            Run("wait 6");
+        }
+        Run("wait 8");
+        Match total = Regex.Match(player.Run("dump"), "LabelTotalScore \"(\\d+) points in all\"");
+        Assert.True(total.Success);
+        int score = int.Parse(total.Groups[1].Value);
+        Assert.True(score > 0);
+        Run("call BattleReportScene.Back", "until SurvivalScene 10", "wait 3");
         screen = player.Run("dump");
-        Assert.Contains("LabelScore \"150\"", screen);
+        Assert.Contains("LabelScore \"" + score + "\"", screen);
         Assert.Contains("LabelTotalCount \"1 teams competing\"", screen);
         Assert.Contains("LabelTeamName \"My team [Iron Wolves]\"", screen);
-        Assert.Equal(150, Kept("survival").GetProperty("records")[0].GetInt32());
+        Assert.Equal(score, Kept("survival").GetProperty("records")[0].GetInt32());
     }
 }
 
