@@ -52,15 +52,7 @@ namespace GameServer
 
         static int Phase(RaidRecord raid, long now, out long since)
         {
-            RaidCommonnInfo common = Common;
-            since = raid.startTime;
-            if (now < raid.startTime + common.openKeepTime)
-                return Open;
-            since += common.openKeepTime;
-            if (now < since + common.completingKeepTime)
-                return Completing;
-            since += common.completingKeepTime;
-            return Waiting;
+            return new[] { Open, Completing, Waiting }[Round.Phase(raid.startTime, now, out since, Common.openKeepTime, Common.completingKeepTime)];
         }
 
         // The request's raid, which must be the running one.

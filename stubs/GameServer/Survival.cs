@@ -50,14 +50,8 @@ namespace GameServer
         // The season's state (SurvivalStateInfo.State) and when it began.
         static int Phase(SurvivalSeason season, long now, out long since)
         {
-            since = season.openTime;
-            if (now < since + Info.openKeepTime)
-                return SurvivalStateInfo.State.Open;
-            since += Info.openKeepTime;
-            if (now < since + Info.completingKeepTime)
-                return SurvivalStateInfo.State.Finished;
-            since += Info.completingKeepTime;
-            return SurvivalStateInfo.State.Close;
+            return new[] { SurvivalStateInfo.State.Open, SurvivalStateInfo.State.Finished, SurvivalStateInfo.State.Close }
+                [Round.Phase(season.openTime, now, out since, Info.openKeepTime, Info.completingKeepTime)];
         }
 
         // The request's season, which must be the running one.
@@ -67,20 +61,6 @@ namespace GameServer
             if (call.Get("survivalUid") != season.uid)
                 throw new ServerError("Survival_SeasonIsOver", call.Get("survivalUid"));
             return season;
-        }
-
-        static SurvivalRecord Record(SurvivalSeason season, string teamName)
-        {
-            SurvivalRecord record;
-            if (!season.teams.TryGetValue(teamName, out record))
-                season.teams[teamName] = record = new SurvivalRecord();
-            return record;
-        }
-
-        // The teams that have fought in the season, the highest score first.
-        static List<string> Ranking(SurvivalSeason season)
-        {
-            return season.teams.Where(t => t.Value.records.Count > 0).OrderByDescending(t => t.Value.score).Select(t => t.Key).ToList();
         }
 
         static JsonData RankList(SurvivalSeason season, IEnumerable<string> teamNames)
@@ -95,7 +75,7 @@ namespace GameServer
             server.Balance.Use();
             long now = TimeUtil.GetCurrentTick(), since;
             SurvivalSeason season = Season(now);
-            SurvivalRecord record = Record(season, team._id);
+            SurvivalRecord record = season.Record(team._id);
             JsonData res = new SurvivalStateInfo
             {
                 survivalUid = season.uid, magicAttrType = season.magicAttrType, randSeed = season.randSeed, state = Phase(season, now, out since),
@@ -111,7 +91,7 @@ namespace GameServer
             MonsterTeamScheme team = state.Team(call);
             server.Balance.Use();
             SurvivalSeason season = Requested(call, TimeUtil.GetCurrentTick());
-            List<string> ranking = Ranking(season);
+            List<string> ranking = season.Ranking();
             int limit = call.Body.OptInt("limitCount"), rank = ranking.IndexOf(team._id) + 1;
             JsonData res = new JsonData();
             res["rankList"] = RankList(season, rank == 0 ? new string[0] : ranking.Skip(Math.Max(0, rank - 1 - limit / 2)).Take(limit));
@@ -128,7 +108,7 @@ namespace GameServer
             SurvivalSeason season = Requested(call, TimeUtil.GetCurrentTick());
             int limit = call.Body.OptInt("limitCount");
             JsonData res = new JsonData();
-            res["rankList"] = RankList(season, Ranking(season).Skip((call.Body.OptInt("pageNo") - 1) * limit).Take(limit));
+            res["rankList"] = RankList(season, season.Ranking().Skip((call.Body.OptInt("pageNo") - 1) * limit).Take(limit));
             return res;
         }
 
@@ -141,7 +121,7 @@ namespace GameServer
             SurvivalSeason season = Requested(call, now);
             if (Phase(season, now, out since) != SurvivalStateInfo.State.Open)
                 throw new ServerError("Survival_NotOpen", season.uid);
-            if (Record(season, team._id).records.Count >= Info.maxRound)
+            if (season.Record(team._id).records.Count >= Info.maxRound)
                 throw new ServerError("Survival_NoMoreRound", Info.maxRound.ToString());
             JsonData res = new JsonData();
             res["curTick"] = now;
@@ -155,14 +135,14 @@ namespace GameServer
             MonsterTeamScheme team = state.Team(call);
             server.Balance.Use();
             SurvivalSeason season = Requested(call, TimeUtil.GetCurrentTick());
-            SurvivalRecord record = Record(season, team._id);
+            SurvivalRecord record = season.Record(team._id);
             int addScore = call.Body.OptInt("addScore");
             record.records.Insert(0, addScore);     // the last round first
             record.score += addScore;
             int honorPoint = BalanceManager.getStageTable().survivalHonorPoint;
             team.honorPoint += honorPoint;
 
-            List<string> ranking = Ranking(season);
+            List<string> ranking = season.Ranking();
             int rank = ranking.IndexOf(team._id) + 1;
             JsonData res = new JsonData();
             res["rank"] = rank;
@@ -180,8 +160,8 @@ namespace GameServer
             server.Balance.Use();
             long now = TimeUtil.GetCurrentTick(), since;
             SurvivalSeason season = Requested(call, now);
-            SurvivalRecord record = Record(season, team._id);
-            List<string> ranking = Ranking(season);
+            SurvivalRecord record = season.Record(team._id);
+            List<string> ranking = season.Ranking();
             RewardPresetInfo preset = Phase(season, now, out since) == SurvivalStateInfo.State.Finished && !record.rewarded
                 ? RankReward(Info.rewardRankRange, Info.rewards, ranking.IndexOf(team._id) + 1, ranking.Count) : null;
             if (preset == null)
@@ -217,19 +197,17 @@ namespace GameServer
     }
 
     // The running survival season and what its teams did in it.
-    class SurvivalSeason
+    class SurvivalSeason : Round<SurvivalRecord>
     {
-        public string uid;
         public long openTime;
         public int magicAttrType;
         public int randSeed;
-        public Dictionary<string, SurvivalRecord> teams = new Dictionary<string, SurvivalRecord>();   // by team
     }
 
-    class SurvivalRecord
+    class SurvivalRecord : RoundRecord
     {
-        public int score;
         public List<int> records = new List<int>();     // each round's score, the last first
-        public bool rewarded;
+
+        public override bool Fought() { return records.Count > 0; }
     }
 }

@@ -51,14 +51,8 @@ namespace GameServer
         // The boss's state (WorldBossStateInfo.BossState) and when it began.
         static int Phase(WorldBossRound boss, long now, out long since)
         {
-            since = boss.emergeTime;
-            if (now < since + Common.emergingKeepTime)
-                return (int)WorldBossStateInfo.BossState.ACTIVE;
-            since += Common.emergingKeepTime;
-            if (now < since + Common.completingKeepTime)
-                return (int)WorldBossStateInfo.BossState.COMPLETED;
-            since += Common.completingKeepTime;
-            return (int)WorldBossStateInfo.BossState.WAITING;
+            return (int)new[] { WorldBossStateInfo.BossState.ACTIVE, WorldBossStateInfo.BossState.COMPLETED, WorldBossStateInfo.BossState.WAITING }
+                [Round.Phase(boss.emergeTime, now, out since, Common.emergingKeepTime, Common.completingKeepTime)];
         }
 
         // The request's boss, which must be the running one.
@@ -68,20 +62,6 @@ namespace GameServer
             if (call.Get("bossUid") != boss.uid)
                 throw new ServerError("WorldBoss_IsGone", call.Get("bossUid"));
             return boss;
-        }
-
-        static WorldBossRecord Record(WorldBossRound boss, string teamName)
-        {
-            WorldBossRecord record;
-            if (!boss.teams.TryGetValue(teamName, out record))
-                boss.teams[teamName] = record = new WorldBossRecord();
-            return record;
-        }
-
-        // The teams that have fought the boss, the highest score first.
-        static List<string> Ranking(WorldBossRound boss)
-        {
-            return boss.teams.Where(t => t.Value.battleCount > 0).OrderByDescending(t => t.Value.score).Select(t => t.Key).ToList();
         }
 
         static JsonData RankList(WorldBossRound boss, IEnumerable<string> teamNames)
@@ -97,7 +77,7 @@ namespace GameServer
             server.Balance.Use();
             long now = TimeUtil.GetCurrentTick(), since;
             WorldBossRound boss = Boss(now);
-            WorldBossRecord record = Record(boss, team._id);
+            WorldBossRecord record = boss.Record(team._id);
             int limit = BalanceManager.getStageTable().findWorldBoss(boss.bossType).battleLimitCount;
             return new WorldBossStateInfo
             {
@@ -113,11 +93,11 @@ namespace GameServer
             MonsterTeamScheme team = state.Team(call);
             server.Balance.Use();
             WorldBossRound boss = Requested(call, TimeUtil.GetCurrentTick());
-            List<string> ranking = Ranking(boss);
+            List<string> ranking = boss.Ranking();
             int limit = call.Body.OptInt("limitCount"), rank = ranking.IndexOf(team._id) + 1;
             JsonData res = new JsonData();
             res["rankList"] = RankList(boss, rank == 0 ? new string[0] : ranking.Skip(Math.Max(0, rank - 1 - limit)).Take(rank + limit - Math.Max(1, rank - limit)));
-            res["myScore"] = Record(boss, team._id).score;
+            res["myScore"] = boss.Record(team._id).score;
             res["myRankNo"] = rank;
             res["totalCount"] = ranking.Count;
             return res;
@@ -130,7 +110,7 @@ namespace GameServer
             server.Balance.Use();
             WorldBossRound boss = Requested(call, TimeUtil.GetCurrentTick());
             JsonData res = new JsonData();
-            res["rankList"] = RankList(boss, Ranking(boss).Take(TopRankCount));
+            res["rankList"] = RankList(boss, boss.Ranking().Take(TopRankCount));
             return res;
         }
 
@@ -142,7 +122,7 @@ namespace GameServer
             long now = TimeUtil.GetCurrentTick(), since;
             WorldBossRound boss = Requested(call, now);
             WorldBossInfo info = BalanceManager.getStageTable().findWorldBoss(boss.bossType);
-            WorldBossRecord record = Record(boss, team._id);
+            WorldBossRecord record = boss.Record(team._id);
             if (Phase(boss, now, out since) != (int)WorldBossStateInfo.BossState.ACTIVE)
                 throw new ServerError("WorldBoss_NotEmerging", boss.uid);
             if (record.battleCount >= info.battleLimitCount)
@@ -167,7 +147,7 @@ namespace GameServer
             MonsterTeamScheme team = state.Team(call);
             server.Balance.Use();
             WorldBossRound boss = Requested(call, TimeUtil.GetCurrentTick());
-            Record(boss, team._id).score += call.Body.OptInt("addScore");
+            boss.Record(team._id).score += call.Body.OptInt("addScore");
             int honorPoint = BalanceManager.getStageTable().worldBossHonorPoint;
             team.honorPoint += honorPoint;
             JsonData res = new JsonData();
@@ -183,8 +163,8 @@ namespace GameServer
             server.Balance.Use();
             long now = TimeUtil.GetCurrentTick(), since;
             WorldBossRound boss = Requested(call, now);
-            WorldBossRecord record = Record(boss, team._id);
-            List<string> ranking = Ranking(boss);
+            WorldBossRecord record = boss.Record(team._id);
+            List<string> ranking = boss.Ranking();
             int rank = ranking.IndexOf(team._id) + 1;
             if (Phase(boss, now, out since) != (int)WorldBossStateInfo.BossState.COMPLETED || record.rewarded || rank == 0)
                 throw new ServerError("WorldBoss_NoReward", null);
@@ -198,18 +178,16 @@ namespace GameServer
     }
 
     // The running world boss and what the teams did against it.
-    class WorldBossRound
+    class WorldBossRound : Round<WorldBossRecord>
     {
-        public string uid;
         public long emergeTime;
         public int bossType;
-        public Dictionary<string, WorldBossRecord> teams = new Dictionary<string, WorldBossRecord>();   // by team
     }
 
-    class WorldBossRecord
+    class WorldBossRecord : RoundRecord
     {
-        public int score;
         public int battleCount;
-        public bool rewarded;
+
+        public override bool Fought() { return battleCount > 0; }
     }
 }
