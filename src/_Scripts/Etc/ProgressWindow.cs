@@ -53,7 +53,7 @@ public class ProgressWindow : MonoBehaviour {
 		}
 
 		string stringId = string.Format("RequestType_{0}", requestType.ToString());
-		string msg = StringResourceManager.localize(stringId);
+		string msg = StringResourceManager.localize(stringId, true);
 
 		// 스트링 아이디가 없으면 .. 그냥 일반 메세지..
 		Instance.ShowProgress(stringId == msg ? "" : msg);
