@@ -303,11 +303,12 @@ public class GuildNameTests : GuildSession
     {
         Post("GuildCreate", "Iron Wolves", "{\"guildName\":\"Owls\"}");
         Run(ToGuild);
-        Run("call GuildScene.CreateGuild", "until GuildCreateWindow 5", "set GuildCreateWindow.inputName Owls", "call GuildCreateWindow.Create", "wait 1");
+        Run("call GuildScene.CreateGuild", "until GuildCreateWindow 5", "set GuildCreateWindow.inputName Owls", "call GuildCreateWindow.Create",
+            "until NoticeWindow 5");
         Assert.Contains("Notice_Label \"That guild name is taken.\"", player.Run("dump"));
         Run("call NoticeWindow.Close", "set GuildCreateWindow.inputName admin", "call GuildCreateWindow.Create", "wait 1");
         Assert.Contains("Notice_Label \"This name cannot be used.\"", player.Run("dump"));
-        Run("call NoticeWindow.Close", "set GuildCreateWindow.inputName Hawks", "call GuildCreateWindow.Create", "wait 1");
+        Run("call NoticeWindow.Close", "set GuildCreateWindow.inputName Hawks", "call GuildCreateWindow.Create", "until DialogWidget 5", "wait 1");
         Assert.Contains("LabelTalkText \"Not enough gold", player.Run("dump"));
         Assert.Single(JsonDocument.Parse(ServerAccount()).RootElement.GetProperty("guilds").EnumerateArray());
     }
