@@ -100,9 +100,10 @@ namespace UnityEngine
         static bool Live(MonoBehaviour mb) { return !mb.destroyed && mb.enabledFlag && mb.awoken && mb.gameObject.activeInHierarchy; }
 
         // One frame, in Unity's order: Start, Update, coroutines and invokes, LateUpdate, end-of-frame
-        // coroutines, then the Destroy calls that are due and a pending level load.
+        // coroutines, then the Destroy calls that are due and a pending level load; first the local servers' answers.
         public static void RunFrame()
         {
+            WWW.Settle();
             Time.Advance();
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {

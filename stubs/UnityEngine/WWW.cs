@@ -11,6 +11,7 @@ namespace UnityEngine
     public class WWW
     {
         static readonly HttpClient client = new HttpClient();
+        static readonly List<Task> local = new List<Task>();   // the requests to this machine not yet answered
 
         readonly Task task;
         byte[] body;
@@ -34,6 +35,21 @@ namespace UnityEngine
                 }
             }
             task = Task.Run(() => Send(request));
+            if (request.RequestUri.IsLoopback)
+                lock (local) local.Add(task);
+        }
+
+        // The answers of this machine's servers, which come within a frame's time in the player, come before the next
+        // frame here too, however fast the host runs its frames (at most 10 s of real time).
+        internal static void Settle()
+        {
+            Task[] waiting;
+            lock (local)
+            {
+                waiting = local.ToArray();
+                local.Clear();
+            }
+            Task.WaitAll(waiting, 10000);
         }
 
         async Task Send(HttpRequestMessage request)
