@@ -55,12 +55,7 @@ namespace GameServer
             if (remain == 0)
                 throw new ServerError("Adventure_OverMaxBattleCount", stageId.ToString());
             long now = TimeUtil.GetCurrentTick();
-            Teams.UpdateEnergy(team, now);
-            if (team.curEnergy < level.decEnergyAmount)
-                throw new ServerError("NotEnoughEnergy", team.curEnergy.ToString());
-            if (team.isFullEnergy())
-                team.lastUseEnergyTime = now;
-            team.curEnergy -= level.decEnergyAmount;
+            Teams.UseEnergy(team, level.decEnergyAmount, now);
             if (remain > 0)
                 team.findStage(stageId).remainBattleCount = remain - 1;
 
@@ -115,12 +110,7 @@ namespace GameServer
                 throw new ServerError("Adventure_OverMaxBattleCount", stageId.ToString());
             List<LevelInfo> levels = BalanceManager.getStageTable().findStage(stageId).levels;
             long now = TimeUtil.GetCurrentTick();
-            Teams.UpdateEnergy(team, now);
-            if (team.curEnergy < levels[levels.Count - 1].decEnergyAmount)
-                throw new ServerError("NotEnoughEnergy", team.curEnergy.ToString());
-            if (team.isFullEnergy())
-                team.lastUseEnergyTime = now;
-            team.curEnergy -= levels[levels.Count - 1].decEnergyAmount;
+            Teams.UseEnergy(team, levels[levels.Count - 1].decEnergyAmount, now);
             team.clearCard--;
             if (remain > 0)
                 stage.remainBattleCount = remain - 1;

@@ -133,5 +133,17 @@ namespace GameServer
             team.curEnergy = (int)System.Math.Min(max, team.curEnergy + gains);
             team.lastUseEnergyTime += gains * interval;
         }
+
+        // The energy a battle or a sweep takes, refused (NotEnoughEnergy) when the team has less; a full team's
+        // recharge starts now.
+        public static void UseEnergy(MonsterTeamScheme team, int amount, long now)
+        {
+            UpdateEnergy(team, now);
+            if (team.curEnergy < amount)
+                throw new ServerError("NotEnoughEnergy", team.curEnergy.ToString());
+            if (team.isFullEnergy())
+                team.lastUseEnergyTime = now;
+            team.curEnergy -= amount;
+        }
     }
 }

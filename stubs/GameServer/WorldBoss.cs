@@ -127,12 +127,7 @@ namespace GameServer
                 throw new ServerError("WorldBoss_NotEmerging", boss.uid);
             if (record.battleCount >= info.battleLimitCount)
                 throw new ServerError("WorldBoss_NoBattleLeft", info.battleLimitCount.ToString());
-            Teams.UpdateEnergy(team, now);
-            if (team.curEnergy < info.decEnergyAmount)
-                throw new ServerError("NotEnoughEnergy", team.curEnergy.ToString());
-            if (team.isFullEnergy())
-                team.lastUseEnergyTime = now;
-            team.curEnergy -= info.decEnergyAmount;
+            Teams.UseEnergy(team, info.decEnergyAmount, now);
             record.battleCount++;
             JsonData res = new JsonData();
             res["randSeed"] = state.NewBattleSeed(call);
