@@ -18,12 +18,15 @@ public class ColosseumTests : CampSession
     static readonly string[] Preset = { "until TacticsScene 10", "wait 2", "call FormationGrid.ShowPresetPanel", "call FormationGrid.PresetOffensive",
         "wait 1", "call FormationGrid.SaveTactics" };
 
-    // The colosseum, whose notice leads to the defense team's tactics, set up and back.
+    // The colosseum, whose notice leads to the defense team's tactics, left unsaved with the back key (Don't save; the colosseum asks
+    // again), then set up and back.
     void EnterWithDefense()
     {
         Run(ToColosseum);
         Assert.Contains("Notice_Label \"Set up your defense team to enter the colosseum.\"", player.Run("dump"));
-        Run("call NoticeWindow.Close");
+        Run("call NoticeWindow.Close", "until TacticsScene 10", "wait 2", "key Escape");
+        Assert.Contains("Notice_Label \"Save the changes to this formation?\"", player.Run("dump"));
+        Run("call EditTacticsConfirmWindow.DontSave", "until ColosseumScene 10", "wait 3", "call NoticeWindow.Close");
         Run(Preset);
         Run("until ColosseumScene 10", "wait 3");
     }

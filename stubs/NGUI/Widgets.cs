@@ -52,7 +52,7 @@ public class UILabel : UIWidget
 	public int lineWidth;
 	public int lineHeight;
 	public int maxLineCount;
-	string mText = "";
+	[SerializeField] string mText = "";
 
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 
