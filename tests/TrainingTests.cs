@@ -131,13 +131,15 @@ public class TrainingTests : TrainingSession
         Train("92", "Mix");
         Run("call MonsterMixWidget.SelectSecondMonster", "until SelectTraingMonsterScene 10", "wait 1");
         UnityEngine.Object.FindObjectOfType<MonsterTable>().SelectMonster(Session.Instance.teamInfo.findMonster("93"));
-        Run("call SelectTraingMonsterScene.SelectMonster", "until TrainingCenterScene 10", "wait 1", "call MonsterMixWidget.StartMix", "wait 1",
-            "call MessageWindow.Yes", "wait 5");
+        Run("call SelectTraingMonsterScene.SelectMonster", "until TrainingCenterScene 10", "wait 1");
+        string screen = player.Run("dump");
+        Run("call MonsterMixWidget.StartMix", "wait 1", "call MessageWindow.Yes", "wait 5");
         JsonElement team = Team();
         Assert.Equal(3, Monster(team, Uid(96)).GetProperty("grade").GetInt32());
         Assert.Equal(JsonValueKind.Undefined, Monster(team, "92").ValueKind);
         Assert.Equal(JsonValueKind.Undefined, Monster(team, "93").ValueKind);
-        Assert.Equal(98500, team.GetProperty("gold").GetInt32());
+        Assert.Equal(98000, team.GetProperty("gold").GetInt32());
+        Assert.Contains("LabelPrice \"-" + (100000 - team.GetProperty("gold").GetInt32()) + "\"", screen);
     }
 
     [Fact]

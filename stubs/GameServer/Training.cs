@@ -193,9 +193,7 @@ namespace GameServer
                 || MonsterRaceTypeUtil.IsWildMob(second.raceType)
                 || first.level < mix.reqLevel || second.level < mix.reqLevel)
                 throw new ServerError("BadRequest", first._id);
-            int gold;
-            mix.goldPricePerGrade.TryGetValue(first.grade, out gold);
-            Pay(team, gold, 0);
+            Pay(team, mix.getGoldPrice(first.grade + 1), 0);
             team.removeMonster(first._id);
             team.removeMonster(second._id);
             JsonData res = new JsonData();
