@@ -193,12 +193,13 @@ namespace GameServer
                 || MonsterRaceTypeUtil.IsWildMob(second.raceType)
                 || first.level < mix.reqLevel || second.level < mix.reqLevel)
                 throw new ServerError("BadRequest", first._id);
+            MonsterInfo mixed = new MonsterGenerator(random.Next()).mixMonster(first.grade + 1);
             Pay(team, mix.getGoldPrice(first.grade + 1), 0);
             team.removeMonster(first._id);
             team.removeMonster(second._id);
             JsonData res = new JsonData();
             res["newGold"] = team.gold;
-            res["newMonster"] = state.AddMonster(team, new MonsterGenerator(random.Next()).mixMonster(first.grade + 1)).toJson();
+            res["newMonster"] = state.AddMonster(team, mixed).toJson();
             return res;
         }
 
@@ -212,11 +213,12 @@ namespace GameServer
             if (monster._id == team.avatar.monsterUid || MonsterRaceTypeUtil.IsWildMob(monster.raceType) || monster.grade < reborn.reqGrade
                 || monster.strengthenLevel < reborn.reqStrengthenLevel)
                 throw new ServerError("BadRequest", monster._id);
+            MonsterInfo born = new MonsterGenerator(random.Next()).rebornMonster(monster.raceType, monster.grade);
             Pay(team, 0, reborn.crystalPrice);
             team.removeMonster(monster._id);
             JsonData res = new JsonData();
             res["newCrystal"] = team.crystal;
-            res["newMonster"] = state.AddMonster(team, new MonsterGenerator(random.Next()).rebornMonster(monster.raceType, monster.grade)).toJson();
+            res["newMonster"] = state.AddMonster(team, born).toJson();
             return res;
         }
 
