@@ -107,7 +107,9 @@ public class LobbyTests : CampSession
             "call ActivityPanel.ChangeToAciheveMent", "wait 2", "call LimitTimeActivityWidget#1.OnClickGetRewardBtn", "wait 2");
         JsonElement team = Team();
         Assert.Equal(8000, team.GetProperty("gold").GetInt32());
-        Assert.Equal(130, team.GetProperty("crystal").GetInt32());
+        Assert.Equal(100, team.GetProperty("crystal").GetInt32());
+        Assert.Equal(30, team.GetProperty("mailList").EnumerateArray().Single(m => m.GetProperty("title").GetString() == "Activity reward")
+            .GetProperty("crystal").GetInt32());
     }
 
     [Fact]

@@ -1,7 +1,7 @@
 // Stand-in for the game server's activity requests (the Camp's activity panel), from the balance data's
 // Activity_Zenvalor.json: the month's sign-in (a reward a day signed, a second one for VIP levels at the day's "vip"),
 // the rewards of the days the team has logged in, and the limit-time activities ("continueLogin": days logged in).
-// Gold and crystal are given at once, the rest by mail.
+// Gold and crystal are given at once, the rest by mail; a limit-time activity's rewards all by mail, as its panel says.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -112,7 +112,7 @@ namespace GameServer
             if (activity == null || LimitState(record, activity) != -2)
                 throw new ServerError("NotReachedActivity", call.Get("activityId"));
             record.receivedActivities.Add(activity.activityId);
-            activity.reward.ForEach(r => Give(team, r, "Activity reward"));
+            activity.reward.ForEach(r => Give(team, r, "Activity reward", true));
             JsonData res = new JsonData();
             res["activityId"] = activity.activityId;
             res["state"] = -1;
@@ -165,16 +165,18 @@ namespace GameServer
             return progress >= activity.condition ? -2 : progress;
         }
 
-        void Give(MonsterTeamScheme team, ActivityReward reward, string title)
+        void Give(MonsterTeamScheme team, ActivityReward reward, string title, bool byMail = false)
         {
-            if (reward.rewardType == "gold")
+            if (reward.rewardType == "gold" && !byMail)
                 team.gold += reward.rewardNum;
-            else if (reward.rewardType == "crystal")
+            else if (reward.rewardType == "crystal" && !byMail)
                 team.crystal += reward.rewardNum;
             else
             {
                 MailSchema mail = new MailSchema { mailUid = state.NewMailUid(), sender = "GM", mailType = (int)MailType.Gift, title = title };
-                if (reward.rewardType == "energy") mail.energy = reward.rewardNum;
+                if (reward.rewardType == "gold") mail.gold = reward.rewardNum;
+                else if (reward.rewardType == "crystal") mail.crystal = reward.rewardNum;
+                else if (reward.rewardType == "energy") mail.energy = reward.rewardNum;
                 else if (reward.rewardType == "honorPoint") mail.honorPoint = reward.rewardNum;
                 else if (reward.rewardType == "item") { mail.itemType = reward.rewardId; mail.itemNum = reward.rewardNum; }
                 else if (reward.rewardType == "monster") mail.monsterGrade = reward.rewardNum;
