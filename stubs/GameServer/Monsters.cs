@@ -63,6 +63,7 @@ namespace GameServer
             team.avatar.monsterUid = monster._id;
             team.avatar.raceType = monster.raceType;
             team.avatar.roleType = monster.roleType;
+            team.avatar.grade = monster.grade;
             JsonData res = new JsonData();
             res["avatar"] = JsonMapper.ToObject(Serialize.serializeToJson(team.avatar));
             return res;
