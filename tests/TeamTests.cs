@@ -144,6 +144,8 @@ public class TeamTests : CampSession
         player.Start(data);
         Run(LogIn);
         Assert.Equal(1, LocalSaveData.CostumeType);
+        Run("call MoveScene@Achievement.OnClick", "until AchievementScene 10", "wait 2");     // the two achievements that unlock it
+        Assert.Contains("labelName \"Defeat 100 monsters\"", player.Run("dump"));
     }
 }
 
