@@ -25,7 +25,7 @@ public class PubTests : CampSession
         string screen = player.Run("dump");
         Assert.Contains("InfoWidget [MonsterInfoWidget]", screen);
         Assert.Contains("LabelCost \"-100\"", screen);
-        Run("call GotchaSlotWidget#1.Select", "wait 8");
+        Run("call GotchaSlotWidget#1.Select", "wait 8", "key Escape", "until PubScene 5");
         JsonElement team = Team();
         Assert.Equal(900, team.GetProperty("crystal").GetInt32());
         Assert.Equal(6, team.GetProperty("monsters").GetArrayLength());

@@ -462,6 +462,10 @@ namespace Player
             AddNamedChildren(goldRecords.contentPrefab, new[] { "Label_Change:UILabel", "Label_TeamName:UILabel" });
             Fill(guildMenus["GuildSkillListWidget"].GetComponent<MenuContext>().target.GetComponent<GuildSkillListWidget>().skillItemPrefab
                 .GetComponent<GuildSkillWidget>(), "logo", (int)GuildSkillWidget.LogoType.Max);
+            // The draw scene's three cards (their monster's rune equipment filled as the scene's others).
+            GotchaScene gotcha = prefabs.GetComponentsInChildren<GotchaScene>(true)[0];
+            gotcha.SlotList = Enumerable.Range(0, 3).Select(i => (GotchaSlotWidgetBase)AddChild(gotcha, "Card" + i, typeof(GotchaSlotWidget))
+                .GetComponent<GotchaSlotWidget>()).ToArray();
             foreach (KeyValuePair<string, int> a in SceneArrays)
             {
                 string[] parts = a.Key.Split('.');
@@ -513,11 +517,7 @@ namespace Player
             foreach (Component desc in prefabs.GetComponentsInChildren<SkillDescWidget>(true).Cast<Component>()
                 .Concat(prefabs.GetComponentsInChildren<CraftItemDescWidget>(true)))
                 desc.gameObject.AddComponent<UIDraggablePanel>().verticalScrollBar = AddChild(desc, "ScrollBar", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
-            // The draw scene's three cards; the ten draws' slot shows its monsters in the scene's grid, and the last one's race
-            // without a promotion badge.
-            GotchaScene gotcha = prefabs.GetComponentsInChildren<GotchaScene>(true)[0];
-            gotcha.SlotList = Enumerable.Range(0, 3).Select(i => (GotchaSlotWidgetBase)AddChild(gotcha, "Card" + i, typeof(GotchaSlotWidget))
-                .GetComponent<GotchaSlotWidget>()).ToArray();
+            // The ten draws' slot shows its monsters in the scene's grid, and the last one's race without a promotion badge.
             Gotcha10Scene gotcha10 = prefabs.GetComponentsInChildren<Gotcha10Scene>(true)[0];
             gotcha10.GotchaSlotWidget.GridItemWidgets = gotcha10.GridItemWidgets;
             gotcha10.LastMonsterInfo.promotionGrade = null;
