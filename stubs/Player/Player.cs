@@ -716,7 +716,7 @@ namespace Player
 
         // The windows of a scene that its file holds closed until the player opens them.
         static readonly string[] SceneClosed = { "TacticsScene.changeInfoWindow", "TacticsScene.personalTacticsLeft", "TacticsScene.personalTacticsRight",
-            "ManualWidget.Image" };
+            "ManualWidget.Image", "MonsterCollectionListWidget.RoleFilter", "MonsterCollectionListWidget.MagicAttrFilter" };
 
         // The labels that sit in a panel of their own, which the code shows and hides through the label's parent.
         static readonly string[] ScenePanels = { "TacticsScene.LabelEditMode" };
