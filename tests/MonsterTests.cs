@@ -1,6 +1,6 @@
-// The monsters through the Player in-process, on a copy of the shared first start: the monster list (sort, lock,
-// sell, avatar), a monster's detail, the compare scene, the collection and its achievement, the monster picked for
-// training.
+// The monsters through the Player in-process, on a copy of the shared first start (its Recruit at level 10): the monster
+// list (sort, lock, sell, avatar), a monster's detail, the compare scene, the collection and its achievement, the monster
+// picked for training.
 using System.Linq;
 using System.Text.Json;
 using Xunit;
@@ -8,7 +8,7 @@ using Xunit;
 [Collection("Camp")]
 public class MonsterTests : CampSession
 {
-    public MonsterTests(CampFixture fixture) : base(fixture) { }
+    public MonsterTests(CampFixture fixture) : base(fixture, null, state => state.Replace("\"level\":1,\"maxLevel\":20,", "\"level\":10,\"maxLevel\":20,")) { }
 
     static readonly string[] ToList = { "call MoveScene@MonsterList.OnClick", "until MonsterListScene 10", "wait 2" };
 
@@ -73,6 +73,8 @@ public class MonsterTests : CampSession
     public void TheListSortsAsItsFilterSorts()
     {
         Run(ToList);
+        Run("call MonsterListScene.OnFilterPressed", "call MonsterListFilterWidget.OnSortChanged " + (int)MonsterSortWidget.SortType.Level, "wait 1");
+        Assert.Equal(new[] { 10, 1, 1, 1 }, Items().Select(i => (int)i.monsterInfo.level));
         Run("call MonsterListFilterWidget.OnSortChanged " + (int)MonsterSortWidget.SortType.BattlePower, "wait 1");
         int[] powers = Items().Select(i => i.monsterInfo.getBattlePower()).ToArray();
         Assert.Equal(powers.OrderByDescending(p => p), powers);

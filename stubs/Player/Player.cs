@@ -491,11 +491,12 @@ namespace Player
             foreach (MonsterStatGraph graph in prefabs.GetComponentsInChildren<MonsterStatGraph>(true))
                 for (int i = 0; i < statNames.Length; i++) graph.GraphValues[i].PropertyName = statNames[i];
             // A monster list's items are checkboxes; the monster list scene's selects its first monster when it shows a
-            // page, tells the list of a tap on a monster and sorts by the scene's filter.
+            // page, tells the list of a tap on a monster and sorts by the scene's filter (its only one: no blank in the list's field).
             foreach (MonsterListWidget list in prefabs.GetComponentsInChildren<MonsterListWidget>(true))
                 list.Prefab.AddComponent<UICheckbox>();
             MonsterListScene monsterList = prefabs.GetComponentsInChildren<MonsterListScene>(true)[0];
             MonsterListWidget monsters = monsterList.ListWidget;
+            UnityEngine.Object.DestroyImmediate(monsters.filter.gameObject);
             monsters.filter = monsterList.FilterWidget;
             monsters.SelectOnCreate = true;
             monsters.FunctionName = "OnSelectedItem";
