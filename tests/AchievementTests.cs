@@ -52,7 +52,9 @@ public class AchievementTests : CampSession
     {
         Run("call MoveScene@DailyQuest.OnClick", "until DailyQuestScene 10", "wait 2", "call AchievementListWidget.SelectMenu_DailyQuest", "wait 1");
         Assert.Contains("labelName \"Win 3 adventure battles\"", player.Run("dump"));
-        Run("call AchievementListWidget.HandleDailyQuest @Achievement_2000003", "until RewardWindow 5");
+        Run("call AchievementListWidget.HandleDailyQuest @Achievement_2000002");
+        Assert.Contains("labelDesc \"Win 3 adventure battles\\n[00ff7e]1/3[-]\"", player.Run("dump"));
+        Run("call AchievementInfoWidget.Close", "call AchievementListWidget.HandleDailyQuest @Achievement_2000003", "until RewardWindow 5");
         Assert.Contains("labelAmt \"+5\"", player.Run("dump"));
         JsonElement team = Team();
         Assert.Equal(105, team.GetProperty("crystal").GetInt32());
