@@ -71,6 +71,8 @@ public class AdventureTests : AdventureSession
         Run(Fight);
         Run("call BattleRewardWidget.OnBackButton", "wait 3");
         Assert.Contains("labelGold \"+100\"", player.Run("dump"));
+        Run("call BattleReportScene.ShowDetailResult", "wait 1");
+        Assert.Contains("labelMemberCount \"4\"", player.Run("dump"));
         JsonElement team = Team();
         JsonElement stage = Stage(team, 10);
         Assert.Equal(0, stage.GetProperty("lastClearedLevelIdx").GetInt32());

@@ -352,8 +352,12 @@ namespace Player
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleCamera", typeof(BattleCamera)).GetComponent<BattleCamera>()
                 .CloseViewConfig.InitialAngle = new Vector2[2];
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleReplayer", typeof(BattleReplayer));
-            // The battle report's record table lists the battle's personal records, not the team's monsters.
-            prefabs.GetComponentsInChildren<BattleDetailResultWidget>(true)[0].recordTable.tableType = MonsterTable.MonsterTableType.PersonalRecord;
+            // The battle report's record table lists the battle's personal records, not the team's monsters; its best players'
+            // grade shows five stars (named "1" to "5") or a wild monster's grade.
+            BattleDetailResultWidget detail = prefabs.GetComponentsInChildren<BattleDetailResultWidget>(true)[0];
+            detail.recordTable.tableType = MonsterTable.MonsterTableType.PersonalRecord;
+            foreach (BattleDetailResultWidget.BestPlayerGroup best in new[] { detail.bestKiller, detail.mvp, detail.bestAssister })
+                AddNamedChildren(best.rating, new[] { "1:UISprite", "2:UISprite", "3:UISprite", "4:UISprite", "5:UISprite", "WildMonsterGrade/Label_Grade:UILabel" });
             AddChild(UICamera.mainCamera, "HUD", typeof(HUDRoot));
             // A helper's item (the battle's helper list, the prepare menu) shows the helper's monster without a promotion badge.
             foreach (HelperCallWidget helpers in prefabs.GetComponentsInChildren<HelperCallWidget>(true))
