@@ -60,9 +60,7 @@ public abstract class TrainingSession : CampSession
     protected void Pick(string uid)
     {
         MonsterListWidget list = UnityEngine.Object.FindObjectsOfType<MonsterListWidget>().First(l => l.gameObject.activeInHierarchy);
-        MonsterButtonWidget item = list.GetComponentsInChildren<MonsterButtonWidget>().First(i => i.monsterInfo._id == uid);
-        item.GetComponent<UICheckbox>().isChecked = true;
-        list.OnSelectedItem(item.gameObject);
+        list.GetComponentsInChildren<MonsterButtonWidget>().First(i => i.monsterInfo._id == uid).SendMessage("OnClick");
         Run("wait 1");
     }
 

@@ -312,8 +312,11 @@ namespace Player
             strengthen.ItemListWidget.itemNumPerPage = 8;
             strengthen.ItemListWidget.onSelected = new ItemListWidget.OnSelectedEvent();
             strengthen.ItemListWidget.onSelected.AddPersistentListener(strengthen.OnItemSelected);
-            // The evolution menu's list picks as many monsters as the evolution asks.
-            ((MonsterEvolutionWidget)training.MenuContext[(int)TrainingCenterMenuType.Evolution]).ListWidget.MultiSelect = true;
+            // The evolution menu's list picks as many monsters as the evolution asks, a tap telling the list.
+            MonsterListWidget evolution = ((MonsterEvolutionWidget)training.MenuContext[(int)TrainingCenterMenuType.Evolution]).ListWidget;
+            evolution.MultiSelect = true;
+            evolution.FunctionName = "OnSelectedItem";
+            evolution.MessageTarget = evolution.gameObject;
             Fill(training, "Menu", training.MenuContext.Length);
             // The combination scene's recipes and a recipe's materials tell their lists of a tap.
             MonsterCombinationScene combination = prefabs.GetComponentsInChildren<MonsterCombinationScene>(true)[0];
