@@ -50,7 +50,9 @@ public class AccountTests : CampSession
     public void DeletingTheAccountRemovesItAndItsTeamAndTheNextLoginMakesANewOne()
     {
         Run(OpenOptions);
-        Run("call OptionWindow.DeleteAccount", "until MessageWindow", "wait 11", "call MessageWindow.Yes", "wait 1");
+        Run("call OptionWindow.DeleteAccount", "until MessageWindow");
+        Assert.StartsWith("not called", player.Run("call MessageWindow.Yes"));
+        Run("wait 11", "call MessageWindow.Yes", "wait 1");
         Assert.Contains("Label_Content \"Really delete the account? You can make a new one afterwards.\"", player.Run("dump"));
         Run("call MessageWindow.Yes", "wait 1");
         Assert.Contains("Notice_Label \"The account has been deleted.\"", player.Run("dump"));

@@ -848,6 +848,10 @@ namespace Player
                             || (values.Length == 0 && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(GameObject))));
             }
             if (m == null) throw new MissingMethodException(c.GetType().Name + "." + name);
+            // A tap on a button whose collider is off reaches nothing: the component's own object, or its child named after the
+            // handler ("MessageWindow_Button_Yes" for MessageWindow.Yes).
+            Collider button = c.GetComponentsInChildren<Collider>(true).FirstOrDefault(b => b.gameObject == c.gameObject || b.name.EndsWith("Button_" + name));
+            if (button != null && !button.enabled) return "not called " + target + ": its button's collider is off";
             ParameterInfo[] ps = m.GetParameters();
             object[] a = new object[ps.Length];
             for (int i = 0; i < ps.Length; i++) a[i] = values.Length == 0 ? c.gameObject : Convert(values[i], ps[i].ParameterType);
