@@ -312,8 +312,11 @@ namespace Player
             strengthen.ItemListWidget.itemNumPerPage = 8;
             strengthen.ItemListWidget.onSelected = new ItemListWidget.OnSelectedEvent();
             strengthen.ItemListWidget.onSelected.AddPersistentListener(strengthen.OnItemSelected);
-            // The evolution menu's list picks as many monsters as the evolution asks.
-            ((MonsterEvolutionWidget)training.MenuContext[(int)TrainingCenterMenuType.Evolution]).ListWidget.MultiSelect = true;
+            // The evolution menu's list picks as many monsters as the evolution asks, a tap telling the list.
+            MonsterListWidget evolution = ((MonsterEvolutionWidget)training.MenuContext[(int)TrainingCenterMenuType.Evolution]).ListWidget;
+            evolution.MultiSelect = true;
+            evolution.FunctionName = "OnSelectedItem";
+            evolution.MessageTarget = evolution.gameObject;
             Fill(training, "Menu", training.MenuContext.Length);
             // The combination scene's recipes and a recipe's materials tell their lists of a tap.
             MonsterCombinationScene combination = prefabs.GetComponentsInChildren<MonsterCombinationScene>(true)[0];
@@ -352,8 +355,12 @@ namespace Player
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleCamera", typeof(BattleCamera)).GetComponent<BattleCamera>()
                 .CloseViewConfig.InitialAngle = new Vector2[2];
             AddChild(prefabs.GetComponentsInChildren<BattleScene>(true)[0], "BattleReplayer", typeof(BattleReplayer));
-            // The battle report's record table lists the battle's personal records, not the team's monsters.
-            prefabs.GetComponentsInChildren<BattleDetailResultWidget>(true)[0].recordTable.tableType = MonsterTable.MonsterTableType.PersonalRecord;
+            // The battle report's record table lists the battle's personal records, not the team's monsters; its best players'
+            // grade shows five stars (named "1" to "5") or a wild monster's grade.
+            BattleDetailResultWidget detail = prefabs.GetComponentsInChildren<BattleDetailResultWidget>(true)[0];
+            detail.recordTable.tableType = MonsterTable.MonsterTableType.PersonalRecord;
+            foreach (BattleDetailResultWidget.BestPlayerGroup best in new[] { detail.bestKiller, detail.mvp, detail.bestAssister })
+                AddNamedChildren(best.rating, new[] { "1:UISprite", "2:UISprite", "3:UISprite", "4:UISprite", "5:UISprite", "WildMonsterGrade/Label_Grade:UILabel" });
             AddChild(UICamera.mainCamera, "HUD", typeof(HUDRoot));
             // A helper's item (the battle's helper list, the prepare menu) shows the helper's monster without a promotion badge.
             foreach (HelperCallWidget helpers in prefabs.GetComponentsInChildren<HelperCallWidget>(true))
@@ -462,6 +469,10 @@ namespace Player
             AddNamedChildren(goldRecords.contentPrefab, new[] { "Label_Change:UILabel", "Label_TeamName:UILabel" });
             Fill(guildMenus["GuildSkillListWidget"].GetComponent<MenuContext>().target.GetComponent<GuildSkillListWidget>().skillItemPrefab
                 .GetComponent<GuildSkillWidget>(), "logo", (int)GuildSkillWidget.LogoType.Max);
+            // The draw scene's three cards (their monster's rune equipment filled as the scene's others).
+            GotchaScene gotcha = prefabs.GetComponentsInChildren<GotchaScene>(true)[0];
+            gotcha.SlotList = Enumerable.Range(0, 3).Select(i => (GotchaSlotWidgetBase)AddChild(gotcha, "Card" + i, typeof(GotchaSlotWidget))
+                .GetComponent<GotchaSlotWidget>()).ToArray();
             foreach (KeyValuePair<string, int> a in SceneArrays)
             {
                 string[] parts = a.Key.Split('.');
@@ -487,11 +498,12 @@ namespace Player
             foreach (MonsterStatGraph graph in prefabs.GetComponentsInChildren<MonsterStatGraph>(true))
                 for (int i = 0; i < statNames.Length; i++) graph.GraphValues[i].PropertyName = statNames[i];
             // A monster list's items are checkboxes; the monster list scene's selects its first monster when it shows a
-            // page, tells the list of a tap on a monster and sorts by the scene's filter.
+            // page, tells the list of a tap on a monster and sorts by the scene's filter (its only one: no blank in the list's field).
             foreach (MonsterListWidget list in prefabs.GetComponentsInChildren<MonsterListWidget>(true))
                 list.Prefab.AddComponent<UICheckbox>();
             MonsterListScene monsterList = prefabs.GetComponentsInChildren<MonsterListScene>(true)[0];
             MonsterListWidget monsters = monsterList.ListWidget;
+            UnityEngine.Object.DestroyImmediate(monsters.filter.gameObject);
             monsters.filter = monsterList.FilterWidget;
             monsters.SelectOnCreate = true;
             monsters.FunctionName = "OnSelectedItem";
@@ -513,11 +525,7 @@ namespace Player
             foreach (Component desc in prefabs.GetComponentsInChildren<SkillDescWidget>(true).Cast<Component>()
                 .Concat(prefabs.GetComponentsInChildren<CraftItemDescWidget>(true)))
                 desc.gameObject.AddComponent<UIDraggablePanel>().verticalScrollBar = AddChild(desc, "ScrollBar", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
-            // The draw scene's three cards; the ten draws' slot shows its monsters in the scene's grid, and the last one's race
-            // without a promotion badge.
-            GotchaScene gotcha = prefabs.GetComponentsInChildren<GotchaScene>(true)[0];
-            gotcha.SlotList = Enumerable.Range(0, 3).Select(i => (GotchaSlotWidgetBase)AddChild(gotcha, "Card" + i, typeof(GotchaSlotWidget))
-                .GetComponent<GotchaSlotWidget>()).ToArray();
+            // The ten draws' slot shows its monsters in the scene's grid, and the last one's race without a promotion badge.
             Gotcha10Scene gotcha10 = prefabs.GetComponentsInChildren<Gotcha10Scene>(true)[0];
             gotcha10.GotchaSlotWidget.GridItemWidgets = gotcha10.GridItemWidgets;
             gotcha10.LastMonsterInfo.promotionGrade = null;
@@ -681,6 +689,7 @@ namespace Player
         static readonly Dictionary<string, int> SceneArrays = new Dictionary<string, int>
         {
             { "MailScene.menus", 3 }, { "MailScene.badges", 3 }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
+            { "AchievementListWidget.prefabInfoWidget", (int)AchievementInfoWidgetType.GoToBtn + 1 },
             { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
             { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 }, { "RuneEquipWidget.slotsEquip", 3 },
             { "MonsterStatGraph.GraphValues", 6 }, { "Gotcha10Scene.GridItemWidgets", 10 }, { "PageControl.ItemList", 1 },
@@ -720,7 +729,7 @@ namespace Player
 
         // The windows of a scene that its file holds closed until the player opens them.
         static readonly string[] SceneClosed = { "TacticsScene.changeInfoWindow", "TacticsScene.personalTacticsLeft", "TacticsScene.personalTacticsRight",
-            "ManualWidget.Image" };
+            "ManualWidget.Image", "MonsterCollectionListWidget.RoleFilter", "MonsterCollectionListWidget.MagicAttrFilter" };
 
         // The labels that sit in a panel of their own, which the code shows and hides through the label's parent.
         static readonly string[] ScenePanels = { "TacticsScene.LabelEditMode" };
@@ -843,6 +852,10 @@ namespace Player
                             || (values.Length == 0 && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(GameObject))));
             }
             if (m == null) throw new MissingMethodException(c.GetType().Name + "." + name);
+            // A tap on a button whose collider is off reaches nothing: the component's own object, or its child named after the
+            // handler ("MessageWindow_Button_Yes" for MessageWindow.Yes).
+            Collider button = c.GetComponentsInChildren<Collider>(true).FirstOrDefault(b => b.gameObject == c.gameObject || b.name.EndsWith("Button_" + name));
+            if (button != null && !button.enabled) return "not called " + target + ": its button's collider is off";
             ParameterInfo[] ps = m.GetParameters();
             object[] a = new object[ps.Length];
             for (int i = 0; i < ps.Length; i++) a[i] = values.Length == 0 ? c.gameObject : Convert(values[i], ps[i].ParameterType);
