@@ -617,8 +617,8 @@ namespace Player
             // A skill's item (the skill learn page's slots and list) is a checkbox.
             ((GameObject)Resources.Load("GlobalPrefabPool/SkillItemWidget")).AddComponent<UICheckbox>();
             // The tactics' save question (Save, Don't save) shows its text.
-            ((GameObject)Resources.Load("Ui/_Prefab/Formation/Notice_TacticsSave_Prefab")).transform.Find("Notice_Label").GetComponent<UILabel>().text =
-                "Save the changes to this formation?";
+            AddChild(((GameObject)Resources.Load("Ui/_Prefab/Formation/Notice_TacticsSave_Prefab")).transform, "Notice_Label", typeof(UILabel))
+                .GetComponent<UILabel>().text = "Save the changes to this formation?";
             // The chat window's log shows its lines in a label.
             UITextList chatLog = ((GameObject)Resources.Load("Ui/_Prefab/Chat/Chat_Window_Prefab")).GetComponent<ChatWindow>().TextList;
             chatLog.textLabel = AddChild(chatLog, "Label", typeof(UILabel)).GetComponent<UILabel>();
@@ -680,7 +680,6 @@ namespace Player
             { "Scene/_Areas/Area_2", new[] { "10010:WorldMapPointWidget" } },
             { "Scene/_Areas/Area_3", new[] { "100010:WorldMapPointWidget" } },
             { "Ui/_Prefab/PopUpWindow/Facebook_Login_Prefab", new[] { "FaceBook:BoxCollider", "Button:BoxCollider" } },
-            { "Ui/_Prefab/Formation/Notice_TacticsSave_Prefab", new[] { "Notice_Label:UILabel" } },
             { "Camp/Camp_001", new[] { "1:CampSpawnMarker", "2:CampSpawnMarker", "3:CampSpawnMarker", "4:CampSpawnMarker",
                 "5:CampSpawnMarker", "6:CampSpawnMarker", "7:CampSpawnMarker", "8:CampSpawnMarker" } },
         };
