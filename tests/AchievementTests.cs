@@ -1,6 +1,6 @@
 // Achievements and daily quests through the Player in-process, on a copy of the shared first start whose team (made
 // level 5, which opens the daily quests) has completed achievement 1 and is on its way in 2, and whose day's quests,
-// kept by the server for another hour, hold 2000003 completed and 2000002 under way.
+// kept by the server for another hour, hold 2000003 completed, 2000002 under way and 2000001 not begun.
 using System;
 using System.Linq;
 using System.Text.Json;
@@ -8,7 +8,7 @@ using System.Text.Json.Nodes;
 using Xunit;
 
 [Collection("Camp")]
-public class AchievementTests : CampSession
+public class AchievementTests : AdventureSession
 {
     public AchievementTests(CampFixture fixture) : base(fixture, null, state =>
     {
@@ -17,15 +17,10 @@ public class AchievementTests : CampSession
         team["level"] = 5;
         team["unlock"].AsArray().Add(2);
         team["achievement"] = JsonNode.Parse("[{\"achievementId\":1,\"result\":-98},{\"achievementId\":2,\"result\":3}]");
-        team["dailyQuest"] = JsonNode.Parse("[{\"achievementId\":2000003,\"result\":-98},{\"achievementId\":2000002,\"result\":1}]");
+        team["dailyQuest"] = JsonNode.Parse("[{\"achievementId\":2000003,\"result\":-98},{\"achievementId\":2000002,\"result\":1},{\"achievementId\":2000001,\"result\":0}]");
         root["dailyQuestExpirations"] = new JsonObject { ["Iron Wolves"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 3600000 };
         return root.ToJsonString();
     }) { }
-
-    JsonElement Team()
-    {
-        return JsonDocument.Parse(ServerAccount()).RootElement.GetProperty("teams")[0];
-    }
 
     static int Result(JsonElement list, int id)
     {
@@ -56,10 +51,14 @@ public class AchievementTests : CampSession
         Assert.Contains("labelDesc \"Win 3 adventure battles\\n[00ff7e]1/3[-]\"", player.Run("dump"));
         Run("call AchievementInfoWidget.Close", "call AchievementListWidget.HandleDailyQuest @Achievement_2000003", "until RewardWindow 5");
         Assert.Contains("labelAmt \"+5\"", player.Run("dump"));
+        Run("call RewardWindow.Close", "call DailyRewardWindow.Close", "wait 1", "key Escape", "until MainScene 10", "wait 1");
+        Run(ToWorldMap);
+        Run(Fight);     // the first level: two monsters defeated, an adventure battle won
         JsonElement team = Team();
         Assert.Equal(105, team.GetProperty("crystal").GetInt32());
         Assert.Equal(Core.AchievementSchema.RESULT_GOT_REWARD, Result(team.GetProperty("dailyQuest"), 2000003));
-        Assert.Equal(1, Result(team.GetProperty("dailyQuest"), 2000002));
+        Assert.Equal(2, Result(team.GetProperty("dailyQuest"), 2000002));
+        Assert.Equal(2, Result(team.GetProperty("dailyQuest"), 2000001));
     }
 
     [Fact]

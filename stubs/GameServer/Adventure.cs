@@ -1,5 +1,5 @@
 // Stand-in for the game server's adventure requests: the battle's seed, starting a level (energy, the elite battle
-// count), its end (the level's stars and clear, the reward by the game's own Sandbox.getAdventureBattleReward),
+// count), its end (the level's stars and clear, the reward by the game's own BattleHelper.getAdventureBattleReward),
 // leaving, continuing after a defeat, the all-stars reward of an area (AreaRewards.json beside the server), a sweep
 // with a clear card and an elite stage's battle count (its daily reset, or one bought with crystal).
 using System.Collections.Generic;
@@ -89,8 +89,16 @@ namespace GameServer
                 team.setLevelRank(stageId, levelIdx, rank);
             if (levelIdx > stage.lastClearedLevelIdx)
                 stage.lastClearedLevelIdx = levelIdx;
-            Rewards.Apply(state, team, Sandbox.getAdventureBattleReward(seed, stageId, levelIdx, rank, team, score, null), seed, res);
+            Rewards.Apply(state, team, BattleReward(seed, stageId, levelIdx, rank, team, score), seed, res);
             return res;
+        }
+
+        // A won level's reward on a copy of the team (as Sandbox.getAdventureBattleReward), counted in the daily quests
+        // once the team's unlock opens them.
+        static Reward.RewardInfo BattleReward(int seed, int stageId, int levelIdx, int rank, MonsterTeamScheme team, Reward.ScoreInfo score)
+        {
+            return BattleHelper.getAdventureBattleReward(seed, stageId, levelIdx, rank, team.Clone() as MonsterTeamInfo, score, null,
+                team.unlock.Contains((int)UnlockType.DailyQuest));
         }
 
         // A sweep of a stage cleared with full stars: a clear card and the energy of its last level, a battle of the
@@ -117,7 +125,7 @@ namespace GameServer
 
             int seed = random.Next(1, int.MaxValue);
             JsonData res = new JsonData();
-            Rewards.Apply(state, team, Sandbox.getAdventureBattleReward(seed, stageId, levels.Count - 1, 3, team, null, null), seed, res);
+            Rewards.Apply(state, team, BattleReward(seed, stageId, levels.Count - 1, 3, team, null), seed, res);
             res["randSeed"] = seed;
             res["curTick"] = now;
             res["newRemainBattleCount"] = team.getRemainBattleCount(stageId);

@@ -1,7 +1,8 @@
 // Stand-in for the game server's pub requests: a monster drawn with the roulettes of the balance data
 // (MonsterParameter: honor, crystal, 3-5 star, the free ones whose price is the wait between two free draws), made by
-// the game's own MonsterGenerator from the server's seed; the ten draws and their guaranteed last roulette; the
-// treasure box's gold draws (free ones a day, a wait between two), whose prizes Pub.json beside the server lists.
+// the game's own MonsterGenerator from the server's seed (a crystal draw counted by AchievementUpdater_Store); the ten
+// draws and their guaranteed last roulette; the treasure box's gold draws (free ones a day, a wait between two), whose
+// prizes Pub.json beside the server lists.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -69,6 +70,7 @@ namespace GameServer
             MonsterParameter parameter = BalanceManager.getMonsterParameter();
             GotchaType type = (GotchaType)call.Body.OptInt("gotchaType");
             MonsterRouletteInfo roulette;
+            Reward.RewardInfo reward = new Reward.RewardInfo();     // a crystal draw's count in the achievements and daily quests
             long now = TimeUtil.GetCurrentTick();
             switch (type)
             {
@@ -97,11 +99,13 @@ namespace GameServer
                     if (team.crystal < roulette.price)
                         throw new ServerError("NotEnoughCrystal", roulette.price.ToString());
                     team.crystal -= roulette.price;
+                    new AchievementUpdater_Store(AchievementTaskType.HireMonsterByCrystal, 1).Update(team, ref reward);
                     break;
             }
             MonsterInfo monster = state.AddMonster(team, new MonsterGenerator(random.Next()).gotchaMonster(roulette, 0));
 
             JsonData res = new JsonData();
+            Rewards.Apply(state, team, reward, 0, res);
             res["newCrystal"] = team.crystal;
             res["newHonorPoint"] = team.honorPoint;
             res["newLastFreeHonorGotchaTime"] = team.lastFreeHonorGotchaTime;

@@ -39,14 +39,8 @@ namespace GameServer
                 monster.level = exp.newLevel;
                 monster.exp = exp.newExp;
             }
-            foreach (AchievementSchema updated in reward.updatedAchievements)
-            {
-                AchievementSchema kept = team.achievement.Find(a => a.achievementId == updated.achievementId);
-                if (kept != null)
-                    kept.result = updated.result;
-                else
-                    team.achievement.Add(new AchievementSchema { achievementId = updated.achievementId, result = updated.result });
-            }
+            Keep(team.achievement, reward.updatedAchievements);
+            Keep(team.dailyQuest, reward.updatedDailyQuests);
 
             JsonData monsterRewards = new JsonData(JsonType.Array);
             foreach (int raceType in reward.monsters)
@@ -67,6 +61,19 @@ namespace GameServer
             res["monsterRewards"] = monsterRewards;
             res["addedItems"] = addedItems.toJson();
             res["unlocks"] = unlocks;
+        }
+
+        // The updated achievements (or daily quests) into the team's list, as the client's Session applies them.
+        static void Keep(List<AchievementSchema> list, List<AchievementSchema> updates)
+        {
+            foreach (AchievementSchema updated in updates)
+            {
+                AchievementSchema kept = list.Find(a => a.achievementId == updated.achievementId);
+                if (kept != null)
+                    kept.result = updated.result;
+                else
+                    list.Add(new AchievementSchema { achievementId = updated.achievementId, result = updated.result });
+            }
         }
 
         // The stack the items went to: a stackable type joins the team's stack of that type.
