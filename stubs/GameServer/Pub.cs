@@ -52,11 +52,14 @@ namespace GameServer
             if (team.crystal < last.price)
                 throw new ServerError("NotEnoughCrystal", last.price.ToString());
             team.crystal -= last.price;
+            Reward.RewardInfo reward = new Reward.RewardInfo();     // ten monsters hired by crystal
+            new AchievementUpdater_Store(AchievementTaskType.HireMonsterByCrystal, 10).Update(team, ref reward);
             JsonData monsters = new JsonData(JsonType.Array);
             for (int i = 0; i < 10; i++)
                 monsters.Add(state.AddMonster(team, new MonsterGenerator(random.Next())
                     .gotchaMonster(i < 9 ? BalanceManager.getMonsterParameter().crystalRangeRouletteInfo : last, 0)).toJson());
             JsonData res = new JsonData();
+            Rewards.Apply(state, team, reward, 0, res);
             res["newCrystal"] = team.crystal;
             res["monsters"] = monsters;
             return res;
