@@ -1,8 +1,8 @@
 // Stand-in for the game server's pub requests: a monster drawn with the roulettes of the balance data
 // (MonsterParameter: honor, crystal, 3-5 star, the free ones whose price is the wait between two free draws), made by
 // the game's own MonsterGenerator from the server's seed (a crystal draw counted by AchievementUpdater_Store); the ten
-// draws and their guaranteed last roulette; the treasure box's gold draws (free ones a day, a wait between two), whose
-// prizes Pub.json beside the server lists.
+// draws, their guaranteed last roulette and their ten hires so counted; the treasure box's gold draws (free ones a day,
+// a wait between two), whose prizes Pub.json beside the server lists.
 using System;
 using System.Collections.Generic;
 using System.IO;
