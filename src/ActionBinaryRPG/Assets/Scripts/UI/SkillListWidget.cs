@@ -98,7 +98,7 @@ public class SkillListWidget : PageControl
 		
 		if (ssi.level > 1)
 		{
-			clone.SetActive(false);
+			clone.SetActive(true);
 		}
 		else
 		{
