@@ -68,7 +68,7 @@ public static class PlatformUtil
 
     public static string GetPackageName()
     {
-        return System.Reflection.Assembly.GetEntryAssembly().GetName().Name;
+        return (System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly()).GetName().Name;
     }
 
     // 플랫폼 SDK 의 배포 채널. PC 빌드는 채널이 없다.
