@@ -257,6 +257,7 @@ namespace Core {
                         teamTactics.change(monster.getInfo(), posx, posy, false);
                         num -= num3;
                         num += monster.getInfo().getCost();
+                        members.Remove(monster);
                         num2++;
                         if (num2 >= remainedShiftNum) {
                             break;
