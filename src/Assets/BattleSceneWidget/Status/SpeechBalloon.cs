@@ -95,6 +95,11 @@ public class SpeechBalloon : MonoBehaviour
 				yield return null;
 			}
 			
+			if (id != _id)
+			{
+				yield break;
+			}
+
 			// 自分自身にアニメーションする
 			TweenScale tweenOut		= TweenScale.Begin(this.gameObject, hideDuration, hideTo);
 			tweenOut.method			= hideMethod;
