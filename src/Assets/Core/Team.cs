@@ -709,11 +709,13 @@ public class MonsterTeamInfo : System.ICloneable
         this.achievement = src.achievement.Clone();
         this.dailyQuest = src.dailyQuest.Clone();
         this.recommendee = src.recommendee;
+        this.recommenderList = src.recommenderList.Clone();
         this.inviteList = src.inviteList.Clone();
         this.tacticsList = src.tacticsList.Clone();
         this.stageList = src.stageList.Clone();
         this.unlock = src.unlock.Clone();
         
+        this._id = src._id;
         this.level = src.level;
         this.exp = src.exp;
         this.vipLevel = src.vipLevel;
@@ -1381,7 +1383,7 @@ public class MonsterTeamInfo : System.ICloneable
             {
                 case "_id":
                     {
-                        info.level = (int)kv.Value;
+                        info._id = kv.Value as string;
                     }
                     break;
             }
