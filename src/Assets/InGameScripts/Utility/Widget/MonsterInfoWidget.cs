@@ -283,7 +283,7 @@ public class MonsterInfoWidget : MonoBehaviour {
         //승급보너스 표시
         if (promotionGrade != null)
         {
-            if (_useHazardLevel == false)
+            if (_useHazardLevel == false && _monsterInfo != null)
             {
                 promotionGrade.gameObject.SetActive(true);
                 promotionGrade.Set(_monsterInfo.promotionGrade);
