@@ -200,7 +200,7 @@ namespace Core
 					AchievementSchema newTaskProgress = new AchievementSchema 
 					{
 						achievementId = oldInfo.achievementId,
-						result = count + oldInfo.result
+						result = count > oldInfo.result ? count : oldInfo.result
 					};
                         
 					if (newTaskProgress.result >= condition.y)
