@@ -406,7 +406,9 @@ public class LoginScene : UnifiedSceneBase {
             }
             else {
                 // Game Server not working - no notice
-                NoticeWindow.Show(Localizer.LT("code.loginscene.cs.9"), NoticeWindow.NoticeType.Error);
+                NoticeWindow.Show(Localizer.LT("code.loginscene.cs.9"), delegate () {
+                    ChangeToServerSelectScreen();
+                }, NoticeWindow.NoticeType.Error);
             }
             return;
         }
