@@ -126,8 +126,9 @@ public class BattleDetailResultWidget : MonoBehaviour
 		mvp.Fill(FindMonsterInfo(_battleHistory.matchRecord.mvp.uid));
 		bestAssister.Fill(FindMonsterInfo(_battleHistory.matchRecord.bestAssister.uid));
 
-		winTeamStat.Fill(_battleHistory, _teams[0]);
-		defeatTeamStat.Fill(_battleHistory, _teams[1]);
+		bool secondWins = _teams[1].teamFlag == matchRecord.winTeamFlag;
+		winTeamStat.Fill(_battleHistory, secondWins ? _teams[1] : _teams[0]);
+		defeatTeamStat.Fill(_battleHistory, secondWins ? _teams[0] : _teams[1]);
 		
 		SelectMatchRecord();
 	}
