@@ -520,7 +520,7 @@ public class MercSelectListWidget : PageControl
 	
 	private void CacheResultInfo()
 	{
-        if (_param.selectType == MercSelectSceneParam.SelectType.OldStrengthen)
+        if (_param.selectType == MercSelectSceneParam.SelectType.Strengthen || _param.selectType == MercSelectSceneParam.SelectType.OldStrengthen)
 		{
 			int newLevel = _param.mainMonster.level;
 			int newExp = _param.mainMonster.exp;
