@@ -83,7 +83,7 @@ public static class MonsterDescTool
             showUseHazardLevel = false;
         }
 
-        if (showUseHazardLevel && useHazardLevel == false)
+        if (showUseHazardLevel)
         {
             Transform wildMob = gradeStar.transform.Find("WildMonsterGrade");
             if (wildMob != null)
