@@ -179,6 +179,7 @@ public class ProjectileEffect : MonoBehaviour
 	/// Trail Renderer Effect
 	private IEnumerator createTrail()
 	{
+		_trailDestroyed = false;
 		_lineRenderer.enabled = true;
 		_lineRenderer.SetVertexCount(2);
 
