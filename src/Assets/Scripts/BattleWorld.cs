@@ -272,6 +272,7 @@ namespace Core {
         // 월드 재시작
         public void restart() {
             _started = false; // !재시작의 핵심!
+            _calculatedBounds = false;
             start();
         }
 
