@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 // 대화창: 태그가 들어간 대사를 한 글자씩 보여주고, 끝나면 고른 결과를 콜백으로 돌려준다
@@ -248,10 +249,10 @@ public class DialogWidget : MonoBehaviour
                 buttonIdx = 3;
                 break;
             case DialogTagType.Delay:
-                delay = Convert.ToSingle(args[1]);
+                delay = Convert.ToSingle(args[1], CultureInfo.InvariantCulture);
                 break;
             case DialogTagType.Scale:
-                this.ChangeScale(Convert.ToSingle(args[1]));
+                this.ChangeScale(Convert.ToSingle(args[1], CultureInfo.InvariantCulture));
                 break;
             case DialogTagType.TeamName:
                 this.LabelTalkText.text += this._teamName;
