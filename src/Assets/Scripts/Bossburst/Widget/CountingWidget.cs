@@ -94,7 +94,8 @@ public class CountingWidget : MonoBehaviour
         {
             this.Set(this._endNumber);
             yield return new WaitForSeconds(this._duration*0.25f);
-            this._isDone = true;
+            if (this._id == id)
+                this._isDone = true;
             yield break;
         }
 
@@ -151,6 +152,7 @@ public class CountingWidget : MonoBehaviour
             }
         }
 
-        this._isDone = true;
+        if (this._id == id)
+            this._isDone = true;
     }
 }
