@@ -80,9 +80,9 @@ public class ItemRewardWidget : MonoBehaviour
 	
 	private IEnumerator Advance(bool skip)
 	{
-		if( (_items != null && _items.Count > 0)) {
+		if( (_items != null && _items.Count > 0) || (_monsterIds != null && _monsterIds.Count > 0)) {
 			nothing.SetActive(false);
-			foreach(var item in _items) {
+			foreach(var item in _items ?? new List<Core.ItemSchema>()) {
 				GameObject obj = Instantiate(itemPrefab) as GameObject;
 				obj.transform.parent = itemGrid.transform;
 				obj.transform.localPosition = Vector3.zero;
