@@ -11,6 +11,7 @@ public class Hyperlinker : MonoBehaviour
 	public List<GameObject> receiverList = new List<GameObject>();
 
 	Dictionary<Transform, List<string>> _lineLinks = new Dictionary<Transform, List<string>>();
+	Dictionary<Transform, string> _shownText = new Dictionary<Transform, string>();
 
 	void LateUpdate()
 	{
@@ -21,11 +22,20 @@ public class Hyperlinker : MonoBehaviour
 
 			UILabel label = trans.GetComponent<UILabel>();
 			if (label.text.IndexOf(LinkTag) < 0)
+			{
+				string shown;
+				if (_shownText.TryGetValue(trans, out shown) && shown != label.text)
+				{
+					_lineLinks.Remove(trans);
+					_shownText.Remove(trans);
+				}
 				continue;
+			}
 
 			List<string> links = new List<string>();
 			label.text = StripLinks(label.text, links);
 			_lineLinks[trans] = links;
+			_shownText[trans] = label.text;
 		}
 	}
 
