@@ -776,7 +776,7 @@ public static class CoreDataSerializer {
 	}
 
 	public static void Read(out float val, object src) {
-		val = (float)src;
+		val = System.Convert.ToSingle(src);
 	}
 
 	public static void Read(out bool val, object src) {
