@@ -71,7 +71,7 @@ namespace Core
             // 해금 스테이지 
             foreach(UnlockByStage i in unlockByStage)
             {
-                if( i.stage >= stage && i.level > level)
+                if( i.stage > stage || (i.stage == stage && i.level > level))
                     break;
 
                 if( i.unlockType == (int)type )
