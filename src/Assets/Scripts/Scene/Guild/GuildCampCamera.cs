@@ -158,7 +158,7 @@ public class GuildCampCamera : MonoBehaviour {
 	private IEnumerator Look( int id, GuildCampMember target ) {
 		if (target != null) {
 			target.State = GuildCampMember.AIState.Wait;
-			target.Appearance.TransitionToIdle();
+			StartCoroutine( target.Appearance.TransitionToIdle() );
 			
 			// Clear sound (birth voice)
 			target.audio.Stop();
