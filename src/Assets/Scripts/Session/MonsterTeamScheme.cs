@@ -514,7 +514,7 @@ public class MonsterTeamScheme : MonsterTeamInfo
 			}
 
 			ItemKindType kind = (ItemKindType)item.kindType;
-			if(kind != ItemKindType.Weapon)
+			if(kind != slot)
 				continue;
 
 			if(item.canEquip(monster.raceType, monster.roleType))
