@@ -58,11 +58,17 @@ public class MessageWindowEx : MonoBehaviour {
         var yes_button = UnityHelper.FindChild(gameObject, "MessageWindow_Button_Yes");
         var no_button = UnityHelper.FindChild(gameObject, "MessageWindow_Button_No");
 
-        UIButtonMessage yes_buttonMessage = yes_button.AddComponent<UIButtonMessage>();
+        UIButtonMessage yes_buttonMessage = yes_button.GetComponent<UIButtonMessage>();
+        if(yes_buttonMessage == null) {
+            yes_buttonMessage = yes_button.AddComponent<UIButtonMessage>();
+        }
         yes_buttonMessage.target = gameObject;
         yes_buttonMessage.functionName = "Yes";
 
-        UIButtonMessage no_buttonMessage = no_button.AddComponent<UIButtonMessage>();
+        UIButtonMessage no_buttonMessage = no_button.GetComponent<UIButtonMessage>();
+        if(no_buttonMessage == null) {
+            no_buttonMessage = no_button.AddComponent<UIButtonMessage>();
+        }
         no_buttonMessage.target = gameObject;
         no_buttonMessage.functionName = "No";
 
