@@ -571,7 +571,7 @@ public partial class AchievementListWidget : PageControl
         if (index == -1)
             return null;
 
-        MovePage(index / 6);
+        MovePage(index / ItemCount);
         return string.Format("Achievement_{1}", index, achievementId);
     }
 }
