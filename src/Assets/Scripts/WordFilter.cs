@@ -180,7 +180,7 @@ public class WordFilter
 
         for (int i = 0; i < strs.Length; i++)
         {
-            if (list.Contains(strs[i]))
+            if (strs[i].Length == 0 || list.Contains(strs[i]))
             {
                 continue;
             }
