@@ -228,6 +228,7 @@ public class DailyRouletteWindow : MonoBehaviour
 
                 if (remainSpinCount <= 0)
                 {
+                    SetSelect(curidx);
                     break;
                 }
             }
