@@ -660,9 +660,12 @@ public class BattleSoundTable : MonoBehaviour
 
 		AudioSource source = _explosionSoundSource.Pop();
 		source.transform.position = pos;
-		return Play(group, source, delegate() {
+		bool played = Play(group, source, delegate() {
 			_explosionSoundSource.Push(source);
 		});
+		if (!played)
+			_explosionSoundSource.Push(source);
+		return played;
 	}
 	
 	#region Private
@@ -700,6 +703,8 @@ public class BattleSoundTable : MonoBehaviour
 			if (callback != null)
 				callback();			
 		}
+		else if (callback != null)
+			callback();
 	}
 	
 	private bool CheckPriority(SoundPriority priority)
