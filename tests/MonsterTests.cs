@@ -52,6 +52,18 @@ public class MonsterTests : CampSession
     }
 
     [Fact]
+    public void AMonsterInATacticsIsSoldFromItsDetailAfterItLeavesTheTactics()
+    {
+        Run(ToList);
+        Select("Archer");
+        Run("call MonsterInfoWidget.GoToMonsterInfo", "until MonsterInfoScene 10", "wait 2", "call MonsterInfoScene.Sell", "until MessageWindow 5");
+        Assert.Contains("Label_Content \"Archer is in a tactics. Take it out of the tactics?\"", player.Run("dump"));
+        Run("call MessageWindow.Yes", "wait 2", "call MessageWindow.Yes", "wait 2", "call MessageWindow.Yes", "wait 2");
+        JsonElement team = Team();
+        Assert.Equal(3, team.GetProperty("monsters").GetArrayLength());
+    }
+
+    [Fact]
     public void ALockedMonsterOrTheAvatarIsNotSoldAndTheAvatarAndLockAreKept()
     {
         Run(ToList);
