@@ -237,6 +237,10 @@ namespace Core {
                     _lastFearRunawayDir = dir;
                     _lastFearRunawayTarPos = _body.getPos();
                 }
+                else {
+                    _lastFearRunawayDir = dir;
+                    _lastFearRunawayTarPos = tarPos;
+                }
             }
             else {
                 tarPos = _body.getWorld().alignToGridPos(tarPos);
