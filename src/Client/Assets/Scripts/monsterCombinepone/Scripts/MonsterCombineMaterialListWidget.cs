@@ -129,7 +129,7 @@ public class MonsterCombineMaterialListWidget : PageControl
 	protected override GameObject CreatePageItem(int listIndex, int itemIndex)
 	{
 		MonsterRaceInfo raceInfo = _raceInfoList[itemIndex];
-		MonsterInfo monsterInfo = _selectMonsterInfoList.ContainsKey(itemIndex)? _selectMonsterInfoList[itemIndex] : null;
+		MonsterInfo monsterInfo = _selectMonsterInfoList.ContainsKey(raceInfo.type)? _selectMonsterInfoList[raceInfo.type] : null;
 		GameObject item = Instantiate(ItemPrefab) as GameObject;
 		if (item != null)
 		{
