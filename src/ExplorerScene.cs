@@ -208,6 +208,8 @@ public class ExplorerScene : UnifiedSceneBase
 	{
 		GameClient.Instance.NextExplorerTurn((ResponseType responseType, JsonData response) =>
 		{
+			if (responseType != ResponseType.OK)
+				return false;
 			var explorerMode = Session.Instance.teamInfo.explorerMode;
 			explorerMode.battleCount = (int)response["battleCount"];
 			explorerMode.turnCount = (int)response["turnCount"];
@@ -228,6 +230,8 @@ public class ExplorerScene : UnifiedSceneBase
 	{
 		GameClient.Instance.ResetExplorerMode((ResponseType responseType, JsonData response) =>
 		{
+			if (responseType != ResponseType.OK)
+				return false;
 			var explorerModeData = (string)response["explorerMode"];
 			var explorerMode = Serialize.deserializeFromJson<ExplorerModeSchema>(explorerModeData);
 			Session.Instance.teamInfo.explorerMode = explorerMode;

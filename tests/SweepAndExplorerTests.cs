@@ -139,6 +139,10 @@ public class ExplorerTests : AdventureSession
         Assert.Contains("turnLabel \"2/10\"", player.Run("dump"));
         Run("call ExplorerScene.OnReset", "wait 1");
         Assert.Contains("resetLabel \"0\"", player.Run("dump"));
+        Run("call ExplorerScene.OnReset", "wait 1");
+        string screen = player.Run("dump");
+        Assert.Contains("Notice_Label \"No resets are left.\"", screen);
+        Assert.Contains("turnLabel \"1/10\"", screen);
         GameClient.Instance.ResetExplorerMode((type, data) => type == ResponseType.OK);
         Run("wait 1");
         Assert.Contains("Notice_Label \"No resets are left.\"", player.Run("dump"));
