@@ -12,7 +12,7 @@ public class MultiAudioListener : MonoBehaviour
         SplitscreenManager.listeners.Add(this);
     }
 
-    void OnDestroy()
+    void OnDisable()
     {
         SplitscreenManager.listeners.Remove(this);
     }
