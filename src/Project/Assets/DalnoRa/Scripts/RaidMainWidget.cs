@@ -489,6 +489,10 @@ public class RaidMainWidget : MonoBehaviour {
       RaidRewardWindow.Show_Crystal(title, crystalReward, callback);
     }
 
+    if (goldReward <= 0 && crystalReward <= 0) {
+      callback();
+    }
+
     InfoBar.Refresh();
   }
 
@@ -503,6 +507,9 @@ public class RaidMainWidget : MonoBehaviour {
         delegate() {
           RaidRewardWindow.Show_GuildScore(guildScoreEarned, callback);
         });
+    }
+    else {
+      callback();
     }
   }
 
