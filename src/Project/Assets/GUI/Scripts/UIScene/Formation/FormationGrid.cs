@@ -590,7 +590,7 @@ public class FormationGrid : MonoBehaviour
 			FormationGridIcon newIcon = icon;
 			Cell oldCell = newCell;
 			Cell newCell2 = (newIcon.cell != null && newIcon.cell.IsValid) ? newIcon.cell : null;
-			if (costNum + newIcon.monsterInfo.getCost() > oldIcon.monsterInfo.getCost() + maxCostNum)
+			if (newCell2 == null && costNum + newIcon.monsterInfo.getCost() > oldIcon.monsterInfo.getCost() + maxCostNum)
 			{
 				NoticeCaptionManager.Instance.Show(Localizer.LT("code.formationgrid.cs.3"), 1.0f);
 				LeaderSkillInfoWidget.Invalidate();
