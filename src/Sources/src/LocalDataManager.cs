@@ -102,7 +102,7 @@ public class StringResourceManager
 		if (Instance._resourceList.Table.TryGetValue(key, out item))
 			return item.Value;
 		
-		return Localizer.LT("code.stringresourcemanager.cs.1");
+		return defaulText;
 	}
 }
 #endregion
