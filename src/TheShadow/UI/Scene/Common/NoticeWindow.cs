@@ -170,6 +170,12 @@ public class NoticeWindow : MonoBehaviour
 
 	public void Close(){
 		if(activeWnd!=null){
+			UIButtonScale btn = activeWnd.GetComponentInChildren<UIButtonScale>();
+			if(btn!=null){
+				UIButtonMessage msgComp = btn.GetComponent<UIButtonMessage>();
+				if(msgComp!=null)
+					Destroy(msgComp);
+			}
 			GlobalPrefabPool.Instance.Pool(activeWnd);
 			activeWnd = null;
 		}
