@@ -86,10 +86,14 @@ public class MessageWindow : MonoBehaviour
 
         GameObject buttonYes = UnityHelper.FindChild(gameObject, "MessageWindow_Button_Yes");
         GameObject buttonNo = UnityHelper.FindChild(gameObject, "MessageWindow_Button_No");
-        UIButtonMessage msgYes = buttonYes.AddComponent<UIButtonMessage>();
+        UIButtonMessage msgYes = buttonYes.GetComponent<UIButtonMessage>();
+        if (msgYes == null)
+            msgYes = buttonYes.AddComponent<UIButtonMessage>();
         msgYes.target = gameObject;
         msgYes.functionName = "Yes";
-        UIButtonMessage msgNo = buttonNo.AddComponent<UIButtonMessage>();
+        UIButtonMessage msgNo = buttonNo.GetComponent<UIButtonMessage>();
+        if (msgNo == null)
+            msgNo = buttonNo.AddComponent<UIButtonMessage>();
         msgNo.target = gameObject;
         msgNo.functionName = "No";
         
