@@ -93,22 +93,22 @@ public class GuildSkillListWidget : MonoBehaviour
 
 	private void MovePrevPage()
 	{
-		this._currentPage--;
-		if (this._currentPage < 0)
+		int page = this._currentPage - 1;
+		if (page < 0)
 		{
-			this._currentPage = this._totalPage;
+			page = this._totalPage;
 		}
-		this.MovePage(this._currentPage);
+		this.MovePage(page);
 	}
 
 	private void MoveNextPage()
 	{
-		this._currentPage++;
-		if (this._currentPage > this._totalPage)
+		int page = this._currentPage + 1;
+		if (page > this._totalPage)
 		{
-			this._currentPage = 0;
+			page = 0;
 		}
-		this.MovePage(this._currentPage);
+		this.MovePage(page);
 	}
 
 	private void MovePage(int page)
