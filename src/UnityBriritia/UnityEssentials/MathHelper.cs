@@ -75,7 +75,13 @@ public class MathHelper {
     }
 
     public static bool IsIntersectingCircle(Vector3 circlePos, float circleRad, Vector3 lineStart, Vector3 lineEnd) {
-        if (IsInsideCircle(circlePos, circleRad, lineStart) ^ IsInsideCircle(circlePos, circleRad, lineEnd)) {
+        float dx = lineEnd.x - lineStart.x;
+        float dz = lineEnd.z - lineStart.z;
+        float lenSq = dx * dx + dz * dz;
+        float t = lenSq > 0 ? ((circlePos.x - lineStart.x) * dx + (circlePos.z - lineStart.z) * dz) / lenSq : 0f;
+        t = Mathf.Clamp01(t);
+        Vector3 closest = new Vector3(lineStart.x + t * dx, lineStart.y, lineStart.z + t * dz);
+        if (IsInsideCircle(circlePos, circleRad, closest)) {
             return true;
         }
         return false;
