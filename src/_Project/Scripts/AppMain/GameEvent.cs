@@ -686,7 +686,7 @@ public class GameEvent : MonoBehaviour
 			{
 				UITouch.ExclusiveUnlock();
 				string[]	args1	= val.Split(',');
-				string[]	args2	= info.RequireEventVar.Split(',');
+				string[]	args2	= info.RequireEventVar.ToLower().Split(',');
 				if (args1[0] != args2[0])
 				{
 					return;
