@@ -220,6 +220,9 @@ public class WorldMapSceneParam : SceneParam {
 								break;
 							}
 						}
+						if (found) {
+							break;
+						}
 					}
 				}
 
@@ -277,6 +280,9 @@ public class WorldMapSceneParam : SceneParam {
 									found = true;
 									break;
 								}
+							}
+							if (found) {
+								break;
 							}
 						}
 					}
