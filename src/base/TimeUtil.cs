@@ -177,7 +177,7 @@ public class TimeUtil
    public static string ConvertToTimeString(long tick)
    {
 	   long timeTicks = tick * (10 * 1000) + BaseTick;
-	   System.DateTime dateTime = new System.DateTime(timeTicks);
+	   System.DateTime dateTime = new System.DateTime(timeTicks, System.DateTimeKind.Utc).ToLocalTime();
 		
 	   return string.Format( "{0}-{1}-{2} {3}:{4}", dateTime.Year.ToString("00"), dateTime.Month.ToString("00"), dateTime.Day.ToString("00"), dateTime.Hour.ToString("00"), dateTime.Minute.ToString("00"));
    } 
