@@ -191,7 +191,6 @@ public class BalanceManager
     
     public bool exportToJson (List <string> list, string dir)
     {
-        _loaded = false;
         foreach (var fileName in list) {
             var balanceDataSerializer = new BalanceDataSerializer();
             try
@@ -212,7 +211,6 @@ public class BalanceManager
                 return false;
             }
         }
-        _loaded = true;
         return true;
     }
     
