@@ -107,17 +107,19 @@ public class ItemTable : BalanceData
 
             // 항상 첫번째 항은 넣는다.
             buffOp.Add( src[0] );
+            src.RemoveAt(0);
 
             // 난수생성기 생성.
             rand = new MersenneTwister(randSeed);
 
             // 그 외는 무작위로 넣는다.
             for (int i = 0; i < numOp; i++) {
-                var selIndex = rand.Next(src.Count-1);
-                buffOp.Add( src[selIndex] );
                 if (src.Count == 0) {
                     break;
                 }
+                var selIndex = rand.Next(src.Count);
+                buffOp.Add( src[selIndex] );
+                src.RemoveAt(selIndex);
             }
         }
         // 일반 아이템.
