@@ -172,7 +172,7 @@ public class CombatantListWidget: TacticsListWidgetBase
 	}
 	
 	public FormationGridIcon FindIconByRole(MonsterRoleType role) {
-		foreach (Transform icon in transform) {
+		foreach (Transform icon in IconRoot.transform) {
 			FormationGridIcon item = icon.GetComponent<FormationGridIcon>();
 			if (item == null) {
 				continue;
