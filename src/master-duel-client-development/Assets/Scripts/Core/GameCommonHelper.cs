@@ -510,7 +510,7 @@ public static class Global
     public static bool checkTypeOr(int srcType, int tarType)
     {
         int res = srcType & tarType;
-        if (res > 0) {
+        if (res != 0) {
             return true;
         }
         return false;
