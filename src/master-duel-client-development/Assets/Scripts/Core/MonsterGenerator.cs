@@ -170,7 +170,7 @@ public class MonsterGenerator
         }
 
         // モンスター生成
-        return generateMonster(raceType, grade, roleType, battleType);
+        return generateMonster(raceType, grade, roleType);
     }
 
     // 転生
