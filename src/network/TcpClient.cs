@@ -180,7 +180,9 @@ public class TcpClient
 		} catch (Exception exception) {
 			Logger.Log(exception.ToString());
 		}
-		BeginReceive();
+		if (e.result_bool) {
+			BeginReceive();
+		}
 	}
 	
 	private void ProcessDisconnectEvent(TcpEvent e)
@@ -220,6 +222,17 @@ public class TcpClient
 		}
 	}
 	
+	private void AddRecvDoneEvent()
+	{
+		TcpEvent e = new TcpEvent();
+		e.type = TcpEvent.Type.Recv;
+		e.result_bool = true;
+
+		lock (_syncObj) {
+			_eventQueue.Enqueue(e);
+		}
+	}
+	
 	private void AddDisconnectEvent()
 	{
 		TcpEvent e = new TcpEvent();
@@ -234,7 +247,7 @@ public class TcpClient
 	private void BeginReceive()
 	{
 		try {
-			_sock.BeginReceive(_recvBuffer, 0, BufferSize, 0, new AsyncCallback(AsyncReceiveCallback), this);
+			_sock.BeginReceive(_recvBuffer, 0, BufferSize - (_bufferWrittenSize - _bufferReadPos), 0, new AsyncCallback(AsyncReceiveCallback), this);
 		}
 		catch (Exception e) {
 			Logger.Log(e.ToString());
@@ -300,7 +313,11 @@ public class TcpClient
 			
 			if(client._sock != null) {
 				bytes = client._sock.EndReceive(ar);
-				client.ProcessReceiveData(client._recvBuffer, bytes);
+				if (bytes == 0) {
+					client.AddDisconnectEvent();
+				} else {
+					client.ProcessReceiveData(client._recvBuffer, bytes);
+				}
 			
 			} else {
 			
@@ -381,9 +398,7 @@ public class TcpClient
 			}
 		}
 		
-		if (messageCount == 0) {
-			AddRecvEvent(string.Empty);
-		}
+		AddRecvDoneEvent();
 	}
 	
 	private static byte[] EncodePacket(JsonData data)
