@@ -62,7 +62,7 @@ public class BGMusicPlayer : MonoBehaviour
 		float start = audio.volume;
 		float end = volume;
 		float i = 0.0f;
-		float step = Mathf.Abs(start - end) / duration;
+		float step = 1.0f / duration;
 		
 		while (i <= 1.0)
 		{
@@ -83,7 +83,7 @@ public class BGMusicPlayer : MonoBehaviour
 		float start = fadeType == FadeType.In ? 0.0f : volume;
 		float end = fadeType == FadeType.In ? volume : 0.0f;
 		float i = 0.0f;
-		float step = volume / timer;
+		float step = 1.0f / timer;
 		
 		while (i <= 1.0)
 		{
