@@ -797,6 +797,19 @@ public class LevelSelectWidget : UnityEngine.MonoBehaviour
 
                 if (applyFailed)
                 {
+                    if (battleIdx > 0)
+                    {
+                        this.useClearCardRewardWidget.gameObject.SetActive(true);
+                        this.useClearCardRewardWidget.Load(combinedReport, combinedDescList, delegate
+                        {
+                            base.gameObject.SetActive(true);
+                        });
+                        base.gameObject.SetActive(false);
+                    }
+
+                    UIBlocker.Unblock();
+                    InfoBar.Refresh();
+                    ProgressWindow.HideExclusive(progressWindow);
                     break;
                 }
 
