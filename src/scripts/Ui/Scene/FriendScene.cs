@@ -73,6 +73,9 @@ public class FriendScene : UnifiedSceneBase
                 {
                     SelectMenu(param.LastMenu);
                     param.LastMenu = FriendSceneMenuType.None;
+                    friendList.Load(Session.Instance.teamInfo.friendList);
+
+                    InvalidateFriendNum();
                 }
                 else
                 {
