@@ -347,11 +347,11 @@ public static class CraftItemUtil
 				{
 					if (shopItem.currency == "gold")
 					{
-						outCostGold += shopItem.price;
+						outCostGold += shopItem.price * tuple.y;
 					}
 					else if (shopItem.currency == "crystal")
 					{
-						outCostCrystal += shopItem.price;
+						outCostCrystal += shopItem.price * tuple.y;
 					}
 				}
 			}
