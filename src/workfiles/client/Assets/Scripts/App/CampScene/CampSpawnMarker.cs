@@ -32,7 +32,7 @@ public class CampSpawnMarker : MonoBehaviour
 
 	void OnEnable()
 	{
-		if (Type == MarkerType.SpawnWildMob)
+		if (Type == MarkerType.SpawnWildMob && _dummyMonster == null)
 		{
 			_dummyMonster = Appearance.Create((int)WildMob.RaceType, (int)WildMob.RoleType, WildMob.Grade);
 			_dummyMonster.transform.parent = transform;
