@@ -91,7 +91,7 @@ public class CampCamera : MonoBehaviour
 		if (target != null)
 		{
 			target.State = Villager.AIState.Wait;
-			target.Appearance.TransitionToIdle();
+			StartCoroutine( target.Appearance.TransitionToIdle() );
 			target.audio.Stop();
 			MonsterSoundPack.Instance.PlayVoice(target.Appearance.RaceType, target.audio, 0.0f, false);
 		}
