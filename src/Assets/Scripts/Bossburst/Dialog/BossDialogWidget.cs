@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 public enum DialogTagType
@@ -256,7 +257,7 @@ public class BossDialogWidget : MonoBehaviour
                 DialogTalkerType talker = (DialogTalkerType) Enum.Parse(typeof(DialogTalkerType), args[1].ToLower(), true);
                 break;
             case DialogTagType.Scale:
-                float size = Convert.ToSingle(args[1]);
+                float size = Convert.ToSingle(args[1], CultureInfo.InvariantCulture);
                 this.ChangeScale(size);
                 break;  
             default:
