@@ -156,9 +156,9 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
 
                 if (response.Contains("unlocks"))
                 {
-                    foreach (int monsterUid in Serialize.deserializeListFromJson<int>(response["unlocks"]))
+                    foreach (int unlock in Serialize.deserializeListFromJson<int>(response["unlocks"]))
                     {
-                        Session.Instance.teamInfo.unlock.Add(monsterUid);
+                        Session.Instance.teamInfo.unlock.Add(unlock);
                     }
                 }
 

@@ -187,8 +187,8 @@ public class ExplorerBattleWorldHandler : BattleWorldHandler
                     }
 
                     if (unlocks != null) {
-                        foreach (int monsterUid in unlocks) {
-                            Session.Instance.teamInfo.unlock.Add(monsterUid);
+                        foreach (int unlock in unlocks) {
+                            Session.Instance.teamInfo.unlock.Add(unlock);
                         }
                     }
 
