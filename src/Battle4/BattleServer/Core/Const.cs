@@ -3,14 +3,14 @@ namespace Core {
     public static class Const {
         // 몬스터 상태 (비트 플래그, Monster.addState / checkState).
         public static class eMonsterState {
-            public const int Stun = 1 << 1;             // 기절
-            public const int Fear = 1 << 2;             // 공포
-            public const int Frozen = 1 << 4;           // 빙결
-            public const int Poisoning = 1 << 5;        // 중독
-            public const int Berserk = 1 << 8;          // 분노
+            public const int Stun = (int)EAbnormalState.Stun;            // 기절
+            public const int Fear = (int)EAbnormalState.Fear;            // 공포
+            public const int Frozen = (int)EAbnormalState.Frore;         // 빙결
+            public const int Poisoning = (int)EAbnormalState.Poisoning;  // 중독
+            public const int Berserk = (int)EAbnormalState.Anger;        // 분노
             public const int Escape = 1 << 9;           // 도주
             public const int WaitForDestroy = 1 << 10;  // 소멸 대기
-            public const int NewTypeInc = 1 << 18;      // 뉴타입 능력치 증가
+            public const int NewTypeInc = (int)BM_MonsterStateType.NewType; // 뉴타입 능력치 증가
         }
 
         // 스킬 마크 (SkillHeaderInfo.skillMarkType 비트).
@@ -32,7 +32,7 @@ namespace Core {
         public static class eDamageType {
             public const int All_Physical = DamageType.Physical;
             public const int All_Magic = DamageType.Magic;
-            public const int Dot = 1 << 12;     // 지속 데미지 (중독)
+            public const int Dot = DamageType.Dot;     // 지속 데미지 (중독)
         }
 
         // Frame.flag 비트.

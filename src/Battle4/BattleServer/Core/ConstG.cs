@@ -12,7 +12,7 @@ namespace Core {
         public const int ABILITY_END = (int)MonsterAbilityType.BaseAbilityEnd;
 
         // 버프/디버프 값 타입 (MutableBuffDebuff: 1 상수 증감, 2 비율 증감)
-        public const int OP_TYPE_PERCENT = 2;
+        public const int OP_TYPE_PERCENT = (int)Constant.AbilityValType.Percent;
 
         // 최대 HP 를 참조하는 힐 (SkillHealOpInfo.calcAmount.refAbility1)
         public const int HEAL_REF_ABILITY_MAX_HP = (int)MonsterAbilityType.MaxHpRate;
