@@ -118,7 +118,7 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
             param.seed, param.StageId, param.LevelIdx, param.WaveIdx);
 
         ScoreInfo scoreInfo = CreateScoreInfo(report);
-        if (winTeamFlag == 0)
+        if (winTeamFlag == COMBATANT_FLAG.A)
         {
             report.rank = BattleHelper.calcAdventureBattleRank(scoreInfo);
         }
@@ -162,7 +162,7 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
                     }
                 }
 
-                if (winTeamFlag == 0)
+                if (winTeamFlag == COMBATANT_FLAG.A)
                 {
                     ApplyClear(param.StageId, param.LevelIdx, report.rank);
                 }
@@ -175,7 +175,7 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
 
                 // 패배하면 이어하기 메뉴에서 결과 화면으로 간다.
                 // 친구가 아닌 도우미와 이겼으면 친구 신청을 물어본 뒤에 간다.
-                if (winTeamFlag == 0)
+                if (winTeamFlag == COMBATANT_FLAG.A)
                 {
                     HelperInfo helper = BattleScene.Instance.param.helperInfo;
                     if (helper != null && !string.IsNullOrEmpty(helper.teamName) && Session.Instance.teamInfo.findFriend(helper.teamName) == null)
@@ -324,7 +324,7 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
         ScoreInfo scoreInfo = new ScoreInfo();
 
         // 전멸 (적팀 승리)
-        if (report.historyInfo.matchRecord.winTeamFlag != 0) {
+        if (report.historyInfo.matchRecord.winTeamFlag != COMBATANT_FLAG.A) {
             return scoreInfo;
         }
 

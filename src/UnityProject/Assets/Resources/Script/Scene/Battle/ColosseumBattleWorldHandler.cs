@@ -73,7 +73,7 @@ public class ColosseumBattleWorldHandler : BattleWorldHandler
             param.ColosseumGrade, param.TargetColosseumGrade, param.Rechallenge);
         BattleReportForServer serverReport = BattleReportForServer.CreateFromHistory(report.historyInfo, COMBATANT_FLAG.A);
 
-        GameClient.Instance.EndColosseumBattle(param.ColosseumUid, report.resultInfo.atkScore, winTeamFlag == 0, param.seed,
+        GameClient.Instance.EndColosseumBattle(param.ColosseumUid, report.resultInfo.atkScore, winTeamFlag == COMBATANT_FLAG.A, param.seed,
             param.stopWatch.getValue(), Serialize.serializeToJson(serverReport), param.TargetTeamName, report.resultInfo.defScore,
             delegate(ResponseType responseType, LitJson.JsonData response) {
                 if (responseType != ResponseType.OK)
