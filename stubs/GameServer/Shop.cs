@@ -110,7 +110,7 @@ namespace GameServer
             }
             if (product.productType == "monthcard")
             {
-                server.State.monthCards[team._id] = TimeUtil.GetCurrentTick() + product.duration * 86400000L;
+                server.State.monthCards[team._id] = TimeUtil.GetCurrentTick() + product.duration * TimeUtil.kDayToMillisec;
                 mails.Add(new MailSchema { mailUid = server.State.NewMailUid(), sender = "GM", mailType = (int)MailType.Gift,
                     title = "$MonthCardReward", message = "0", crystal = product.bonus });
             }

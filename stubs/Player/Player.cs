@@ -687,7 +687,7 @@ namespace Player
         // The arrays that the scenes' files fill (Type.field: elements), as many as the code indexes.
         static readonly Dictionary<string, int> SceneArrays = new Dictionary<string, int>
         {
-            { "MailScene.menus", 3 }, { "MailScene.badges", 3 }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
+            { "MailScene.menus", (int)MailCategoryType.Max }, { "MailScene.badges", (int)MailCategoryType.Max }, { "AchievementListWidget.category", (int)AchievementCategoryType.Max },
             { "AchievementListWidget.prefabInfoWidget", (int)AchievementInfoWidgetType.GoToBtn + 1 },
             { "FormationGrid.Boards", 2 }, { "MonsterTable.headerPrefab", 1 }, { "MonsterTable.contentPrefab", 1 },
             { "BattleInfoRenderer.targetingLineConfig", 1 }, { "BattleReportScene.music", 2 }, { "HelperCallWidget.ItemList", 1 }, { "RuneEquipWidget.slotsEquip", 3 },
