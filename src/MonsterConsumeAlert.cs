@@ -10,7 +10,7 @@ public class MonsterConsumeAlert : MonoBehaviour
 {
 	public delegate void AskConsumeCallback(bool result);
 
-	private delegate void CheckCallback();
+	public delegate void CheckCallback();
 
 	public static bool PreCheck(MonoBehaviour caller, MonsterInfo monster)
 	{
@@ -155,7 +155,7 @@ public class MonsterConsumeAlert : MonoBehaviour
 		caller.StartCoroutine(StartChangeTeamTacticList(listForRequest, callback));
 	}
 
-	private static IEnumerator StartChangeTeamTacticList(List<TeamTacticsInfo> list, CheckCallback callback)
+	public static IEnumerator StartChangeTeamTacticList(List<TeamTacticsInfo> list, CheckCallback callback)
 	{
 		int idx = 0;
 		while(idx < list.Count) {

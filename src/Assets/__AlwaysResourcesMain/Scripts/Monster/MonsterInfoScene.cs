@@ -338,19 +338,13 @@ public class MonsterInfoScene : UnifiedSceneBase
 					return;
 				}
 
-				int pending = changeTacticsList.Count;
 				for(int i = 0; i < changeTacticsList.Count; i++) {
 					TeamTacticsInfo tactics = changeTacticsList[i];
 					tactics.remove(_monsterInfo._id);
 					FormationGrid.ResetSetBuff(Session.Instance.teamInfo, tactics);
-					GameClient.Instance.ChangeTeamTactics(tactics, delegate(ResponseType responseType, JsonData response) {
-						if (responseType != ResponseType.OK)
-							return false;
-						if (--pending == 0)
-							callback();
-						return true;
-					});
 				}
+
+				StartCoroutine(MonsterConsumeAlert.StartChangeTeamTacticList(changeTacticsList, delegate { callback(); }));
 			}, false
 			);
 		} else {
