@@ -773,15 +773,7 @@ public class LevelSelectWidget : UnityEngine.MonoBehaviour
 
                         if (battleIdx == count - 1)
                         {
-                            this.useClearCardRewardWidget.gameObject.SetActive(true);
-                            this.useClearCardRewardWidget.Load(combinedReport, combinedDescList, delegate
-                            {
-                                base.gameObject.SetActive(true);
-                            });
-                            base.gameObject.SetActive(false);
-                            UIBlocker.Unblock();
-                            InfoBar.Refresh();
-                            ProgressWindow.HideExclusive(progressWindow);
+                            this.EndUseClearCard(combinedReport, combinedDescList, progressWindow, true);
                         }
 
                         isDone = true;
@@ -797,19 +789,7 @@ public class LevelSelectWidget : UnityEngine.MonoBehaviour
 
                 if (applyFailed)
                 {
-                    if (battleIdx > 0)
-                    {
-                        this.useClearCardRewardWidget.gameObject.SetActive(true);
-                        this.useClearCardRewardWidget.Load(combinedReport, combinedDescList, delegate
-                        {
-                            base.gameObject.SetActive(true);
-                        });
-                        base.gameObject.SetActive(false);
-                    }
-
-                    UIBlocker.Unblock();
-                    InfoBar.Refresh();
-                    ProgressWindow.HideExclusive(progressWindow);
+                    this.EndUseClearCard(combinedReport, combinedDescList, progressWindow, battleIdx > 0);
                     break;
                 }
 
@@ -820,6 +800,24 @@ public class LevelSelectWidget : UnityEngine.MonoBehaviour
         yield break;
     }
     
+    // 소탕을 마친다: 받은 보상이 있으면 보이고, 막았던 화면을 푼다.
+    private void EndUseClearCard(Core.UseClearCardReport combinedReport, System.Collections.Generic.List<string> combinedDescList, UnityEngine.GameObject progressWindow, bool showReward)
+    {
+        if (showReward)
+        {
+            this.useClearCardRewardWidget.gameObject.SetActive(true);
+            this.useClearCardRewardWidget.Load(combinedReport, combinedDescList, delegate
+            {
+                base.gameObject.SetActive(true);
+            });
+            base.gameObject.SetActive(false);
+        }
+
+        UIBlocker.Unblock();
+        InfoBar.Refresh();
+        ProgressWindow.HideExclusive(progressWindow);
+    }
+
     private void UseClearCard(int count)
     {
         if (Session.Instance.teamInfo.vipLevel == 0)
