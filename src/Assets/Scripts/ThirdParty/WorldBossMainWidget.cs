@@ -267,7 +267,7 @@ public class WorldBossMainWidget : MonoBehaviour
                                 WorldBossScene.Instance.Refresh();
                             });
                         }
-                        else if (acquiredCrystal > 0)
+                        if (acquiredCrystal > 0)
                         {
                             RewardWindow.Show_Crystal(acquiredCrystal, () =>
                                 {
@@ -275,7 +275,7 @@ public class WorldBossMainWidget : MonoBehaviour
                                     WorldBossScene.Instance.Refresh();
                                 });
                         }
-                        else if (monsterRewards.Count > 0)
+                        if (monsterRewards.Count > 0)
                         {
                             List<string> idList = new List<string>();
                             Session.Instance.applyMonsterRewards(seed, monsterRewards, idList);
@@ -286,7 +286,7 @@ public class WorldBossMainWidget : MonoBehaviour
                                 WorldBossScene.Instance.Refresh();
                             });
                         }
-                        else if (addedItems.Count > 0)
+                        if (addedItems.Count > 0)
                         {
                             addedItems = Session.Instance.applyItemRewards(addedItems);
 
