@@ -47,8 +47,8 @@ public class GlobalPrefabPool : MonoBehaviour
 
 	public void PoolAllChildrens(GameObject parent)
 	{
-		while (parent.transform.childCount > 0) {
-			Pool(parent.transform.GetChild(0).gameObject);
+		for (int i = parent.transform.childCount - 1; i >= 0; --i) {
+			Pool(parent.transform.GetChild(i).gameObject);
 		}
 	}
 
