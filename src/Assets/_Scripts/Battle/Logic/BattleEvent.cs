@@ -42,13 +42,13 @@ public class BattleEvent
 
     public void Start()
     {
-        _started = true;
-
         if (!Invoker)
         {
             Debug.Log("invoker is null");
             return;
         }
+
+        _started = true;
 
         _skillInfo = BalanceManager.getSkillTable().getInfo(SkillType);
 
