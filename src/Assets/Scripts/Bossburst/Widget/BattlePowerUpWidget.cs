@@ -60,12 +60,12 @@ public class BattlePowerUpWidget : MonoBehaviour
         }
         else if (showFailWhenNoDelta)
         {
-            this.labelFail.text = string.Format(Localizer.LT("code.battlepowerupwidget.cs.5"), ColorPack.BadResultColorHex);
             this.gameObject.SetActive(true);
             this.labelName.gameObject.SetActive(false);
             this.labelValue.gameObject.SetActive(false);
             if (this.labelFail != null)
             {
+                this.labelFail.text = string.Format(Localizer.LT("code.battlepowerupwidget.cs.5"), ColorPack.BadResultColorHex);
                 this.labelFail.gameObject.SetActive(true);
             }
             isPowerDown = true;
