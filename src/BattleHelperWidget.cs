@@ -189,7 +189,7 @@ public class BattleHelperWidget : MonoBehaviour
 
 		gameObject.name = _opponentInfo.name;
 		teamInfo.labelName.text = TeamDescTool.BuildTeamName(_opponentInfo.name, false);
-		teamInfo.labelLevel.text = _opponentInfo.name.ToString();
+		teamInfo.labelLevel.text = _opponentInfo.level.ToString();
 		_detail.labelBattlePower.text = string.Format(Localizer.LT("code.battlehelperwidget.cs.2"), _opponentInfo.power);
 
 		monsterInfoWidget.Set(_opponentInfo.avatar.raceType, 1, -1);
