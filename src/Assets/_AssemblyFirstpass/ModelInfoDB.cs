@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using LitJson;
 using Core;
@@ -50,9 +51,9 @@ public class ModelInfo
 			string[] values = code.Split(',');
 			modelInfo.ShadowScale = new Vector3()
 			{
-				x = Convert.ToSingle(values[0]),
-				y = Convert.ToSingle(values[1]),
-				z = Convert.ToSingle(values[2]),
+				x = Convert.ToSingle(values[0], CultureInfo.InvariantCulture),
+				y = Convert.ToSingle(values[1], CultureInfo.InvariantCulture),
+				z = Convert.ToSingle(values[2], CultureInfo.InvariantCulture),
 			};
 		}
 
@@ -61,9 +62,9 @@ public class ModelInfo
 			string[] values = code.Split(',');
 			modelInfo.Offset = new Vector3()
 			{
-				x = Convert.ToSingle(values[0]),
-				y = Convert.ToSingle(values[1]),
-				z = Convert.ToSingle(values[2]),
+				x = Convert.ToSingle(values[0], CultureInfo.InvariantCulture),
+				y = Convert.ToSingle(values[1], CultureInfo.InvariantCulture),
+				z = Convert.ToSingle(values[2], CultureInfo.InvariantCulture),
 			};
 		}
 

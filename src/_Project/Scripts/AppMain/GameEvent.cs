@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Core;
@@ -271,8 +272,8 @@ public class GameEvent : MonoBehaviour
 		string		targetParam	= string.Empty;
 		bool		independent	= (args.Length >= 2) ? Convert.ToBoolean(args[1]) : true;
 		int			guideType	= (args.Length >= 3) ? Convert.ToInt32(args[2]) : 0;
-		float		offsetX		= (args.Length >= 4) ? float.Parse(args[3]) : 0;
-		float		offsetY		= (args.Length >= 5) ? float.Parse(args[4]) : 0;
+		float		offsetX		= (args.Length >= 4) ? float.Parse(args[3], CultureInfo.InvariantCulture) : 0;
+		float		offsetY		= (args.Length >= 5) ? float.Parse(args[4], CultureInfo.InvariantCulture) : 0;
 		if (targetName.Contains(":"))
 		{
 			string[]	subArgs	= targetName.Split(':');
