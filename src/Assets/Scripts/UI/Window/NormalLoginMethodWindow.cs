@@ -38,9 +38,9 @@ public class NormalLoginMethodWindow : MonoBehaviour {
     void Ok() {
         if(this.chkCreateAccount.isChecked) {
             GameClient.Instance.CheckCreateAccountLimit(delegate(ResponseType responseType, JsonData data) {
-                this.gameObject.SetActive(false);
-
                 if(responseType == ResponseType.OK) {
+                    this.gameObject.SetActive(false);
+
                     CreateAccountWindow.Show(delegate(bool cancelled) {
                         this.Close(cancelled);
                     });
