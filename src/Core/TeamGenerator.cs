@@ -137,16 +137,15 @@ public class TeamGenerator
                 tacticsInfo.personal.Add(newTacticsInfo);
             }
             team.tactics = tacticsInfo;
-        } else {
-            for (int i = 0; i < team.monsters.Count; ++i) {
-                if (i < 6) {
-                    MonsterTacticsInfo tacticsInfo = new MonsterTacticsInfo();
-                    tacticsInfo.monsterUid = team.monsters[i]._id;
-                    tacticsInfo.posx = gridPoses[i].x;
-                    tacticsInfo.posy = gridPoses[i].y;
-                    tacticsInfo.aggressionStep = 2;
-                    team.tactics.personal.Add(tacticsInfo);                    
-                }
+        }
+        for (int i = team.tactics.personal.Count; i < team.monsters.Count; ++i) {
+            if (i < 6) {
+                MonsterTacticsInfo tacticsInfo = new MonsterTacticsInfo();
+                tacticsInfo.monsterUid = team.monsters[i]._id;
+                tacticsInfo.posx = gridPoses[i].x;
+                tacticsInfo.posy = gridPoses[i].y;
+                tacticsInfo.aggressionStep = 2;
+                team.tactics.personal.Add(tacticsInfo);                    
             }
         }
         
